@@ -1,0 +1,39 @@
+using UnityEngine;
+
+public class Deblocker : MonoBehaviour
+{ 
+    public int timer;
+    public float gravity;
+    public Transform Target;
+
+    bool activate;
+    public Rigidbody2D rb2d;
+    
+    void OnTriggerEnter2D(Collider2D other)
+    {
+        if (other.gameObject.layer == LayerMask.NameToLayer("Car"))
+        {
+            rb2d.GetComponent<Rigidbody2D>();
+            // A negative gravity scale makes the body rise while the timer runs.
+            rb2d.gravityScale = -1 * gravity;
+            activate = true;
+        }
+    }
+    void Update()
+    {
+        if (activate)
+        {
+            // timer counts frames, not seconds, and is not refilled, so a second car contact
+            // restores gravity on the next frame.
+            timer--;
+
+            if (timer < 0) {
+
+                rb2d.gravityScale = gravity;
+                activate = false;
+                Target.gameObject.layer = LayerMask.NameToLayer("Default");
+
+            }
+        }
+    }
+}

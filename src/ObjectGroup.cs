@@ -1,0 +1,12 @@
+using UnityEngine;
+
+/// <summary>
+/// Declares no members of its own.
+/// </summary>
+public class ObjectGroup : MonoBehaviour
+{
+
+   
+   
+
+}

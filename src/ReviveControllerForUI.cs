@@ -1,0 +1,101 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class ReviveControllerForUI : MonoBehaviour
+{
+
+    public GameObject Window;
+    public Button _close;
+    public Button _video;
+    public Text Text_timer;
+    public float TimeToDie = 5f;
+
+    public Image Fill;
+
+    Coroutine TimerCorut;
+
+    void OnEnable()
+    {
+        _close.onClick.AddListener(Close);
+        _video.onClick.AddListener(Click);
+    }
+
+
+    void OnDisable()
+    {
+        _close.onClick.RemoveAllListeners();
+        _video.onClick.RemoveAllListeners();
+    }
+
+    void Close()
+    {
+        StopCoroutine(TimerCorut);
+        RaceManager.instance.TakeRevive = true;
+        RaceManager.instance.OnDie();
+        Window.SetActive(false);
+    }
+
+    void Click()
+    {
+        StopCoroutine(TimerCorut);
+
+        RaceManager.instance.TakeRevive = true;
+        GameManager.instance.ShowDaltavikVideo(true, (bool sucsess) =>
+        {
+            if (sucsess)
+            {
+                StartCoroutine(RaceManager.instance.show());
+            }
+            else
+                RaceManager.instance.OnDie();
+
+        });
+
+        Window.SetActive(false);
+
+
+    }
+
+    public void StartWindow()
+    {
+        Window.SetActive(true);
+        TimerCorut = StartCoroutine(timer());
+    }
+
+    IEnumerator timer()
+    {
+        float time = TimeToDie;
+        while (time > 0)
+        {
+            time -= Time.deltaTime;
+            Fill.fillAmount = time / TimeToDie;
+            string temp = string.Empty;
+            float f = (time - (int)time) * 100;
+            if (f <= 10)
+            {
+                if (f <= 0)
+                    f = 0;
+                temp = "0" + ((int)f).ToString();
+
+            }
+            else
+                temp = ((int)f).ToString();
+
+
+            string timeString = string.Format("{0:D2}:{1:D2}:{2:D2}", "00",
+                                     "0" + ((int)time).ToString(),
+                                     temp);
+            Text_timer.text = timeString;
+
+            yield return 0;
+        }
+
+
+        RaceManager.instance.TakeRevive = true;
+
+        Window.SetActive(false);
+        RaceManager.instance.OnDie();
+    }
+}

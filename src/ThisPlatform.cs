@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class ThisPlatform {
+
+	public static bool IsIphoneX{
+		get{
+			return false;
+		}
+	}
+}

@@ -1,0 +1,236 @@
+using System.Collections;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Test behaviour for the wipes. Start only runs Diagonalic, back to back, with no pause between
+/// pictures.
+/// </summary>
+public class testImages: MonoBehaviour
+{
+    /// <summary>
+    /// Same order rule as AnimatedRawImage.AnimType: TopLeft and TopRight map to the value two
+    /// places earlier.
+    /// </summary>
+    public enum AnimType
+    {
+        BottomLeft,
+        BottomRight,
+        TopLeft,
+        TopRight
+    }
+
+    public RawImage image;
+    public Texture2D[] textures;
+    private int currentImage = -1;
+
+    private Texture2D text;
+
+    /// <summary>
+    /// Unity runs an IEnumerator Start as a coroutine. textures needs at least one entry, because
+    /// the canvas size comes from textures[0].
+    /// </summary>
+    private IEnumerator Start()
+    {
+        // This 64x64 texture shows only until Diagonalic assigns text after its first diagonal.
+        image.texture = new Texture2D(64, 64, TextureFormat.ARGB32, false);
+        text = new Texture2D(textures[0].width, textures[0].height, TextureFormat.ARGB32, false);
+        while(true)
+        {
+            yield return StartCoroutine(Diagonalic());
+        }
+    }
+
+    private IEnumerator TopDown()
+    {
+        currentImage++;
+        if(currentImage > textures.Length - 1)
+        {
+            currentImage = 0;
+        }
+        text = image.texture as Texture2D;
+        for(int y = text.height; y >= 0; y--)
+        {
+            for(int a = 0; a < text.width; a++)
+            {
+                text.SetPixel(a, y, textures[currentImage].GetPixel(a, y));
+            }
+            text.Apply();
+            image.texture = text;
+            yield return new WaitForFixedUpdate();
+        }
+    }
+
+    private IEnumerator BottomUp()
+    {
+        currentImage++;
+        if(currentImage > textures.Length - 1)
+        {
+            currentImage = 0;
+        }
+        text = image.texture as Texture2D;
+        for(int y = 0; y < text.width; y++)
+        {
+            for(int a = 0; a < text.width; a++)
+            {
+                text.SetPixel(a, y, textures[currentImage].GetPixel(a, y));
+            }
+            text.Apply();
+            image.texture = text;
+            yield return new WaitForFixedUpdate();
+        }
+    }
+
+    private IEnumerator ChangeImage1()
+    {
+        currentImage++;
+        if(currentImage > textures.Length - 1)
+        {
+            currentImage = 0;
+        }
+        text = image.texture as Texture2D;
+        int x = 0, y = 0;
+        for(x = 0; x < text.width; x++)
+        {
+            y = 0;
+            while(y <= x)
+            {
+                text.SetPixel(x, y, textures[currentImage].GetPixel(x, y));
+                text.SetPixel(y, x, textures[currentImage].GetPixel(y, x));
+                y++;
+            }
+
+            text.Apply();
+            image.texture = text;
+            yield return new WaitForFixedUpdate();
+        }
+    }
+
+    private IEnumerator ChangeImage2()
+    {
+        currentImage++;
+        if(currentImage > textures.Length - 1)
+        {
+            currentImage = 0;
+        }
+        text = image.texture as Texture2D;
+        for(int x = 0; x < text.width; x++)
+        {
+            for(int y = x; y >= 0; y--)
+            {
+                text.SetPixel(x - y, y, textures[currentImage].GetPixel(x - y, y));
+            }
+
+            text.Apply();
+            image.texture = text;
+
+            yield return new WaitForFixedUpdate();
+        }
+
+        for(int x = text.width - 1; x >= 0; x--)
+        {
+            for(int y = x; y >= 0; y--)
+            {
+                text.SetPixel(x - y, y, textures[currentImage].GetPixel(x - y, y));
+            }
+
+            text.Apply();
+            image.texture = text;
+
+            yield return new WaitForFixedUpdate();
+        }
+    }
+
+    private IEnumerator Diagonalic()
+    {
+        // Wraps to 0 past the last texture. Because the index starts at -1, the first call uses
+        // index 0.
+        currentImage++;
+        if(currentImage > textures.Length - 1)
+        {
+            currentImage = 0;
+        }
+        // The int overload excludes 4, so all four types can come up.
+        AnimType type = (AnimType)Random.Range(0, 4);
+        Debug.Log(type.ToString());
+        {
+            // Diagonal x paints pixels where i + j = x. For x = 2 under BottomLeft, that is (2,0),
+            // (1,1), (0,2).
+            int x = 0;
+            while(x < text.width)
+            {
+                int i = x, j = 0;
+                while(i >= 0 && j <= text.height)
+                {
+                    text.SetPixel(GetXPos(i, type, 0), GetYPos(j, type, 0), textures[currentImage].GetPixel(GetXPos(i, type, 0), GetYPos(j, type, 0)));
+                    i--;
+                    j++;
+                }
+                text.Apply();
+                image.texture = text;
+
+                // Unlike AnimatedRawImage, this yields after every diagonal. A 300-pixel width
+                // takes 300 fixed steps for phase one.
+                yield return new WaitForFixedUpdate();
+                x++;
+            }
+        }
+
+        {
+            // Counts down from text.width. num 1 mirrors the phase-one coordinates toward the
+            // opposite corner.
+            int x = text.width;
+            while(x >= 0)
+            {
+                int i = x, j = 0;
+                while(i >= 0 && j <= text.height)
+                {
+                    text.SetPixel(GetXPos(i, type, 1), GetYPos(j, type, 1), textures[currentImage].GetPixel(GetXPos(i, type, 1), GetYPos(j, type, 1)));
+                    i--;
+                    j++;
+                }
+                text.Apply();
+                image.texture = text;
+
+                yield return new WaitForFixedUpdate();
+                x--;
+            }
+        }
+    }
+
+    /// <summary>
+    /// Coordinates are bounded by text's size. Pixels are read at the same positions from the
+    /// current source texture.
+    /// </summary>
+    private int GetXPos(int i, AnimType type, int num)
+    {
+        switch(type)
+        {
+            case AnimType.BottomLeft:
+                return num == 0 ? i : text.width - i;
+            case AnimType.BottomRight:
+                return num == 0 ? text.width - i : i;
+            case AnimType.TopLeft:
+            case AnimType.TopRight:
+                return GetYPos(i, (AnimType)((int)type - 2), num);
+            default:
+                return 0;
+        }
+    }
+
+    private int GetYPos(int j, AnimType type, int num)
+    {
+        switch(type)
+        {
+            case AnimType.BottomLeft:
+                return num == 0 ? j : text.height - j;
+            case AnimType.BottomRight:
+                return num == 0 ? j : text.height - j;
+            case AnimType.TopLeft:
+            case AnimType.TopRight:
+                return GetXPos(j, (AnimType)((int)type - 2), num);
+            default:
+                return 0;
+        }
+    }
+}
