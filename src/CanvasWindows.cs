@@ -271,7 +271,7 @@ public class CanvasWindows : MonoBehaviour {
 				case SerializableClasses.LevelData.Mission.KillBoss:
                     for(int i = 0; i < MissionImages.Boss.Length; ++i)
                     {
-                        if(i == CurrentLocation)
+                        if(i == CurrentLocation - 1)
                         {
                             MissionImages.Boss[i].SetActive(true);
                         }

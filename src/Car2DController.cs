@@ -1,4 +1,3 @@
-using Data.Statistics;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -761,7 +760,7 @@ public class Car2DController : MonoBehaviour, ICarControlls {
         public override void UsePowerImmediately()
         {
             base.UsePowerImmediately();
-            Pool.Scrap((ProgressBase<ProgressManager>.instance.levels.isTurnire ? Pool.Scraps.flame_1 : ProgressBase<ProgressManager>.instance.game.activeCar != 3 ? Pool.Scraps.flame_1 : Pool.Scraps.flame_2_Ghost),
+            Pool.Scrap((ProgressBase<ProgressManager>.instance.levels.isTurnire ? Pool.Scraps.scrap6 : ProgressBase<ProgressManager>.instance.game.activeCar != 3 ? Pool.Scraps.scrap6 : Pool.Scraps.scrap8),
                 (Vector2)(TurboTransform.position + new Vector3(
                 UnityEngine.Random.Range(-0.3f, 0.3f),
                 UnityEngine.Random.Range(-0.3f, 0.3f)

@@ -109,14 +109,14 @@ public class CarSelectModel : MonoBehaviour
 
             if (i == 2)
             {
-                InAppSettings.Purchases id = Fortune.DiscountCarsIsAvailable ? InAppSettings.Purchases.CarDragonDisc : InAppSettings.Purchases.CarDragon;
+                InAppSettings.Purchases id = Fortune.DiscountCarsIsAvailable ? InAppSettings.Purchases.CarAlianDisc : InAppSettings.Purchases.CarAlianAnd;
                 string defaultPrice = Fortune.DiscountCarsIsAvailable ? PriceConfig.instance.carPrices.car3DiscPrice : PriceConfig.instance.carPrices.car3DefaultPrice;
                 t.RealMoneyPrice = InAppManager.instance.GetPrice(id) ?? defaultPrice;
             }
 
             if (i == 3)
             {
-                InAppSettings.Purchases id = Fortune.DiscountCarsIsAvailable ? InAppSettings.Purchases.CarAlianDisc : InAppSettings.Purchases.CarAlianAnd;
+                InAppSettings.Purchases id = Fortune.DiscountCarsIsAvailable ? InAppSettings.Purchases.CarDragonDisc : InAppSettings.Purchases.CarDragon;
                 string defaultPrice = Fortune.DiscountCarsIsAvailable ? PriceConfig.instance.carPrices.car4DicsPrice : PriceConfig.instance.carPrices.car4DefaultPrice;
                 t.RealMoneyPrice = InAppManager.instance.GetPrice(id) ?? defaultPrice;
             }
@@ -336,7 +336,7 @@ public class CarSelectModel : MonoBehaviour
         if (ProgressBase<ProgressManager>.instance.levels.Pack(2).Level(9).isMissionWin ||
             ProgressBase<ProgressManager>.instance.levels.Pack(2).Level(9).isFirstPlace)
         {
-            if (TotalCoins - PriceData[carnum].CarPrice >= 0)
+            if (!ProgressBase<ProgressManager>.instance.game.boughtCars[carnum] && TotalCoins - PriceData[carnum].CarPrice >= 0)
             {
                 ProgressBase<ProgressManager>.instance.game.boughtCars[1] = true;
                 ProgressBase<ProgressManager>.instance.game.currency -= PriceData[carnum].CarPrice;

@@ -352,6 +352,7 @@ public class CarSelectView : CarSelectModel
         bool notCompleted = false;
         for (int pack = 1; pack <= 2; pack++)
         {
+            lastPack = pack; lastLevel = 0;
             for (int level = 1; level <= 9; level++)
             {
                 var levelInfo = ProgressManager.instance.levels.Pack(pack).Level(level);

@@ -7,7 +7,6 @@
 using UnityEngine;
 
 using UnityEngine.UI;
-using DALTETEC.LevelRush;
 
 public class ChallengesConfig : ScriptableObject {
 	private const string ISNSettingsAssetName = "ChallengesConfig";

@@ -6,7 +6,6 @@
  * counts, and the progress is saved. The ChallengesItem fields are shared state, and Wekly and
  * Month each read the other's MT, so the call order Daily, Wekly, Month matters.
  */
-using DALTETEC.LevelRush;
 using UnityEngine;
 using UnityEngine.UI;
 using System;

@@ -14,6 +14,10 @@ public class DailyBonusCanvasModel : MonoBehaviour
 
     public static void Show()
     {
+        if (_instance == null)
+            Instantiate(Resources.Load("CanvasDailyBonus"));
+        else
+            _instance.canvas.SetActive(true);
     }
 
     public void Collect()

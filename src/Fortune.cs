@@ -59,7 +59,7 @@ public class Fortune : FortuneBase
 
 	private System.Action callbackSpinEnded;
 
-	public static void Show (System.Action callback)
+	public static void Show (System.Action callback = null)
 	{
 		if (p_instance == null) {
 			var o = Instantiate (Resources.Load ("CanvasFortune")) as GameObject;

@@ -81,6 +81,6 @@ public class InAppControl : MonoBehaviour
 
         AdsWrapper.AdMobBannerHide();
 
-        AdjustDaltavikWrapper.instance.OnInAppPurchace(0);
+        AdjustDaltavikWrapper.TrackIAP(0);
     }
 }

@@ -19,7 +19,7 @@ public class MagicCircle : MonoBehaviour
    
     void Update()
     {
-        Rotate();
+        StartCoroutine(Rotate());
     }
 
     public IEnumerator Rotate()

@@ -228,15 +228,14 @@ public class Pool : PoolBase
 
     public static GameObject Animate(Explosion exp, Vector3 position, string layer = null)
     {
-        // Reads the field, not the property, so instance must already have been accessed once.
-        GameObject explosion = _instance.spawnAtPoint(name(exp), position);
+        GameObject explosion = instance.spawnAtPoint(name(exp), position);
         return explosion;
     }
 
 
     public static GameObject Animate(Explosion exp, Transform transform, string layer = null)
     {
-        GameObject explosion = _instance.spawnAtPoint(name(exp), transform);
+        GameObject explosion = instance.spawnAtPoint(name(exp), transform);
         return explosion;
     }
 

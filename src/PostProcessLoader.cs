@@ -36,10 +36,10 @@ public class PostProcessLoader : MonoBehaviour
             ProgressManager.instance.levels._pack = packs.ToArray();
         }
 
-        // Completing the tenth level of the sixth pack opens the second level of the seventh.
-        if (ProgressManager.instance.levels._pack[5]._level[9].isComplete)
+        // Completing level 9 of pack 5 opens level 1 of pack 6.
+        if (ProgressManager.instance.levels.Pack(5).Level(9).isComplete)
         {
-            ProgressManager.instance.levels._pack[6]._level[1].isOpen = true;
+            ProgressManager.instance.levels.Pack(6).Level(1).isOpen = true;
         }
 
         yield return null;

@@ -253,7 +253,7 @@ public class ProgressManager : ProgressBase<ProgressManager>
                     return (Byte)(i - 1);
                 }
             }
-            return 5;
+            return 9;
         }
         private Byte GetLastAvailablePack()
         {

@@ -2,8 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Lorvizo.DebugModule;
-using GameCenter;
-using Prime31;
 using System;
 
 /// <summary>
@@ -739,7 +737,7 @@ public class RaceManager : RaceManagerBase
 	/// <summary>
 	/// Adds boost to car
 	/// </summary>
-	public void AddBoost(Boosts.enBoost _type, float _cost, Transform _transform)
+	public void AddBoost(Boosts.enBoost _type, float _cost, Transform _transform = null)
 	{
 		switch (_type)
 		{

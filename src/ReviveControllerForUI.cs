@@ -73,7 +73,7 @@ public class ReviveControllerForUI : MonoBehaviour
             Fill.fillAmount = time / TimeToDie;
             string temp = string.Empty;
             float f = (time - (int)time) * 100;
-            if (f <= 10)
+            if (f < 10)
             {
                 if (f <= 0)
                     f = 0;

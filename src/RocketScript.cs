@@ -13,7 +13,7 @@ public class RocketScript : MonoBehaviour, IItemBase {
 	public Transform transform 
 	{
 		get { return gameObject.transform; } 
-		set { transform = value; }
+		set { }
 	}
 	
 	/// <summary>

@@ -1,0 +1,5 @@
+/// Analytics screen names.
+public static class EventScreen
+{
+    public const string shop = "shop";
+}

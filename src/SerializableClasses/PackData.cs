@@ -1,0 +1,10 @@
+using System;
+
+namespace SerializableClasses
+{
+    [Serializable]
+    public class PackData
+    {
+        public LevelData[] levels;
+    }
+}

@@ -1,0 +1,25 @@
+using System;
+using UnityEngine;
+
+/// Model of the old shop scene: ShopIniter hands it the car prices and upgrades, InAppControl
+/// adds the coins of a bought pack.
+public class ShopModel : MonoBehaviour
+{
+    private SerializableClasses.ShopData[] prices;
+    private ProgressManager.CarUpgrades[] upgrades;
+    private Action<ProgressManager.CarUpgrades[]> onUpgradesChanged;
+
+    public void InitShop(SerializableClasses.ShopData[] prices, ProgressManager.CarUpgrades[] upgrades, Action<ProgressManager.CarUpgrades[]> callbackWithChanges)
+    {
+        this.prices = prices;
+        this.upgrades = upgrades;
+        onUpgradesChanged = callbackWithChanges;
+    }
+
+    public void AddCoinsInApp(int coins)
+    {
+        ProgressManager.Game game = ProgressManager.instance.game;
+        game.currency += coins;
+        ProgressManager.instance.game = game;
+    }
+}
