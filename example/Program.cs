@@ -80,7 +80,7 @@ public static class Program
 
     static void BuildScene(string name)
     {
-        if (label != null)
+        if ((object)label != null)
             Console.WriteLine("[host] the preloader showed \"" + label.text + "\" (shown: " + label.gameObject.activeSelf + ")");
         label = null;
         loaded = name;

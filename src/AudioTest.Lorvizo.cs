@@ -25,7 +25,7 @@ public class AudioTest : MonoBehaviour {
             string fileName = fileNames [Random.Range (0, fileNames.Count)];
             if (id == null) {
                 if (GUI.Button (new Rect (10, 10, 150, 75), "Play random sound")) {
-                    Audio.Play (fileName);
+                    id = Audio.Play (fileName);
                 }
             } else {
                 if (GUI.Button (new Rect (10, 10, 150, 75), "Stop " + id)) {

@@ -69,6 +69,7 @@ public class Car2DControllerExample : MonoBehaviour, ICarControlls {
         EngineModule.Enabled = true;
         HealthModule.Enabled = true;
         TurboModule.Enabled = true;
+        JumpModule.Enabled = true;
         WeaponModule.Enabled = true;
     }
 

@@ -78,11 +78,10 @@ public class Car2DEngineModuleBase : Car2DModuleBase
         SetMotors(hold, 0, hold ? BrakeTorque : Torque);
     }
 
-    // Engine upgrade: scales speed and torque.
-    public void UpdateModuleValue(float coefficient)
+    // Engine upgrade: the level's top speed (CarSettings Engine[], as CarStartValue's MaxSpeed).
+    public void UpdateModuleValue(float maxSpeed)
     {
-        MaxSpeed *= coefficient;
-        Torque *= coefficient;
+        MaxSpeed = maxSpeed;
     }
 
     // Stronger engines for harder rivals: +10% torque a level.

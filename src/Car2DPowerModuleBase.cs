@@ -50,10 +50,11 @@ public class Car2DPowerModuleBase : Car2DModuleBase, IPowerModule
         barrel.Increase(percent);
     }
 
-    // Turbo upgrade: scales the push.
-    public void UpdateModuleValue(float coefficient)
+    // Turbo upgrade: the level's barrel size (CarSettings Turbo[], as CarStartValue's MaxValue),
+    // full at the start.
+    public void UpdateModuleValue(float maxValue)
     {
-        Power *= coefficient;
+        barrel.MaxValue = barrel.Value = maxValue;
     }
 
     public void ChangeDifficult(int dif)

@@ -11,12 +11,15 @@ public class ProgressBase<T> where T : ProgressBase<T>, new()
 	const BindingFlags fieldFlags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 
 	static T p_instance;
+	static string loadedFrom;
 	static Dictionary<Type, XmlSerializer> serializers = new Dictionary<Type, XmlSerializer>();
 
-	// Created on first use; every p_ field that has a saved value is read back from PlayerPrefs.
+	// Created on first use (and again for another data folder); every p_ field that has a saved
+	// value is read back from PlayerPrefs.
 	public static T instance {
 		get {
-			if (p_instance == null) {
+			if (p_instance == null || loadedFrom != Application.persistentDataPath) {
+				loadedFrom = Application.persistentDataPath;
 				p_instance = new T();
 				foreach (FieldInfo saved in typeof(T).GetFields(fieldFlags)) {
 					if (saved.Name.StartsWith("p_") && PlayerPrefs.HasKey(saved.Name)) {

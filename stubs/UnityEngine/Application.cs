@@ -132,9 +132,25 @@ namespace UnityEngine
         public static ScriptableObject CreateInstance(Type type)
         {
             var so = (ScriptableObject)New(type);
+            FillSerializable(so, 0);
             so.Created();
             return so;
         }
+        // Unity's serializer never leaves a [Serializable] class field null: it holds a new instance (nested up to its depth limit).
+        static void FillSerializable(object target, int depth)
+        {
+            if (depth > 7) return;
+            foreach (var f in SerializedFields(target.GetType()))
+            {
+                var t = f.FieldType;
+                if (f.GetValue(target) != null || !t.IsClass || t.IsAbstract || t == typeof(string) || t.IsArray || typeof(Object).IsAssignableFrom(t)
+                    || !t.IsDefined(typeof(SerializableAttribute), false) || t.GetConstructor(Type.EmptyTypes) == null) continue;
+                var v = Activator.CreateInstance(t);
+                FillSerializable(v, depth + 1);
+                f.SetValue(target, v);
+            }
+        }
+
         internal void Created()
         {
             EngineHost.Send(this, "Awake");
@@ -167,6 +183,8 @@ namespace UnityEngine
         {
             if (EngineHost.prefabs.TryGetValue(path, out var list) && list.Find(type.IsInstanceOfType) is Object o) return o;
             var file = TextKinds.Select(e => Path.Combine(AppContext.BaseDirectory, "Resources", path + e)).FirstOrDefault(File.Exists);
+            // An asset saved as JSON with "$type" is that ScriptableObject, as an untyped load of the .asset gives.
+            if (file != null && type == typeof(Object) && AssetType(file) is Type assetType) type = assetType;
             if (file != null && (type == typeof(Object) || type == typeof(TextAsset)))
                 return new TextAsset(File.ReadAllBytes(file)) { name = Path.GetFileName(path) };
             if (file != null && typeof(ScriptableObject).IsAssignableFrom(type))
@@ -186,6 +204,19 @@ namespace UnityEngine
                 EngineHost.placeholders[key] = blank;
             }
             return blank;
+        }
+
+        static Type AssetType(string file)
+        {
+            if (!file.EndsWith(".json")) return null;
+            try
+            {
+                using var doc = JsonDocument.Parse(File.ReadAllText(file));
+                if (doc.RootElement.ValueKind != JsonValueKind.Object || !doc.RootElement.TryGetProperty("$type", out var t)) return null;
+                var name = t.GetString();
+                return AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(name)).FirstOrDefault(x => x != null && typeof(ScriptableObject).IsAssignableFrom(x));
+            }
+            catch (JsonException) { return null; }
         }
 
         static Dictionary<string, FieldInfo> SerializedFieldsOf(Type type)

@@ -53,6 +53,8 @@ namespace UnityEngine
             Application.loadedLevelName = "";
             Application.platform = RuntimePlatform.Android;
             Input.Reset();
+            Physics2D.RaycastAnswer = null;
+            GUI.Pass(() => { });
             PlayerPrefs.Forget();
             if (dataPath != null) Directory.CreateDirectory(dataPath);
             Application.persistentDataPath = dataPath ?? Application.NewDataFolder();
@@ -120,6 +122,7 @@ namespace UnityEngine
             Broadcast("Update");
             Resume(null);
             Broadcast("LateUpdate");
+            GUI.Pass(() => Broadcast("OnGUI"));
             Resume(typeof(WaitForEndOfFrame));
             coroutines.RemoveAll(c => c.done);
 

@@ -8,7 +8,8 @@ namespace UnityEngine.Events
 
     public abstract class UnityEventBase
     {
-        protected readonly List<Delegate> listeners = new List<Delegate>();
+        // Runtime listeners are not serialized: Instantiate does not copy them.
+        [NonSerialized] protected readonly List<Delegate> listeners = new List<Delegate>();
 
         public void RemoveAllListeners() { listeners.Clear(); }
     }

@@ -26,6 +26,9 @@ namespace UnityEngine
 
         public void Stop() => playing = false;
 
+        // Play on awake: each activation starts the system again.
+        void OnEnable() => Play();
+
         public bool IsAlive(bool withChildren = true)
         {
             if (isPlaying) return true;

@@ -1,4 +1,6 @@
 // Stand-in for Unity's 2D physics (Rigidbody2D, colliders, joints, collisions, Physics2D): holds values, simulates nothing.
+using System;
+
 namespace UnityEngine
 {
     public enum RigidbodyType2D { Dynamic = 0, Kinematic = 1, Static = 2 }
@@ -77,7 +79,10 @@ namespace UnityEngine
 
     public static class Physics2D
     {
-        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = -5) => default;
+        // The host's part may answer raycasts as the physics would (origin, direction, distance, layer mask); nothing is hit otherwise.
+        public static Func<Vector2, Vector2, float, int, RaycastHit2D> RaycastAnswer;
+        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = -5)
+            => RaycastAnswer != null ? RaycastAnswer(origin, direction, distance, layerMask) : default;
     }
 
     public struct JointMotor2D

@@ -64,7 +64,8 @@ namespace UnityEngine
         public bool enabled { get; set; } = true;
         public string sortingLayerName { get; set; } = "Default";
         public int sortingOrder { get; set; }
-        public bool isVisible => true;
+        // Seen by a camera; the host's part may set it (nothing is drawn here).
+        public bool isVisible { get; set; } = true;
         public Material material
         {
             get
