@@ -3,8 +3,8 @@
  * method compares the current time against a timestamp stored as text in ProgressManager settings.
  * Once the period has elapsed, it resets the progress counters, picks reward and mission types,
  * and copies them into the saved records. FORREWARDANDKOLL then computes the reward and target
- * counts, and the progress is saved. The ChallengesItem fields are shared state, and Wekly and
- * Month each read the other's MT, so the call order Daily, Wekly, Month matters.
+ * counts, and the progress is saved. Wekly and Month each avoid the other's saved MT, so the
+ * call order Daily, Wekly, Month matters.
  */
 using UnityEngine;
 using UnityEngine.UI;
@@ -210,9 +210,8 @@ public class ChallengesController : MonoBehaviour {
 
 				Week1.RT = ChallengesItem.RewardType.Coin;
 				ChallengesItem.MissionType MTf = randomsM ();
-				// Redraws until the mission differs from Month1.MT. Month has not run yet in this
-				// OnEnable, so this compares against whatever value Month1 holds at this point.
-				while(Month1.MT==MTf){
+				// Redraws until the mission differs from the saved monthly one.
+				while(ProgressManager.instance.settings.monthChal.MT==MTf){
 					MTf = randomsM ();
 				}
 				Week1.MT = MTf;
@@ -229,8 +228,8 @@ public class ChallengesController : MonoBehaviour {
 		
 	}
 	/// <summary>
-	/// The monthly version uses more than 30 days and a Coin reward. It compares against Week1.MT,
-	/// which Wekly has already replaced if the week rolled over in this same OnEnable.
+	/// The monthly version uses more than 30 days and a Coin reward. It compares against the saved
+	/// weekly MT, which Wekly has already replaced if the week rolled over in this same OnEnable.
 	/// </summary>
 	void Month(){
 		if(ProgressManager.instance.settings.TimerMonth != null){
@@ -250,7 +249,7 @@ public class ChallengesController : MonoBehaviour {
 
 				Month1.RT = ChallengesItem.RewardType.Coin;
 				ChallengesItem.MissionType MTf = randomsM ();
-				while(Week1.MT==MTf){
+				while(ProgressManager.instance.settings.weekChal.MT==MTf){
 					MTf = randomsM ();
 				}
 				Month1.MT = MTf;

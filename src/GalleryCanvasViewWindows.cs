@@ -434,7 +434,10 @@ public class GalleryCanvasViewWindows : MonoBehaviour, ILevelsWindowsView
             CupTextAnim.enabled = false;
         }
         else
+        {
             Cup.alpha = 1f;
+            CupAnim.enabled = CupTextAnim.enabled = true;
+        }
         if (isStar)
         {
             Star.alpha = 0.5f;
@@ -442,7 +445,10 @@ public class GalleryCanvasViewWindows : MonoBehaviour, ILevelsWindowsView
             StarTextAnim.enabled = false;
         }
         else
+        {
             Star.alpha = 1f;
+            StarAnim.enabled = StarTextAnim.enabled = true;
+        }
 
         switch (CurrentRaceTipe)
         {

@@ -645,6 +645,9 @@ public class InterfaceModel : MonoBehaviour
         // the flags as they were before this race.
         var w1 = ProgressBase<ProgressManager>.instance.levels.Pack().Level().isMissionWin;
         var w2 = ProgressBase<ProgressManager>.instance.levels.Pack().Level().isFirstPlace;
+        // Finishing the tutorial race (pack 1, level 1, from the comic) ends the race tutorial.
+        if (ProgressBase<ProgressManager>.instance.levels.active_pack == 1 && ProgressBase<ProgressManager>.instance.levels.active_level == 1)
+            ProgressBase<ProgressManager>.instance.tutorial.p_tutorRace = 1;
 
         bool first = raceManager.position == 1 && raceManager.carTransforms.Contains(raceManager.car);
         bool mission = false;

@@ -11,23 +11,34 @@ public class ProgressBase<T> where T : ProgressBase<T>, new()
 	const BindingFlags fieldFlags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 
 	static T p_instance;
-	static string loadedFrom;
+	static GameObject hook;
 	static Dictionary<Type, XmlSerializer> serializers = new Dictionary<Type, XmlSerializer>();
 
-	// Created on first use (and again for another data folder); every p_ field that has a saved
-	// value is read back from PlayerPrefs.
+	// Created on first use (and again once the engine has dropped the persistent hook: a new run);
+	// every p_ field that has a saved value is read back from PlayerPrefs.
 	public static T instance {
 		get {
-			if (p_instance == null || loadedFrom != Application.persistentDataPath) {
-				loadedFrom = Application.persistentDataPath;
+			if (p_instance == null || hook == null) {
 				p_instance = new T();
 				foreach (FieldInfo saved in typeof(T).GetFields(fieldFlags)) {
 					if (saved.Name.StartsWith("p_") && PlayerPrefs.HasKey(saved.Name)) {
 						saved.SetValue(p_instance, Serializer(saved.FieldType).Deserialize(new StringReader(PlayerPrefs.GetString(saved.Name))));
 					}
 				}
+				hook = new GameObject("_progress");
+				hook.AddComponent<LevelHook>();
+				UnityEngine.Object.DontDestroyOnLoad(hook);
 			}
 			return p_instance;
+		}
+	}
+
+	// T answers the engine's OnLevelWasLoaded (ProgressManager saves everything there); this
+	// persistent object receives the message and passes it on.
+	class LevelHook : MonoBehaviour {
+		void OnLevelWasLoaded(int level) {
+			MethodInfo message = typeof(T).GetMethod("OnLevelWasLoaded", fieldFlags);
+			if (message != null) message.Invoke(instance, new object[] { level });
 		}
 	}
 

@@ -32,9 +32,15 @@ public class ShopWindowModel : IShopWindowController
     {
         ProgressManager.instance.game = game;
         view.RefreshCoinsText(game.currency);
-        view.SetFirstFuelItem(isEnergyFull);
         if (onChanged != null)
             onChanged(game);
+    }
+
+    // Only on the fuel tab: its first item turns from the refill timer into a buy button once full.
+    private void FuelChanged()
+    {
+        view.SetFirstFuelItem(isEnergyFull);
+        Changed();
     }
 
     private void Purchased()
@@ -52,7 +58,7 @@ public class ShopWindowModel : IShopWindowController
 
     public void AddFuelForVideo()
     {
-        Changed();
+        FuelChanged();
     }
 
     public void OnCoinsButtonClick()
@@ -103,7 +109,7 @@ public class ShopWindowModel : IShopWindowController
         game.currency -= price;
         GameEnergyLogic.instance.AddFuel(GameEnergyLogic.instance.Values[i]);
         Audio.PlayAsync("shop_purchase");
-        Changed();
+        FuelChanged();
     }
 
     public void OnBuyInfinityFuelClick()

@@ -336,23 +336,23 @@ public partial class ShopWindowView : MonoBehaviour, IShopWindowView
     private void RefreshCoinsPrices()
     {
         var normalizeKey = 0;
-        if (ProgressManager.instance.levels._pack[4].isOpen == true)
+        if (ProgressManager.instance.levels.Pack(4).isOpen == true)
         {
             normalizeKey = 5;
         }
-        else if (ProgressManager.instance.levels._pack[3].isOpen == true)
+        else if (ProgressManager.instance.levels.Pack(3).isOpen == true)
         {
             normalizeKey = 4;
         }
-        else if (ProgressManager.instance.levels._pack[5].isOpen == true)
+        else if (ProgressManager.instance.levels.Pack(5).isOpen == true)
         {
             normalizeKey = 3;
         }
-        else if (ProgressManager.instance.levels._pack[2].isOpen == true)
+        else if (ProgressManager.instance.levels.Pack(2).isOpen == true)
         {
             normalizeKey = 2;
         }
-        else if (ProgressManager.instance.levels._pack[1].isOpen == true)
+        else if (ProgressManager.instance.levels.Pack(1).isOpen == true)
         {
             normalizeKey = 1;
         }
@@ -470,23 +470,23 @@ public partial class ShopWindowView : MonoBehaviour, IShopWindowView
 	void Daltavik_OnFyberClosed(bool isRewardedVideoCompleted = true)
     {
         int normalizeKey = 0;
-        if (ProgressManager.instance.levels._pack[4].isOpen == true)
+        if (ProgressManager.instance.levels.Pack(4).isOpen == true)
         {
             normalizeKey = 5;
         }
-        else if (ProgressManager.instance.levels._pack[3].isOpen == true)
+        else if (ProgressManager.instance.levels.Pack(3).isOpen == true)
         {
             normalizeKey = 4;
         }
-        else if (ProgressManager.instance.levels._pack[5].isOpen == true)
+        else if (ProgressManager.instance.levels.Pack(5).isOpen == true)
         {
             normalizeKey = 3;
         }
-        else if (ProgressManager.instance.levels._pack[2].isOpen == true)
+        else if (ProgressManager.instance.levels.Pack(2).isOpen == true)
         {
             normalizeKey = 2;
         }
-        else if (ProgressManager.instance.levels._pack[1].isOpen == true)
+        else if (ProgressManager.instance.levels.Pack(1).isOpen == true)
         {
             normalizeKey = 1;
         }

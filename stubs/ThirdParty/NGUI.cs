@@ -60,6 +60,8 @@ public class ActiveAnimation : MonoBehaviour
 		if (enable == 1) target.gameObject.SetActive(true);
 		var aa = target.GetComponent<ActiveAnimation>();
 		if (aa == null) aa = target.gameObject.AddComponent<ActiveAnimation>();
+		// As NGUI's Play: a new play drops the callbacks of the one before.
+		aa.onFinished.Clear();
 		aa.playing = true;
 		if (runner == null)
 		{

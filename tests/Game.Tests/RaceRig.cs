@@ -13,12 +13,13 @@ public static class RaceRig
 {
     public const float FinishX = 300f;
 
-    public static GameObject Camera, Start, Finish;
+    public static GameObject Camera, Start, Finish, Ground;
     public static RaceManager Manager;
 
     // Resets the engine and the progress, selects the level and car, registers the prefabs and
     // loads the scene (its objects are built again on every load of a race scene, as for a restart).
-    public static RaceManager Build(int pack = 1, int level = 2, int car = 0, Action<ProgressManager> progress = null)
+    // scene adds the level's own objects (hills, pickups, mechanisms) to each load.
+    public static RaceManager Build(int pack = 1, int level = 2, int car = 0, Action<ProgressManager> progress = null, Action scene = null)
     {
         EngineHost.Reset();
         ProgressManager.instance.ClearAllFields();
@@ -32,7 +33,11 @@ public static class RaceRig
         RegisterPrefabs();
         EngineHost.SceneLoading += name =>
         {
-            if (name.Length > 2 && char.IsDigit(name[0]) && name[1] == '_') BuildScene();
+            if (name.Length > 2 && char.IsDigit(name[0]) && name[1] == '_')
+            {
+                BuildScene();
+                scene?.Invoke();
+            }
         };
         Application.LoadLevel(pack + "_" + level);
         return Manager;
@@ -54,6 +59,12 @@ public static class RaceRig
         Start = new GameObject("Start") { tag = "Start" };
         Finish = new GameObject("Finish") { tag = "Finish" };
         Finish.transform.position = new Vector3(FinishX, 0, 0);
+        // The level's ground: flat at y = 0, hit by every downward ray from above.
+        var ground = Ground = new GameObject("Ground") { layer = LayerMask.NameToLayer("Ground") };
+        var edge = ground.AddComponent<EdgeCollider2D>();
+        Physics2D.RaycastAnswer = (origin, dir, distance, mask) =>
+            dir.y < 0 && origin.y >= 0 && origin.y <= distance && (mask & (1 << ground.layer)) != 0
+                ? new RaycastHit2D { point = new Vector2(origin.x, 0), collider = edge } : default;
         new GameObject("Pool").AddComponent<Pool>();
         var colors = new GameObject("CollorForParallax").AddComponent<CollorForParallax>();
         colors.Location = new CollorForParallax.LocationColors[7];
@@ -77,7 +88,7 @@ public static class RaceRig
         try
         {
             for (int n = 0; n < 5; n++) EngineHost.RegisterPrefab("Car_Player_" + n, PlayerCar(n));
-            for (int pack = 1; pack <= 5; pack++)
+            for (int pack = 1; pack <= 6; pack++)
                 for (int type = 1; type <= 3; type++)
                     EngineHost.RegisterPrefab("Car_Enemy_" + pack + "_" + type, EnemyCar(pack, type));
             EngineHost.RegisterPrefab("CanvasHUD", Hud());
@@ -144,17 +155,15 @@ public static class RaceRig
         return go;
     }
 
-    // Body with two wheels on wheel joints: body sprite "Body0" and collider "Frame1" are the two
-    // damageable parts, "Player" is the pilot.
+    // Body with two wheels on wheel joints: "Body0" (sprite and collider) is the damageable part,
+    // "Player" is the pilot.
     static GameObject Car(string name, string tag, string childTag, tk2dSpriteCollectionData collection, out tk2dSprite body, out List<tk2dSprite> wheels)
     {
         var car = new GameObject(name) { tag = tag };
         car.AddComponent<Rigidbody2D>();
         body = SpriteOn(Child(car, "Body0"), "body_0.0", collection);
         body.gameObject.tag = childTag;
-        var frame = Child(car, "Frame1");
-        frame.tag = childTag;
-        frame.AddComponent<PolygonCollider2D>();
+        body.gameObject.AddComponent<PolygonCollider2D>();
         wheels = new List<tk2dSprite>();
         foreach (var (wheelName, x) in new[] { ("RearWheel", -1.5f), ("FrontWheel", 1.5f) })
         {
@@ -204,7 +213,8 @@ public static class RaceRig
         ai.HealthModule.Value = 50;
         ai.Turbo.Power = 15;
         ai.Turbo.barrel.MaxValue = 100;
-        ai.Turbo.barrel.UsageValue = 20;
+        ai.Turbo.barrel.Value = 100;
+        ai.Turbo.barrel.UsageValue = 1;
         ai.Turbo.barrel.RestoreTime = 5;
         ai.Turbo.barrel.Restore = true;
         ai.WeaponModule.barrel.MaxValue = 2;

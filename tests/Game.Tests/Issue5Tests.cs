@@ -1,0 +1,407 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class Issue5Tests
+{
+    static ProgressManager.Game Game { get { return ProgressManager.instance.game; } }
+
+    static UIShopView OpenShop()
+    {
+        var shop = Issue5Rig.BuildShop();
+        EngineHost.Frame();
+        return shop;
+    }
+
+    static CarSelectView OpenCarSelect()
+    {
+        var view = Issue5Rig.BuildCarSelect();
+        EngineHost.Frame();
+        return view;
+    }
+
+    static void Win(int pack, int from, int to)
+    {
+        ProgressManager.instance.levels.Pack(pack).isOpen = true;
+        for (int i = from; i <= to; i++) ProgressManager.instance.levels.Pack(pack).Level(i).isMissionWin = true;
+    }
+
+    [Fact]
+    public void UpgradeShopSpendsCoinsOnPartsRamsAndDecalsAndRefreshesTheView()
+    {
+        Issue5Rig.Fresh();
+        Game.currency = 1500;
+        Game.boughtCars[1] = true;
+        Game.activeCar = 1;
+        Game.activeLevelSelected = true;
+        var shop = OpenShop();
+        var car = ProgressManager.instance.cars[1];
+        Assert.Equal("1500", shop.coinsLabel.text);
+        Assert.Equal("5", shop.FueLabel.text);
+        Assert.Equal("150", shop.Engine.Price.text);
+        Assert.True(shop.Engine.ActiveBtn.activeSelf);
+
+        Issue5Rig.Press(shop.Engine.Upg);
+        Issue5Rig.Press(shop.Rockets.Upg);
+        Assert.Equal(1, car.engineActLev);
+        Assert.Equal(1, car.activeWeapon);
+        Assert.True(shop.Engine.Points[0].activeSelf);
+        Assert.False(shop.Engine.Points[1].activeSelf);
+        Assert.Equal("380", shop.Engine.Price.text);
+        Assert.Equal("1130", shop.coinsLabel.text);
+
+        var ram = Issue5Rig.Get<List<UIShopView.Ram>>(shop, "Rams")[0];
+        Issue5Rig.Press(ram.Buy);
+        Assert.Equal(1, car.ramSkiner[0]);
+        Assert.True(ram.Activated.activeSelf);
+        Assert.False(ram.PricePanel.activeSelf);
+
+        Issue5Rig.Press(shop.Decals[1].Buy);
+        Issue5Rig.Press(shop.Decals[0].Buy);
+        Assert.Equal(10, Game.currency);
+        Issue5Rig.Press(shop.Decals[1].Buy);
+        Assert.Equal(10, Game.currency);
+        Assert.Equal(1, car.activeDecal);
+        Assert.True(shop.Decals[1].Activated.activeSelf);
+        Assert.True(shop.Decals[0].Avalible.activeSelf);
+        Assert.False(shop.Engine.ActiveBtn.activeSelf);
+
+        Issue5Rig.Press(shop.Wheels.Upg);
+        EngineHost.Frames(2);
+        Assert.Equal(0, car.boughtWheels);
+        Assert.Equal(10, Game.currency);
+        var window = Issue5Rig.Window;
+        Assert.True(window.MainPanel.activeSelf);
+        Assert.True(Issue5Rig.Part(window, "_getCoinsContent").activeSelf);
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
+    public void ShopTutorialAndButtonsFollowTheProgress()
+    {
+        Issue5Rig.Fresh();
+        Game.currency = 99;
+        var shop = OpenShop();
+        Assert.False(shop.TutorialGO.activeSelf);
+        Assert.True(shop.Levels.gameObject.activeSelf);
+        Assert.False(shop.Race.gameObject.activeSelf);
+        Issue5Rig.Press(shop.Levels);
+        EngineHost.Frames(5);
+        Assert.Equal(new[] { "Preloader", "Levels" }, Issue5Rig.Scenes.ToArray());
+
+        Game.currency = 100;
+        Game.activeLevelSelected = true;
+        ProgressManager.instance.levels.active_pack = 5;
+        shop = OpenShop();
+        Assert.True(shop.TutorialGO.activeSelf);
+        Assert.True(shop.RACEAD.gameObject.activeSelf);
+        Assert.False(shop.Race.gameObject.activeSelf);
+        shop.TutorialClick();
+        Assert.False(shop.TutorialGO.activeSelf);
+        Assert.Equal(1, ProgressManager.instance.tutorial.tutorShop);
+
+        // Pack 5 races need a video: there is none, so nothing is spent or loaded.
+        Issue5Rig.Press(shop.RACEAD);
+        EngineHost.RunSeconds(1);
+        Assert.Equal(5, GameEnergyLogic.instance.Energy);
+        Assert.Equal("Levels", Application.loadedLevelName);
+
+        Issue5Rig.Press(shop.BackButton);
+        Assert.Equal("CarSelect", Application.loadedLevelName);
+        ProgressManager.instance.levels.isTurnire = true;
+        shop = OpenShop();
+        Issue5Rig.Press(shop.BackButton);
+        Assert.Equal("Levels", Application.loadedLevelName);
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
+    public void PlayFromTheShopSpendsFuelAndLoadsTheLevelOrOpensTheFuelWindow()
+    {
+        Issue5Rig.Fresh();
+        Game.activeLevelSelected = true;
+        ProgressManager.instance.levels.active_pack = 2;
+        ProgressManager.instance.levels.active_level = 3;
+        Game.energy = 0;
+        Game.lastAddedDate = Issue5Rig.Ago(0);
+        var shop = OpenShop();
+
+        Issue5Rig.Press(shop.Race);
+        EngineHost.Frames(2);
+        Assert.True(Audio.IsSoundPlaying("no_oil_to_start"));
+        Assert.True(Issue5Rig.Part(Issue5Rig.Window, "_getFuelContent").activeSelf);
+        Assert.Equal(new[] { "ShopCanvasWindow" }, Issue5Rig.Scenes.ToArray());
+
+        GameEnergyLogic.instance.AddFuel(2);
+        Issue5Rig.Press(shop.Race);
+        Assert.Equal(1, GameEnergyLogic.instance.Energy);
+        EngineHost.RunSeconds(1);
+        Assert.Equal(new[] { "ShopCanvasWindow", "Preloader", "2_3" }, Issue5Rig.Scenes.ToArray());
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
+    public void CarSelectShowsEachCarSelectsAnOwnedOneAndBuysCarOneForCoins()
+    {
+        Issue5Rig.Fresh();
+        Game.currency = 2000;
+        Win(1, 1, 9);
+        Win(2, 1, 9);
+        var view = OpenCarSelect();
+        Assert.False(Game.boughtCars[1]);
+        Assert.Equal(2000, Game.currency);
+        Assert.True(view.CarsViews[0].UpgradeAvailable.gameObject.activeSelf);
+        Assert.False(view.CarsViews[0].CoinsCostPanel.activeSelf);
+        Assert.Equal("3000", view.CarsViews[1].CoinsTxt.text);
+        Assert.Equal("$4.99", view.CarsViews[2].CoinsTxt.text);
+        Assert.Equal(2, ProgressManager.instance.cars[1].boughtWeapons);
+        Assert.Equal(6, ProgressManager.instance.cars[3].engineActLev);
+        Assert.Equal(4, ProgressManager.instance.cars[4].armorActLev);
+
+        // Too few coins: the window opens, nothing is bought.
+        Issue5Rig.Press(view.CarsViews[1].CarBuyBtn);
+        EngineHost.Frames(2);
+        Assert.False(Game.boughtCars[1]);
+        Assert.True(Issue5Rig.Window.MainPanel.activeSelf);
+
+        Game.currency = 3500;
+        Issue5Rig.Press(view.CarsViews[1].CarBuyBtn);
+        Assert.True(Game.boughtCars[1]);
+        Assert.Equal(500, Game.currency);
+        Assert.False(view.CarsViews[1].CoinsCostPanel.activeSelf);
+
+        ProgressManager.instance.levels.Pack(5).Level(1).isComplete = true;
+        ProgressManager.instance.levels.Pack(5).Level(2).isComplete = true;
+        Issue5Rig.Press(view.CarsViews[4].CarSellectBtn);
+        Assert.True(view.LockedWindow.CompleteNemesis.activeSelf);
+        Assert.StartsWith("2/", view.LockedWindow.NemesisProgress.text);
+
+        Issue5Rig.Press(view.CarsViews[1].CarSellectBtn);
+        Assert.Equal(1, Game.activeCar);
+        Assert.Equal(1, Game.RealActiveCar);
+        Assert.Equal("ShopNew 2", Application.loadedLevelName);
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
+    public void CarOneNeedsPackTwoLevelNineAndIsBoughtByItselfOnlyOnce()
+    {
+        Issue5Rig.Fresh();
+        Game.currency = 7000;
+        Win(1, 1, 9);
+        Win(2, 1, 3);
+        var view = OpenCarSelect();
+        Issue5Rig.Press(view.CarsViews[1].CarBuyBtn);
+        Assert.False(Game.boughtCars[1]);
+        Assert.True(view.LockedWindow.NoEnoughtCups.activeSelf);
+        Assert.Equal("12/17", view.LockedWindow.txtLevel.text);
+
+        Win(2, 9, 9);
+        OpenCarSelect();
+        Assert.True(Game.boughtCars[1]);
+        Assert.Equal(4000, Game.currency);
+        OpenCarSelect();
+        Assert.Equal(4000, Game.currency);
+    }
+
+    [Fact]
+    public void PremiumCarsAndTheMegapackAreGrantedOnlyByAPaidPurchase()
+    {
+        Issue5Rig.Fresh();
+        var view = OpenCarSelect();
+        var panel = Issue5Rig.Go("Megapack", view.gameObject);
+        panel.SetActive(false);
+        var megapack = panel.AddComponent<DiscondForCarSellect>();
+        megapack.discond = Issue5Rig.Go("Offer", panel);
+        megapack.Goldcount = Issue5Rig.Txt("Gold", megapack.discond);
+        megapack.Price = Issue5Rig.Txt("Price", megapack.discond);
+        megapack.Buy = Issue5Rig.Btn("Buy", megapack.discond);
+        megapack.CSV = view;
+        panel.SetActive(true);
+        Assert.Equal("$8.00", megapack.Price.text);
+
+        Issue5Rig.Press(view.CarsViews[2].CarBuyBtn);
+        Issue5Rig.Press(view.CarsViews[3].CarSellectBtn);
+        Issue5Rig.Press(megapack.Buy);
+        Assert.False(Game.boughtCars[2] || Game.boughtCars[3]);
+        Assert.Equal(0, Game.currency);
+        Assert.False(ProgressManager.instance.review.atLeastOnePurchase);
+
+        var store = new Issue5PaidStore();
+        InAppManager.instance = store;
+        view.TempRefresh();
+        Assert.Equal("CarAlianAnd price", view.CarsViews[2].CoinsTxt.text);
+        Assert.Equal("CarDragon price", view.CarsViews[3].CoinsTxt.text);
+        Issue5Rig.Press(view.CarsViews[3].CarBuyBtn);
+        Assert.Equal(new[] { "CarDragon" }, store.bought.ToArray());
+        Assert.True(Game.boughtCars[3]);
+        Assert.Equal(3, Game.activeCar);
+        Assert.True(ProgressManager.instance.review.atLeastOnePurchase);
+        Assert.False(view.CarsViews[3].CoinsCostPanel.activeSelf);
+
+        Issue5Rig.Press(megapack.Buy);
+        Assert.True(Game.boughtCars[2]);
+        Assert.Equal(PriceConfig.instance.currency.coinsPack4, Game.currency);
+        Assert.False(megapack.discond.activeSelf);
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
+    public void CoinsAndFuelWindowSellsFuelForCoinsAndHandsBackTheGame()
+    {
+        Issue5Rig.Fresh();
+        Game.currency = 1000;
+        Game.energy = 2;
+        Game.lastAddedDate = Issue5Rig.Ago(0);
+        var view = Issue5Rig.BuildShopWindow();
+        var model = new ShopWindowModel(view);
+        Assert.False(view.MainPanel.activeSelf);
+        ProgressManager.Game changed = null;
+        model.ShowMainPanel(false, Game, g => changed = g);
+        EngineHost.Frame();
+        var fuel = Issue5Rig.Buttons(view, "_buyFuelBtns");
+        var coins = Issue5Rig.Buttons(view, "_buyCoinsBtns");
+        Assert.True(Issue5Rig.Part(view, "_getFuelContent").activeSelf);
+        Assert.True(Issue5Rig.Get<Button>(view, "_fuelTimerBtn").gameObject.activeSelf);
+        Assert.Equal("400", fuel[2].GetComponentInChildren<Text>().text);
+        Assert.Equal("15", Issue5Rig.Get<List<Text>>(view, "_fuelValues")[2].text);
+        Assert.Equal("$2.99", fuel[4].GetComponentInChildren<Text>().text);
+        Assert.Equal("2", Issue5Rig.Get<Text>(view, "_fuelText").text);
+
+        Issue5Rig.Press(fuel[2]);
+        EngineHost.Frame();
+        Assert.Same(Game, changed);
+        Assert.Equal(600, Game.currency);
+        Assert.Equal(17, GameEnergyLogic.instance.Energy);
+        Assert.Equal("600", Issue5Rig.Get<Text>(view, "_coinsText").text);
+        Assert.Equal("17", Issue5Rig.Get<Text>(view, "_fuelText").text);
+        Assert.False(Issue5Rig.Get<Button>(view, "_fuelTimerBtn").gameObject.activeSelf);
+
+        // Too few coins for 30 fuel: the coins tab instead.
+        Issue5Rig.Press(fuel[3]);
+        Assert.Equal(600, Game.currency);
+        Assert.True(Issue5Rig.Part(view, "_getCoinsContent").activeSelf);
+        var amounts = Issue5Rig.Get<List<Text>>(view, "_currencyPacksAmount");
+        Assert.Equal(ConfigFormap.instance.currency.CollCoinZaREclamu.ToString(), amounts[0].text);
+        Assert.Equal("2000", amounts[1].text);
+        Assert.Equal("$0.99", coins[1].GetComponentInChildren<Text>().text);
+
+        // Unpaid purchases and no video: nothing is given.
+        Issue5Rig.Press(coins[1]);
+        Issue5Rig.Press(coins[0]);
+        Issue5Rig.Press(fuel[4]);
+        Assert.Equal(600, Game.currency);
+        Assert.False(Game.isInfinite);
+        Assert.Equal(0, ProgressManager.instance.settings.CollReclamForRuby);
+
+        Issue5Rig.Press(Issue5Rig.Get<Button>(view, "_closeBtn"));
+        EngineHost.Frames(2);
+        Assert.False(view.MainPanel.activeSelf);
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
+    public void PaidPacksGrantTheirOwnCoinsAndUnlimitedFuel()
+    {
+        Issue5Rig.Fresh();
+        var store = new Issue5PaidStore();
+        InAppManager.instance = store;
+        var view = Issue5Rig.BuildShopWindow();
+        var model = new ShopWindowModel(view);
+        model.ShowMainPanel(true, Game, null);
+        Issue5Rig.Press(Issue5Rig.Buttons(view, "_buyCoinsBtns")[3]);
+        Assert.Equal(new[] { "Moneytier3" }, store.bought.ToArray());
+        Assert.Equal(PriceConfig.instance.currency.coinsPack4, Game.currency);
+        Assert.True(ProgressManager.instance.review.atLeastOnePurchase);
+
+        model.OnFuelButtonClick();
+        var fuel = Issue5Rig.Buttons(view, "_buyFuelBtns");
+        Issue5Rig.Press(fuel[4]);
+        Assert.True(Game.isInfinite);
+        Assert.False(fuel[0].interactable);
+        Assert.True(fuel[1].interactable);
+        EngineHost.Frame();
+        Assert.Equal("∞", Issue5Rig.Get<Text>(view, "_fuelText").text);
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
+    public void VideoButtonsLockAfterTheirCountUntilTheCooldownEnds()
+    {
+        Issue5Rig.Fresh();
+        var limits = ConfigFormap.instance.currency;
+        var settings = ProgressManager.instance.settings;
+        settings.CollReclamForRuby = limits.CollReclamToTimerCoin;
+        settings.timerForRuby = System.DateTime.Now.AddSeconds(-100).ToString();
+        settings.CollReclamForFuel = limits.CollReclamToTimerFuel;
+        settings.timerForFuel = System.DateTime.Now.AddSeconds(-limits.TimeFuelInSeconds - 1).ToString();
+        var view = Issue5Rig.BuildShopWindow();
+        new ShopWindowModel(view).ShowMainPanel(true, Game, null);
+        EngineHost.Frame();
+
+        Assert.False(Issue5Rig.Buttons(view, "_buyCoinsBtns")[0].interactable);
+        Assert.True(view.CoinsVideoTimerObj.activeSelf);
+        var left = System.TimeSpan.FromSeconds(limits.TimeCoinInSeconds - 100);
+        Assert.Contains(view.CoinsVideoTimerObj.GetComponent<Text>().text, new[] { left, left.Add(System.TimeSpan.FromSeconds(-1)) }.Select(t => string.Format("{0:D2}:{1:D2}", t.Minutes, t.Seconds)));
+        Assert.True(Issue5Rig.Buttons(view, "_buyFuelBtns")[1].interactable);
+        Assert.True(view.FuelVideoTextObj.activeSelf);
+        Assert.Equal(0, settings.CollReclamForFuel);
+    }
+
+    [Fact]
+    public void FuelIsSpentPerRaceComesBackOverTimeAndIsSaved()
+    {
+        Issue5Rig.Fresh();
+        var fuel = GameEnergyLogic.instance;
+        Assert.Equal(5, fuel.Energy);
+        fuel.GetFuelForRace();
+        fuel.GetFuelForRace();
+        Assert.Equal(3, fuel.Energy);
+
+        // One unit came back 300 s into the next one.
+        Game.lastAddedDate = Issue5Rig.Ago(900);
+        Assert.Equal(4, fuel.Energy);
+        Assert.InRange(fuel.GetTotalTime(), 299, 302);
+        Assert.Contains(fuel.FuelTimer, new[] { "05:00", "04:59", "04:58" });
+        Game.lastAddedDate = Issue5Rig.Ago(100000);
+        Assert.Equal(5, fuel.Energy);
+
+        fuel.AddFuel(10);
+        Issue5Rig.Restart();
+        Assert.Equal(15, fuel.Energy);
+
+        fuel.AddFuel(-15);
+        Assert.False(fuel.isEnoughForRace);
+        Game.isInfinite = true;
+        Assert.True(fuel.isEnoughForRace);
+        fuel.GetFuelForRace();
+        Assert.Equal(0, fuel.Energy);
+        GameEnergyLogic.Reset();
+        Assert.Equal(5, fuel.Energy);
+    }
+
+    [Fact]
+    public void LegacyShopLoadsItsDataAndInAppControlAddsCoins()
+    {
+        Issue5Rig.Fresh();
+        var root = new GameObject("Shop");
+        root.SetActive(false);
+        var model = root.AddComponent<ShopModel>();
+        root.AddComponent<ShopIniter>().Model = model;
+        var control = root.AddComponent<InAppControl>();
+        root.SetActive(true);
+        Assert.Empty(EngineHost.Exceptions);
+
+        control.BuyCoinsCheat(new GameObject("2"));
+        Assert.Equal(6000, Game.currency);
+        Assert.True(ProgressManager.instance.review.atLeastOnePurchase);
+        control.BuyCoinsForRealMoney(new GameObject("4"));
+        Assert.Equal(6000, Game.currency);
+
+        InAppManager.instance = new Issue5PaidStore();
+        control.BuyCoinsForRealMoney(new GameObject("4"));
+        Assert.Equal(26000, Game.currency);
+    }
+}
