@@ -1,6 +1,5 @@
 using System.Linq;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using Xunit;
 
 public class Issue6Tests
@@ -11,8 +10,6 @@ public class Issue6Tests
         .Select(t => t.GetComponent<Car2DAIController>()).Where(a => a != null).ToArray();
 
     static WheelJoint2D[] Joints(Component car) => car.GetComponentsInChildren<WheelJoint2D>();
-
-    static string SpriteName(Component c) => c.GetComponent<tk2dSprite>().CurrentSprite.name;
 
     [Fact]
     public void RaceSetupSpawnsHudPlayerEnemiesCameraActivatorAndParallax()
