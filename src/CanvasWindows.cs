@@ -707,7 +707,7 @@ public class CanvasWindows : MonoBehaviour {
             LocationText.text = lvl;
         }
 		
-		PauseRestert.GetComponentInChildren<Text>().text = Localizator.GetWord(Localizator.Restart);
+		PauseRestert.GetComponentInChildren<Text>(true).text = Localizator.GetWord(Localizator.Restart);
 		PauseLevels.GetComponentInChildren<Text>().text = Localizator.GetWord(Localizator.Levels);
 		Pauseresume.GetComponentInChildren<Text>().text = Localizator.GetWord(Localizator.Resume);
 
@@ -825,9 +825,9 @@ public class CanvasWindows : MonoBehaviour {
 		ResultResume.GetComponent<Animator>().enabled = ((_first || _missionWin) && (!death));
 		ResultRestart.GetComponent<Animator>().enabled = !((_first || _missionWin) && (!death));
 		
-		ResultRestart.GetComponentInChildren<Text>().text = Localizator.GetWord(Localizator.Restart);
-		ResultResumeChallengs.GetComponentInChildren<Text>().text = Localizator.GetWord(Localizator.Next);
-		ResultResume.GetComponentInChildren<Text>().text = Localizator.GetWord(Localizator.Next);
+		ResultRestart.GetComponentInChildren<Text>(true).text = Localizator.GetWord(Localizator.Restart);
+		ResultResumeChallengs.GetComponentInChildren<Text>(true).text = Localizator.GetWord(Localizator.Next);
+		ResultResume.GetComponentInChildren<Text>(true).text = Localizator.GetWord(Localizator.Next);
 
 		if ((ProgressBase<ProgressManager>.instance.levels.active_pack == 1) && (ProgressBase<ProgressManager>.instance.levels.active_level == 1)) {
 		    ResultVideoAd.gameObject.SetActive(false);
