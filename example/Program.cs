@@ -16,7 +16,7 @@ public static class Program
         EngineHost.Reset(Path.GetFullPath(data));
         Console.WriteLine("[host] data folder " + Application.persistentDataPath
             + (PlayerPrefs.HasKey("p_game") ? " (saved progress found)" : " (fresh)"));
-        EngineHost.SceneLoading += BuildScene;
+        EngineHost.SceneLoading += OnSceneLoading;
 
         var splash = BuildSplash();
         EngineHost.RunSeconds(1f);
@@ -54,7 +54,8 @@ public static class Program
             EngineHost.Frame();
     }
 
-    static SplashManager BuildSplash()
+    // The "Splash" scene (the tests build it with this too).
+    public static SplashManager BuildSplash()
     {
         var root = new GameObject("Splash");
         var camera = new GameObject("Main Camera").AddComponent<Camera>();
@@ -78,13 +79,20 @@ public static class Program
         return o;
     }
 
-    static void BuildScene(string name)
+    static void OnSceneLoading(string name)
     {
         if ((object)label != null)
             Console.WriteLine("[host] the preloader showed \"" + label.text + "\" (shown: " + label.gameObject.activeSelf + ")");
-        label = null;
         loaded = name;
         Console.WriteLine("[host] scene " + name);
+        var preloader = BuildScene(name).GetComponentInChildren<Preloader>();
+        label = preloader != null ? preloader.levelLabel : null;
+    }
+
+    // The objects of a scene the start passes through, as the editor's scene holds them (the tests
+    // build these scenes with it too).
+    public static GameObject BuildScene(string name)
+    {
         var root = new GameObject(name);
         root.SetActive(false);
         switch (name)
@@ -120,9 +128,9 @@ public static class Program
                     preloader.carsSprites[i] = Child(root, "car" + i, false);
                 for (int i = 0; i < 3; i++)
                     preloader.dots[i] = Child(root, "dot" + i, false);
-                label = preloader.levelLabel;
                 break;
         }
         root.SetActive(true);
+        return root;
     }
 }

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-/// The game's ad unit ids, loaded from the Resources asset "AdsSettings" (like AdsSettingsExample).
+// The game's ad unit ids, loaded from the Resources asset "AdsSettings" (like AdsSettingsExample).
 public class AdsSettings : ScriptableObject
 {
     private const string AssetName = "AdsSettings";

@@ -34,15 +34,22 @@ public class Car2DEngineModuleBase : Car2DModuleBase
     public void Init(List<Rigidbody2D> _wheels)
     {
         wheels = _wheels;
-        joints.Clear();
+        joints = WheelJoints(wheels);
+    }
+
+    // The joints that hold these wheels (on the wheels' parents, connectedBody = the wheel).
+    public static List<WheelJoint2D> WheelJoints(List<Rigidbody2D> wheels)
+    {
+        List<WheelJoint2D> found = new List<WheelJoint2D>();
         foreach (Rigidbody2D wheel in wheels)
         {
             foreach (WheelJoint2D joint in wheel.GetComponentsInParent<WheelJoint2D>())
             {
                 if (joint.connectedBody == wheel)
-                    joints.Add(joint);
+                    found.Add(joint);
             }
         }
+        return found;
     }
 
     // AI cars accelerate by themselves whenever the module is enabled.

@@ -16,7 +16,7 @@ public class Car2DPowerModuleBase : Car2DModuleBase, IPowerModule
     public float Angle;
 
     // The first body is the car's body; its heading sets the push direction.
-    protected List<Rigidbody2D> bodies = new List<Rigidbody2D>();
+    private List<Rigidbody2D> bodies = new List<Rigidbody2D>();
     private bool isAI;
 
     public bool isUsed

@@ -38,7 +38,6 @@ public class Car2DSuspensionModuleBase : Car2DModuleBase
         body = _body;
         wheels = _wheels;
         body.mass = BodyMass;
-        joints.Clear();
         foreach (Rigidbody2D wheel in wheels)
         {
             wheel.mass = WheelMass;
@@ -46,12 +45,8 @@ public class Car2DSuspensionModuleBase : Car2DModuleBase
             PhysicsMaterial2D material = new PhysicsMaterial2D();
             material.friction = WheelsFriction;
             wheel.GetComponent<Collider2D>().sharedMaterial = material;
-            foreach (WheelJoint2D joint in wheel.GetComponentsInParent<WheelJoint2D>())
-            {
-                if (joint.connectedBody == wheel)
-                    joints.Add(joint);
-            }
         }
+        joints = Car2DEngineModuleBase.WheelJoints(wheels);
         ApplySprings();
         StartCourotine(Shaking());
     }
@@ -99,8 +94,12 @@ public class Car2DSuspensionModuleBase : Car2DModuleBase
         while (body != null)
         {
             float next = isShake ? Mathf.Sin(Time.time * 50f) * 0.03f : 0;
-            body.transform.position += Vector3.up * (next - offset);
-            offset = next;
+            // A car that does not shake is left alone (no transform write each frame).
+            if (next != offset)
+            {
+                body.transform.position += Vector3.up * (next - offset);
+                offset = next;
+            }
             yield return null;
         }
     }

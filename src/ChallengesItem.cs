@@ -1,8 +1,8 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-/// One challenge of the challenges panel: shows the saved record of its period, starts the
-/// challenge race (Go button) and pays the reward once the target is reached.
+// One challenge of the challenges panel: shows the saved record of its period, starts the
+// challenge race (Go button) and pays the reward once the target is reached.
 public class ChallengesItem : MonoBehaviour
 {
     public enum RewardType
@@ -34,11 +34,11 @@ public class ChallengesItem : MonoBehaviour
     public Image GoBtnImage;
     public Text progressText;
     public Text rewardText;
-    /// Indexed by MissionType and RewardType.
+    // Indexed by MissionType and RewardType.
     public GameObject[] missionIcons = new GameObject[0];
     public GameObject[] rewardIcons = new GameObject[0];
 
-    /// Slot in settings.dailyChal: Day1..Day3 of the controller.
+    // Slot in settings.dailyChal: Day1..Day3 of the controller.
     private int DailyIndex
     {
         get
@@ -110,7 +110,7 @@ public class ChallengesItem : MonoBehaviour
         GoBtnImage.gameObject.SetActive(!record.Completed);
     }
 
-    /// Go button. Daily challenges start after a video, the others cost fuel like a race.
+    // Go button. Daily challenges start after a video, the others cost fuel like a race.
     public void Go()
     {
         if (Record.Completed)
@@ -136,7 +136,7 @@ public class ChallengesItem : MonoBehaviour
         }
     }
 
-    /// Sets the challenge flags the race reads and loads the last level reached.
+    // Sets the challenge flags the race reads and loads the last level reached.
     private void StartChallenge()
     {
         ProgressManager.Settings settings = ProgressManager.instance.settings;

@@ -2,8 +2,8 @@ using System;
 using System.Globalization;
 using UnityEngine;
 
-/// Daily bonus calendar of 5 days. One bonus can be collected every 24 hours; missing a day, or
-/// having collected all 5, starts over at day 1.
+// Daily bonus calendar of 5 days. One bonus can be collected every 24 hours; missing a day, or
+// having collected all 5, starts over at day 1.
 public static class DailyBonus
 {
     private const string dateFormat = "yyyy.dd.MM HH:mm:ss";
@@ -28,8 +28,8 @@ public static class DailyBonus
         }
     }
 
-    /// The day to collect, from 1. Right after collecting day n it is n + 1 until the next bonus
-    /// is due.
+    // The day to collect, from 1. Right after collecting day n it is n + 1 until the next bonus
+    // is due.
     public static int daysRunning
     {
         get
@@ -54,7 +54,7 @@ public static class DailyBonus
             onCollected();
     }
 
-    /// Schedules the reminder for the moment the next bonus is due, replacing the previous one.
+    // Schedules the reminder for the moment the next bonus is due, replacing the previous one.
     public static void AddNotifications(string message)
     {
         ProgressManager.Notifications notifications = ProgressManager.instance.notifications;

@@ -1,4 +1,4 @@
-/// Analytics screen names.
+// Analytics screen names.
 public static class EventScreen
 {
     public const string shop = "shop";

@@ -1,4 +1,4 @@
-/// Analytics shop event names.
+// Analytics shop event names.
 public static class EventShop
 {
     public static string CoinsPackPurchased(int pack)

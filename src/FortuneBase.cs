@@ -1,11 +1,11 @@
 using System;
 using UnityEngine;
 
-/// Wheel of fortune: DoFakeSpin turns the wheel until isFakeSpining is cleared (the Stop button),
-/// then it slows down onto a sector drawn by weight and reports it through OnSpinEnded.
+// Wheel of fortune: DoFakeSpin turns the wheel until isFakeSpining is cleared (the Stop button),
+// then it slows down onto a sector drawn by weight and reports it through OnSpinEnded.
 public class FortuneBase : MonoBehaviour
 {
-    /// Chance of each sector, in sector order.
+    // Chance of each sector, in sector order.
     public float[] weight = new float[] { 1, 1, 1, 1, 1, 1, 1, 1, 1 };
     public Transform wheel;
     public float spinSpeed = 720f;

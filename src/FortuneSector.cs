@@ -1,6 +1,6 @@
 using UnityEngine;
 
-/// One sector of the wheel of fortune and its prize.
+// One sector of the wheel of fortune and its prize.
 public class FortuneSector : MonoBehaviour
 {
     public enum SectorType
@@ -12,6 +12,6 @@ public class FortuneSector : MonoBehaviour
 
     public SectorType sectorType;
     public int amount;
-    /// Lit when this sector wins.
+    // Lit when this sector wins.
     public GameObject[] imageToActivate = new GameObject[0];
 }

@@ -2,9 +2,9 @@ using System;
 using System.Globalization;
 using UnityEngine;
 
-/// Race fuel. It is kept in game.energy; below the maximum one unit comes back every
-/// energy.fuelRestoreSeconds, counted from game.lastAddedDate. Bought or won fuel may go above
-/// the maximum; the restore only fills up to it.
+// Race fuel. It is kept in game.energy; below the maximum one unit comes back every
+// energy.fuelRestoreSeconds, counted from game.lastAddedDate. Bought or won fuel may go above
+// the maximum; the restore only fills up to it.
 public class GameEnergyLogic
 {
     private const string dateFormat = "yyyy.dd.MM HH:mm:ss";
@@ -22,7 +22,7 @@ public class GameEnergyLogic
         }
     }
 
-    /// Cheat switch: logs every change of the fuel.
+    // Cheat switch: logs every change of the fuel.
     public bool isDebug;
 
     public int[] Prices { get { return PriceConfig.instance.energy.fuelPackPrices; } }
@@ -33,7 +33,7 @@ public class GameEnergyLogic
         Restore();
     }
 
-    /// Fills the tank up to the maximum.
+    // Fills the tank up to the maximum.
     public static void Reset()
     {
         ProgressManager.Game g = ProgressManager.instance.game;
@@ -61,14 +61,14 @@ public class GameEnergyLogic
         return PriceConfig.instance.energy.fuelRestoreSeconds;
     }
 
-    /// Seconds already gone towards the next unit.
+    // Seconds already gone towards the next unit.
     public double GetTotalTime()
     {
         Restore();
         return (DateTime.Now - LastAdded()).TotalSeconds;
     }
 
-    /// "mm:ss" until the next unit.
+    // "mm:ss" until the next unit.
     public string FuelTimer
     {
         get

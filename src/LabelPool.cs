@@ -2,8 +2,8 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-/// Pool of the floating bonus message labels of the race HUD. A label is free while its object
-/// is inactive; labels are handed out in turn.
+// Pool of the floating bonus message labels of the race HUD. A label is free while its object
+// is inactive; labels are handed out in turn.
 public class LabelPool
 {
     public class LabelObject
@@ -16,7 +16,7 @@ public class LabelPool
     private static List<LabelObject> labels = new List<LabelObject>();
     private static int next = 0;
 
-    /// Builds count inactive labels under a new container and returns the container.
+    // Builds count inactive labels under a new container and returns the container.
     public static GameObject Init(int count)
     {
         GameObject container = new GameObject("LabelPool", typeof(RectTransform));
@@ -37,7 +37,7 @@ public class LabelPool
         return container;
     }
 
-    /// A free label, or null when all are showing.
+    // A free label, or null when all are showing.
     public static LabelObject GetLabelObject()
     {
         for (int i = 0; i < labels.Count; i++)

@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 
-/// Prices, rewards and timers of the game, loaded once from the Resources asset "PriceConfig".
+// Prices, rewards and timers of the game, loaded once from the Resources asset "PriceConfig".
 public class PriceConfig : ScriptableObject
 {
     private const string AssetName = "PriceConfig";

@@ -51,14 +51,15 @@ public class RaceManagerBase : MonoBehaviour
 	{
 		if (!isStarted || isOver)
 			return;
-		if (!carTransforms.Contains(car))
+		// 0 when the player's car is no longer in the race.
+		int place = checkPosition(car, true) + 1;
+		if (place == 0)
 		{
 			OnLose();
 			return;
 		}
 		timeElapsed += Time.deltaTime;
 
-		int place = checkPosition(car, true) + 1;
 		if (place != position)
 		{
 			position = place;

@@ -24,7 +24,7 @@ public class RockingTransform : MonoBehaviour
     /// </summary>
     void Update()
     {
-        StartCoroutine(Rotate());
+        if (t <= 0) StartCoroutine(Rotate());
         // Flipping every frame means consecutive steps turn opposite ways.
         direction *= -1;
     }

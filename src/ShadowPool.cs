@@ -76,6 +76,7 @@ public class ShadowPool : MonoBehaviour
     {
         if (!started)
             return;
+        int ground = 1 << LayerMask.NameToLayer("Ground");
         for (int i = casters.Count - 1; i >= 0; i--)
         {
             Caster caster = casters[i];
@@ -85,7 +86,7 @@ public class ShadowPool : MonoBehaviour
                 casters.RemoveAt(i);
                 continue;
             }
-            RaycastHit2D hit = Physics2D.Raycast(caster.target.position, Vector2.down, maxHeight, 1 << LayerMask.NameToLayer("Ground"));
+            RaycastHit2D hit = Physics2D.Raycast(caster.target.position, Vector2.down, maxHeight, ground);
             float scale = caster.size * (1 - (caster.target.position.y - hit.point.y) / maxHeight);
             bool visible = caster.target.gameObject.activeInHierarchy && hit.collider != null && scale >= minSize;
             caster.shadow.gameObject.SetActive(visible);

@@ -1,19 +1,13 @@
 using System;
 using UnityEngine;
 
-/// Model of the old shop scene: ShopIniter hands it the car prices and upgrades, InAppControl
-/// adds the coins of a bought pack.
+// Model of the old shop scene: ShopIniter hands it the car prices and upgrades, InAppControl
+// adds the coins of a bought pack.
 public class ShopModel : MonoBehaviour
 {
-    private SerializableClasses.ShopData[] prices;
-    private ProgressManager.CarUpgrades[] upgrades;
-    private Action<ProgressManager.CarUpgrades[]> onUpgradesChanged;
-
+    // Nothing in the game reads the shop data back, so it is not kept.
     public void InitShop(SerializableClasses.ShopData[] prices, ProgressManager.CarUpgrades[] upgrades, Action<ProgressManager.CarUpgrades[]> callbackWithChanges)
     {
-        this.prices = prices;
-        this.upgrades = upgrades;
-        onUpgradesChanged = callbackWithChanges;
     }
 
     public void AddCoinsInApp(int coins)

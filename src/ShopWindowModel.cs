@@ -1,9 +1,9 @@
 using System;
 using UnityEngine;
 
-/// Drives the coins/fuel window (ShopWindowView): coin packs and unlimited fuel by purchase,
-/// fuel for coins, and the refresh after a video reward. onChanged gets the game data after
-/// every change.
+// Drives the coins/fuel window (ShopWindowView): coin packs and unlimited fuel by purchase,
+// fuel for coins, and the refresh after a video reward. onChanged gets the game data after
+// every change.
 public class ShopWindowModel : IShopWindowController
 {
     private IShopWindowView view;
@@ -83,7 +83,7 @@ public class ShopWindowModel : IShopWindowController
         view.SetVideoWindow(false);
     }
 
-    /// Button i (1..4) sells Moneytier i, worth coinsPack i+1.
+    // Button i (1..4) sells Moneytier i, worth coinsPack i+1.
     public void OnBuyCoinsClick(string index)
     {
         int i = int.Parse(index);

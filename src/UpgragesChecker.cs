@@ -1,13 +1,13 @@
-/// Tells whether the coins are enough for any next upgrade of a car (the "upgrade available" marks).
+// Tells whether the coins are enough for any next upgrade of a car (the "upgrade available" marks).
 public static class UpgragesChecker
 {
-    /// For the active car.
+    // For the active car.
     public static bool IsAnyUpgradeAvailable()
     {
         return IsAnyUpgradeAvailable(ProgressManager.instance.game.activeCar, false);
     }
 
-    /// evenIfNotBought: check a car the player does not own yet.
+    // evenIfNotBought: check a car the player does not own yet.
     public static bool IsAnyUpgradeAvailable(int car, bool evenIfNotBought)
     {
         if (!evenIfNotBought && !ProgressManager.instance.game.boughtCars[car])

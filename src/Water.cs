@@ -12,8 +12,7 @@ public class Water : MonoBehaviour
 
     [HideInInspector]
     public float[] heights;
-    [HideInInspector]
-    public float[] velocities;
+    private float[] velocities;
 
     void Awake()
     {

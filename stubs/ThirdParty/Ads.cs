@@ -3,23 +3,17 @@ using System;
 
 public class AdvertWrapper
 {
-	static AdvertWrapper _instance;
-	public static AdvertWrapper instance { get { return _instance ?? (_instance = new AdvertWrapper()); } }
+	public static readonly AdvertWrapper instance = new AdvertWrapper();
 
-	// No video: the fail path, else a "not watched" result.
-	public void ShowDaltavikVideo(bool showNoVideo, string placement, Action<bool> onResult, Action onFail)
-	{
-		if (onFail != null) onFail();
-		else if (onResult != null) onResult(false);
-	}
+	// No video: the fail path.
+	public void ShowDaltavikVideo(bool showNoVideo, string placement, Action<bool> onResult, Action onFail) { onFail(); }
 
 	public void ShowInterstitial() { }
 }
 
 public class AdColonyWrapper
 {
-	static AdColonyWrapper _instance;
-	public static AdColonyWrapper instance { get { return _instance ?? (_instance = new AdColonyWrapper()); } }
+	public static readonly AdColonyWrapper instance = new AdColonyWrapper();
 
 	public void ConfigureAds() { }
 

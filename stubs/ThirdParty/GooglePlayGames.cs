@@ -1,4 +1,4 @@
-// Stand-in for the Google Play Games plugin: activation only keeps its configuration; sign-in goes through Social.localUser, which answers false.
+// Stand-in for the Google Play Games plugin: configuration and activation do nothing; sign-in goes through Social.localUser, which answers false.
 // The remaining types are only named by the plugin's own files copied into src (IClientImpl.cs, Com/Google).
 namespace GooglePlayGames
 {
@@ -7,19 +7,10 @@ namespace GooglePlayGames
 	public class PlayGamesPlatform
 	{
 		public static bool DebugLogEnabled;
-		static PlayGamesPlatform instance;
 
-		public PlayGamesClientConfiguration configuration;
+		public static void InitializeInstance(PlayGamesClientConfiguration configuration) { }
 
-		public static void InitializeInstance(PlayGamesClientConfiguration configuration)
-		{
-			instance = new PlayGamesPlatform { configuration = configuration };
-		}
-
-		public static PlayGamesPlatform Activate()
-		{
-			return instance ?? (instance = new PlayGamesPlatform());
-		}
+		public static void Activate() { }
 	}
 
 	public interface TokenClient { }
@@ -29,22 +20,11 @@ namespace GooglePlayGames.BasicApi
 {
 	public class PlayGamesClientConfiguration
 	{
-		public bool EnableSavedGames;
-
 		public class Builder
 		{
-			bool savedGames;
+			public Builder EnableSavedGames() { return this; }
 
-			public Builder EnableSavedGames()
-			{
-				savedGames = true;
-				return this;
-			}
-
-			public PlayGamesClientConfiguration Build()
-			{
-				return new PlayGamesClientConfiguration { EnableSavedGames = savedGames };
-			}
+			public PlayGamesClientConfiguration Build() { return new PlayGamesClientConfiguration(); }
 		}
 	}
 

@@ -20,7 +20,7 @@ namespace SmartLocalization
 		LanguageManager()
 		{
 			var root = JsonDocument.Parse(Resources.Load<TextAsset>("Localization/Languages").text).RootElement;
-			texts = JsonSerializer.Deserialize<Dictionary<string, Dictionary<string, string>>>(root.GetProperty("texts").GetRawText());
+			texts = root.GetProperty("texts").Deserialize<Dictionary<string, Dictionary<string, string>>>();
 		}
 
 		public void ChangeLanguage(string languageCode)

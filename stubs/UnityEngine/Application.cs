@@ -13,13 +13,13 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-    public enum RuntimePlatform { IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
+    public enum RuntimePlatform { IPhonePlayer = 8, Android = 11 }
     public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 
     public static class Application
     {
         public static string persistentDataPath { get; internal set; } = NewDataFolder();
-        public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
+        public static RuntimePlatform platform => RuntimePlatform.Android;
         public static string identifier { get; } = "com.selrinex.mtc";
         public static int targetFrameRate { get; set; } = -1;
         public static int loadedLevel { get; internal set; }
@@ -81,8 +81,7 @@ namespace UnityEngine
                 values = new Dictionary<string, object>();
                 if (File.Exists(FilePath))
                     foreach (var e in JsonSerializer.Deserialize<Dictionary<string, string[]>>(File.ReadAllText(FilePath)))
-                        values[e.Key] = e.Value[0] == "i" ? int.Parse(e.Value[1], CultureInfo.InvariantCulture)
-                            : e.Value[0] == "f" ? float.Parse(e.Value[1], CultureInfo.InvariantCulture) : e.Value[1];
+                        values[e.Key] = e.Value[0] == "i" ? int.Parse(e.Value[1], CultureInfo.InvariantCulture) : e.Value[1];
                 return values;
             }
         }
@@ -114,7 +113,6 @@ namespace UnityEngine
             File.WriteAllText(FilePath, JsonSerializer.Serialize(values.ToDictionary(e => e.Key, e => e.Value switch
             {
                 int i => new[] { "i", i.ToString(CultureInfo.InvariantCulture) },
-                float f => new[] { "f", f.ToString("R", CultureInfo.InvariantCulture) },
                 _ => new[] { "s", (string)e.Value },
             })));
         }
@@ -160,11 +158,7 @@ namespace UnityEngine
 
     public class TextAsset : Object
     {
-        public string text { get; }
-        internal TextAsset(byte[] bytes)
-        {
-            text = Encoding.UTF8.GetString(bytes);
-        }
+        public string text { get; internal set; } = "";
     }
 
     public static class Resources
@@ -186,7 +180,7 @@ namespace UnityEngine
             // An asset saved as JSON with "$type" is that ScriptableObject, as an untyped load of the .asset gives.
             if (file != null && type == typeof(Object) && AssetType(file) is Type assetType) type = assetType;
             if (file != null && (type == typeof(Object) || type == typeof(TextAsset)))
-                return new TextAsset(File.ReadAllBytes(file)) { name = Path.GetFileName(path) };
+                return new TextAsset { text = Encoding.UTF8.GetString(File.ReadAllBytes(file)), name = Path.GetFileName(path) };
             if (file != null && typeof(ScriptableObject).IsAssignableFrom(type))
             {
                 var so = ScriptableObject.CreateInstance(type);
@@ -235,10 +229,7 @@ namespace UnityEngine
                 return go;
             }
             if (typeof(ScriptableObject).IsAssignableFrom(type)) return ScriptableObject.CreateInstance(type);
-            if (type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes) != null)
-                return (Object)Activator.CreateInstance(type, true);
-            var ctor = type.GetConstructors().OrderBy(c => c.GetParameters().Length).First();
-            return (Object)ctor.Invoke(ctor.GetParameters().Select(p => p.ParameterType.IsValueType ? Activator.CreateInstance(p.ParameterType) : null).ToArray());
+            return (Object)Object.New(type);
         }
 
         public static void UnloadUnusedAssets() { }
@@ -280,7 +271,6 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
     public sealed class SpaceAttribute : Attribute
     {
-        public SpaceAttribute() { }
         public SpaceAttribute(float height) { }
     }
     [AttributeUsage(AttributeTargets.Field)]
@@ -297,8 +287,8 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {
-        public Type m_Type0, m_Type1, m_Type2;
-        public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
+        internal readonly Type type;
+        public RequireComponent(Type requiredComponent) { type = requiredComponent; }
     }
 }
 

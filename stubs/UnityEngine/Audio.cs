@@ -1,16 +1,7 @@
-// Stand-in for Unity's audio types (AudioSource, AudioClip, AudioListener): they keep play state and make no sound.
+// Stand-in for Unity's audio types (AudioSource, AudioClip): they keep play state and make no sound.
 namespace UnityEngine
 {
-    public class AudioClip : Object
-    {
-        public float length { get; set; }
-    }
-
-    public static class AudioListener
-    {
-        public static float volume { get; set; } = 1f;
-        public static bool pause { get; set; }
-    }
+    public class AudioClip : Object { }
 
     public class AudioSource : Behaviour
     {
@@ -19,15 +10,12 @@ namespace UnityEngine
 
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1f;
-        public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
-        public bool mute { get; set; }
-        public bool playOnAwake { get; set; } = true;
 
         public float time => !playing ? 0f : paused ? pausedAt : Time.realtimeSinceStartup - startedAt;
 
-        // A clip without a known length plays until stopped.
-        public bool isPlaying => playing && !paused && (loop || clip.length <= 0f || time < clip.length / Mathf.Abs(pitch));
+        // A clip has no length here: it plays until stopped.
+        public bool isPlaying => playing && !paused;
 
         public void Play()
         {
@@ -36,7 +24,6 @@ namespace UnityEngine
             startedAt = Time.realtimeSinceStartup;
         }
 
-        public void PlayOneShot(AudioClip oneShot, float volumeScale = 1f) { }
         public void Stop() => playing = paused = false;
 
         public void Pause()

@@ -2,7 +2,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -37,7 +36,6 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() => gameObjectRef.GetComponent<T>();
-        public Component GetComponent(Type type) => gameObjectRef.GetComponent(type);
         public T GetComponentInChildren<T>(bool includeInactive = false) => gameObjectRef.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObjectRef.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>() => gameObjectRef.GetComponentInParent<T>();
@@ -66,20 +64,19 @@ namespace UnityEngine
     {
         [NonSerialized] internal readonly List<Coroutine> routines = new List<Coroutine>();
 
-        public Coroutine StartCoroutine(IEnumerator routine) => StartCoroutine(routine, null);
         public Coroutine StartCoroutine(string methodName, object value = null)
         {
             var m = EngineHost.FindMethod(GetType(), methodName, value != null);
-            return StartCoroutine((IEnumerator)m.Invoke(this, m.GetParameters().Length == 1 ? new[] { value } : null), methodName);
+            return StartCoroutine((IEnumerator)m.Invoke(this, m.GetParameters().Length == 1 ? new[] { value } : null));
         }
-        Coroutine StartCoroutine(IEnumerator routine, string methodName)
+        public Coroutine StartCoroutine(IEnumerator routine)
         {
             if (!gameObjectRef.activeInHierarchy)
             {
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
                 return null;
             }
-            var c = new Coroutine { owner = this, routine = routine, methodName = methodName };
+            var c = new Coroutine { owner = this, routine = routine };
             routines.Add(c);
             EngineHost.coroutines.Add(c);
             EngineHost.Step(c);
@@ -91,10 +88,6 @@ namespace UnityEngine
             foreach (var c in routines.ToArray()) if (c.routine == routine) c.Stop();
         }
         public void StopCoroutine(Coroutine routine) => routine?.Stop();
-        public void StopCoroutine(string methodName)
-        {
-            foreach (var c in routines.ToArray()) if (c.methodName == methodName) c.Stop();
-        }
         public void StopAllCoroutines()
         {
             foreach (var c in routines.ToArray()) c.Stop();

@@ -51,7 +51,6 @@ namespace UnityEngine
             Time.fixedDeltaTime = 0.02f;
             Application.loadedLevel = 0;
             Application.loadedLevelName = "";
-            Application.platform = RuntimePlatform.Android;
             Input.Reset();
             Physics2D.RaycastAnswer = null;
             GUI.Pass(() => { });

@@ -6,22 +6,14 @@ namespace UnityEngine.EventSystems
     public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
     public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
 
-    public class UIBehaviour : MonoBehaviour { }
+    public class EventSystem : MonoBehaviour { }
+    public class StandaloneInputModule : MonoBehaviour { }
+    public class TouchInputModule : MonoBehaviour { }
 
-    public class EventSystem : UIBehaviour { }
-    public class BaseInputModule : UIBehaviour { }
-    public class StandaloneInputModule : BaseInputModule { }
-    public class TouchInputModule : BaseInputModule { }
-
-    public class BaseEventData
-    {
-        public BaseEventData(EventSystem eventSystem) { }
-    }
-
-    public class PointerEventData : BaseEventData
+    public class PointerEventData
     {
         public Vector2 position;
 
-        public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
+        public PointerEventData(EventSystem eventSystem) { }
     }
 }

@@ -59,8 +59,7 @@ namespace UnityEngine
         public Component AddComponent(Type type)
         {
             foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var t in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
-                    if (t != null && GetComponent(t) == null) AddComponent(t);
+                if (GetComponent(r.type) == null) AddComponent(r.type);
             var c = (Component)New(type);
             c.gameObject = this;
             if (c is Transform nt && components.Count > 0)

@@ -3,8 +3,8 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum KeyCode { None = 0, Escape = 27, Space = 32, X = 120, LeftShift = 304 }
-    public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3, Canceled = 4 }
+    public enum KeyCode { Escape = 27, Space = 32, X = 120, LeftShift = 304 }
+    public enum TouchPhase { Began = 0 }
 
     public struct Touch
     {
@@ -51,14 +51,14 @@ namespace UnityEngine
         public static void SetAcceleration(Vector3 value) => acceleration = value;
         public static void SetMousePosition(Vector3 value) => mousePosition = value;
 
-        public static void EndFrame()
+        internal static void EndFrame()
         {
             down.Clear();
             up.Clear();
             buttonsDown.Clear();
         }
 
-        public static void Reset()
+        internal static void Reset()
         {
             EndFrame();
             held.Clear();

@@ -12,22 +12,14 @@ namespace UnityEngine
         }
 
         float duration = 5f, start = Time.time;
-        bool loop = true, playing = true;
+        bool loop = true;
 
         public MainModule main => new MainModule(this);
         public float playbackSpeed { get; set; } = 1f;
-        public bool isPlaying => playing && (loop || Time.time - start < duration / playbackSpeed);
-
-        public void Play()
-        {
-            playing = true;
-            start = Time.time;
-        }
-
-        public void Stop() => playing = false;
+        bool isPlaying => loop || Time.time - start < duration / playbackSpeed;
 
         // Play on awake: each activation starts the system again.
-        void OnEnable() => Play();
+        void OnEnable() => start = Time.time;
 
         public bool IsAlive(bool withChildren = true)
         {

@@ -74,7 +74,6 @@ namespace UnityEngine
                 ownMaterial = true;
                 return mat;
             }
-            set { mat = value; ownMaterial = true; }
         }
         public Bounds bounds => new Bounds(transform.position, transform.lossyScale);
     }

@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine.UI (Unity engine): Graphic, Text, Image, RawImage, Selectable, Button, Slider, ScrollRect; and UnityEngine.CanvasGroup.
 using UnityEngine.Events;
-using UnityEngine.EventSystems;
 
 namespace UnityEngine
 {
@@ -14,21 +13,19 @@ namespace UnityEngine
 
 namespace UnityEngine.UI
 {
-    public abstract class Graphic : UIBehaviour
+    public abstract class Graphic : MonoBehaviour
     {
         public Color color = Color.white;
 
         public virtual void SetAllDirty() { }
     }
 
-    public abstract class MaskableGraphic : Graphic { }
-
-    public class Text : MaskableGraphic
+    public class Text : Graphic
     {
         public string text = "";
     }
 
-    public class Image : MaskableGraphic
+    public class Image : Graphic
     {
         public Sprite sprite;
         Sprite _overrideSprite;
@@ -38,19 +35,16 @@ namespace UnityEngine.UI
         public float fillAmount { get => _fillAmount; set => _fillAmount = Mathf.Clamp01(value); }
     }
 
-    public class RawImage : MaskableGraphic
+    public class RawImage : Graphic
     {
         public Texture texture;
     }
 
-    public class Selectable : UIBehaviour
+    public class Selectable : MonoBehaviour
     {
         public bool interactable = true;
-        Graphic _targetGraphic;
-
-        // Unity's editor fills this with the object's Graphic when the component is added.
-        public Graphic targetGraphic { get => _targetGraphic != null ? _targetGraphic : (_targetGraphic = GetComponent<Graphic>()); set => _targetGraphic = value; }
-        public Image image { get => targetGraphic as Image; set => targetGraphic = value; }
+        // The object's Graphic, as Unity's editor sets it when the component is added.
+        public Graphic targetGraphic => GetComponent<Graphic>();
         public Animator animator => GetComponent<Animator>();
     }
 
@@ -70,7 +64,7 @@ namespace UnityEngine.UI
         public float value { get => _value; set => _value = Mathf.Clamp(value, minValue, maxValue); }
     }
 
-    public class ScrollRect : UIBehaviour
+    public class ScrollRect : MonoBehaviour
     {
         public float horizontalNormalizedPosition;
     }

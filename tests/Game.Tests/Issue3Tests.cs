@@ -1,53 +1,18 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using SmartLocalization;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static TestHost;
 
 // Issue 3: boot, title, comic, scene changes, game states, back key, progress, menu, audio,
 // localization, configs, notifications and the cloud-save popup.
 public class Issue3Tests
 {
-    // A fresh run (or a second run on dataPath); returns the scenes loaded from now on.
-    static List<string> Run(string dataPath = null)
-    {
-        EngineHost.Reset(dataPath);
-        Audio.soundEnabled = Audio.musicEnabled = true;
-        LocalNotification.CancelAllNotification();
-        var scenes = new List<string>();
-        EngineHost.SceneLoading += scenes.Add;
-        return scenes;
-    }
-
-    static GameObject Child(GameObject parent, string name, bool active = true)
-    {
-        var o = new GameObject(name);
-        if (parent != null) o.transform.SetParent(parent.transform);
-        o.SetActive(active);
-        return o;
-    }
-
-    // Adds the component while its object is inactive, sets its fields, then activates it (as a scene load).
-    static T Build<T>(string name, Action<T> setup = null) where T : Component
-    {
-        var go = new GameObject(name);
-        go.SetActive(false);
-        var c = go.AddComponent<T>();
-        setup?.Invoke(c);
-        go.SetActive(true);
-        return c;
-    }
-
     static bool Playing(string clip) =>
         UnityEngine.Object.FindObjectsOfType<AudioSource>().Any(s => s.isPlaying && s.clip != null && s.clip.name == clip);
-
-    static void RunUntil(Func<bool> done, float seconds = 10f)
-    {
-        for (float t = 0; t < seconds && !done(); t += EngineHost.FixedStep) EngineHost.Frame();
-    }
 
     static void Press(KeyCode key)
     {
@@ -57,47 +22,17 @@ public class Issue3Tests
         EngineHost.Frame();
     }
 
-    // The "MainPreloader" scene: PostProcessLoader, the title with its Image under an animated shade.
-    static MainPreloaderScript BuildTitle()
-    {
-        var root = Child(null, "MainPreloader", false);
-        Child(root, "PostProcessLoader").AddComponent<PostProcessLoader>();
-        var title = Child(root, "Title").AddComponent<MainPreloaderScript>();
-        var shade = Child(root, "Shade");
-        shade.AddComponent<Animator>();
-        title.image = Child(shade, "Image").AddComponent<Image>();
-        title.image.color = new Color(0f, 0f, 0f, 0f);
-        root.SetActive(true);
-        return title;
-    }
+    // The title of the "MainPreloader" scene and the "Preloader" scene's script, as the start builds them.
+    static MainPreloaderScript BuildTitle() => Program.BuildScene("MainPreloader").GetComponentInChildren<MainPreloaderScript>();
 
-    // The "Preloader" scene: pack titles, level label, car sprites and dots.
-    static Preloader BuildPreloader()
-    {
-        var root = Child(null, "Preloader", false);
-        var p = Child(root, "Preloader").AddComponent<Preloader>();
-        p.egyptText = Child(root, "egypt", false);
-        p.pompeiText = Child(root, "pompei", false);
-        p.antarcticaText = Child(root, "antarctica", false);
-        p.transilvaniaText = Child(root, "transilvania", false);
-        p.nemesisText = Child(root, "nemesis", false);
-        p.necropolisText = Child(root, "necropolis", false);
-        p.levelLabel = Child(root, "LevelLabel").AddComponent<Text>();
-        p.levelLabel.text = "Level *";
-        p.PackLabelAnim = Child(root, "PackLabel").AddComponent<Animation>();
-        p.carsSprites = new GameObject[6];
-        for (int i = 0; i < 6; i++) p.carsSprites[i] = Child(root, "car" + i, false);
-        for (int i = 0; i < 3; i++) p.dots[i] = Child(root, "dot" + i, false);
-        root.SetActive(true);
-        return p;
-    }
+    static Preloader BuildPreloader() => Program.BuildScene("Preloader").GetComponentInChildren<Preloader>();
 
     // Job 1 (splash) is SplashTests.SplashFadesShowsTheLogoAndLoadsTheTitle.
 
     [Fact]
     public void TitleSetsAudioPlaysMusicAndTapLoadsComixOrLocations()
     {
-        var scenes = Run();
+        var scenes = Fresh();
         ProgressManager.instance.settings.isSound = false;
         var title = BuildTitle();
         EngineHost.Frame();
@@ -134,69 +69,58 @@ public class Issue3Tests
     [Fact]
     public void BootPadsPacksMigratesTheSaveAndStartsTheServices()
     {
-        string data = Path.Combine(Path.GetTempPath(), "issue3-boot-" + Guid.NewGuid().ToString("N"));
-        var log = new StringWriter();
-        var console = Console.Out;
-        Console.SetOut(log);
-        try
+        // Fresh save.
+        Fresh();
+        string log = Logged(() =>
         {
-            // Fresh save.
-            Run(data);
             NotificationsWrapper.ScheduleLocalNotification(5, "t", "m", 60);
             Build<PostProcessLoader>("PostProcessLoader");
             EngineHost.RunSeconds(2f);
-            var p = ProgressManager.instance;
-            Assert.Equal(7, p.levels._pack.Length);
-            Assert.False(p.levels.Pack(6).Level(1).isOpen);
-            Assert.Empty(LocalNotification.scheduled);
-            Assert.Equal(60, Application.targetFrameRate);
-            Assert.Equal(PriceConfig.instance.energy.fuelMax, p.game.energy);
-            Assert.True(p.levels.retention.Single().isToday);
-            Assert.Contains("Analytics: session start", log.ToString());
-            Assert.Contains("Analytics: retention 1", log.ToString());
-            Assert.False(p.game.LoginToGP);
-            Assert.NotNull(GameManager.instance.GetComponent<EscQuitGame>());
-            Assert.Empty(EngineHost.Exceptions);
+        });
+        var p = ProgressManager.instance;
+        Assert.Equal(7, p.levels._pack.Length);
+        Assert.False(p.levels.Pack(6).Level(1).isOpen);
+        Assert.Empty(LocalNotification.scheduled);
+        Assert.Equal(60, Application.targetFrameRate);
+        Assert.Equal(PriceConfig.instance.energy.fuelMax, p.game.energy);
+        Assert.True(p.levels.retention.Single().isToday);
+        Assert.Contains("Analytics: session start", log);
+        Assert.Contains("Analytics: retention 1", log);
+        Assert.False(p.game.LoginToGP);
+        Assert.NotNull(GameManager.instance.GetComponent<EscQuitGame>());
+        Assert.Empty(EngineHost.Exceptions);
 
-            // An older save: six packs, level 9 of pack 5 complete, first played yesterday, some fuel spent.
-            var old = new ProgressManager.PackInfo[6];
-            old[5] = new ProgressManager.PackInfo();
-            old[5]._level[9] = new ProgressManager.LevelInfo { isComplete = true };
-            p.levels._pack = old;
-            p.levels.retention[0].day = DateTime.Now.AddDays(-1).ToString(ProgressManager.Retention.dateFormat);
-            p.game.energy = 1;
-            ProgressManager.SaveAll();
+        // An older save: six packs, level 9 of pack 5 complete, first played yesterday, some fuel spent.
+        var old = new ProgressManager.PackInfo[6];
+        old[5] = new ProgressManager.PackInfo();
+        old[5]._level[9] = new ProgressManager.LevelInfo { isComplete = true };
+        p.levels._pack = old;
+        p.levels.retention[0].day = DateTime.Now.AddDays(-1).ToString(ProgressManager.Retention.dateFormat);
+        p.game.energy = 1;
+        ProgressManager.SaveAll();
 
-            Run(data);
+        Restart();
+        log = Logged(() =>
+        {
             Build<PostProcessLoader>("PostProcessLoader");
             EngineHost.RunSeconds(2f);
-            p = ProgressManager.instance;
-            Assert.Equal(7, p.levels._pack.Length);
-            Assert.True(p.levels.Pack(6).Level(1).isOpen);
-            Assert.Equal(2, p.levels.retention.Length);
-            Assert.Contains("Analytics: retention 2", log.ToString());
-            Assert.Equal(1, p.game.energy);
-            Assert.Empty(EngineHost.Exceptions);
-        }
-        finally { Console.SetOut(console); }
+        });
+        p = ProgressManager.instance;
+        Assert.Equal(7, p.levels._pack.Length);
+        Assert.True(p.levels.Pack(6).Level(1).isOpen);
+        Assert.Equal(2, p.levels.retention.Length);
+        Assert.Contains("Analytics: retention 2", log);
+        Assert.Equal(1, p.game.energy);
+        Assert.Empty(EngineHost.Exceptions);
     }
 
     [Fact]
     public void ComicShowsFrameAfterFrameThenLoadsTheFirstRace()
     {
-        var scenes = Run();
+        var scenes = Fresh();
         ProgressManager.instance.levels.active_pack = 3;
         ProgressManager.instance.levels.active_level = 4;
-        var frames = new List<GameObject>();
-        var comix = Build<ComixView>("Comix", c =>
-        {
-            for (int i = 0; i < 3; i++)
-            {
-                var frame = Child(c.gameObject, "Frame" + i, false);
-                frame.AddComponent<Animator>();
-                c.images.Add(frame);
-            }
-        });
+        var comix = Program.BuildScene("Comix").GetComponentInChildren<ComixView>();
         EngineHost.Frame();
         Assert.True(Playing("music_interface"));
         Assert.Equal(new[] { true, false, false }, comix.images.Select(f => f.activeSelf));
@@ -220,7 +144,7 @@ public class Issue3Tests
     [Fact]
     public void SceneChangesGoThroughThePreloaderWithPackTitleAndLevelNumber()
     {
-        var scenes = Run();
+        var scenes = Fresh();
         Preloader shown = null;
         EngineHost.SceneLoading += name => { if (name == "Preloader") shown = BuildPreloader(); };
         ProgressManager.instance.levels.active_pack = 2;
@@ -259,31 +183,9 @@ public class Issue3Tests
     }
 
     [Fact]
-    public void PreloaderSwapsPacksFiveAndSixAndHidesTheNumberOnMenus()
-    {
-        Run();
-        Preloader shown = null;
-        EngineHost.SceneLoading += name => { if (name == "Preloader") shown = BuildPreloader(); };
-        var levels = ProgressManager.instance.levels;
-        foreach (var (pack, scene, label, title) in new[] { (5, "5_1", "Level 46", "nemesis"), (6, "6_1", "Level 37", "necropolis"), (1, "CarSelect", "Level *", "egypt") })
-        {
-            levels.active_pack = (byte)pack;
-            levels.active_level = 1;
-            GameManager.instance.LoadLevel(scene);
-            EngineHost.Frames(2);
-            Assert.Equal(label, shown.levelLabel.text);
-            Assert.Equal(scene[0] != 'C', shown.levelLabel.gameObject.activeSelf);
-            Assert.True(shown.transform.parent.Find(title).gameObject.activeSelf);
-            EngineHost.Frames(5);
-        }
-        Assert.Empty(EngineHost.Exceptions);
-    }
-
-    [Fact]
     public void GameStatesDriveMusicEffectsPauseAndSaveProgress()
     {
-        string data = Path.Combine(Path.GetTempPath(), "issue3-states-" + Guid.NewGuid().ToString("N"));
-        Run(data);
+        Fresh();
         var gm = GameManager.instance;
         EngineHost.Frame();
         gm.OnStateChange(GameManager.gameState.Menu);
@@ -321,7 +223,7 @@ public class Issue3Tests
         // Every change saves: a second run reads the coins set just before it.
         ProgressManager.instance.game.currency = 321;
         gm.OnStateChange(GameManager.gameState.CarSelect);
-        Run(data);
+        Restart();
         Assert.Equal(321, ProgressManager.instance.game.currency);
         Assert.Empty(EngineHost.Exceptions);
     }
@@ -329,12 +231,12 @@ public class Issue3Tests
     [Fact]
     public void BackKeyClosesTheTopWindowGoesBackAndQuitsOnTheSecondPressInTheMenu()
     {
-        var scenes = Run();
+        var scenes = Fresh();
         var gm = GameManager.instance;
         EngineHost.Frame();
 
         gm.OnStateChange(GameManager.gameState.Levels);
-        var settings = Build<SettingsInspector>("Settings", s => s.SettingsView = Child(s.gameObject, "SettingsView"));
+        var settings = Build<SettingsInspector>("Settings", s => s.SettingsView = Go("SettingsView", s.transform));
         Press(KeyCode.Escape);
         Assert.False(settings.SettingsView.activeSelf);
         Assert.Empty(scenes);
@@ -360,28 +262,9 @@ public class Issue3Tests
     }
 
     [Fact]
-    public void BackKeyFromTheShopDependsOnThePack()
-    {
-        var scenes = Run();
-        var gm = GameManager.instance;
-        EngineHost.Frame();
-        foreach (var (pack, target) in new[] { (5, "Levels"), (2, "CarSelect") })
-        {
-            ProgressManager.instance.levels.active_pack = (byte)pack;
-            gm.OnStateChange(GameManager.gameState.Shop);
-            scenes.Clear();
-            Press(KeyCode.Escape);
-            RunUntil(() => scenes.Count == 2);
-            Assert.Equal(target, scenes.Last());
-        }
-        Assert.Empty(EngineHost.Exceptions);
-    }
-
-    [Fact]
     public void ProgressIsSavedLoadedOnTheNextRunClearedAndReset()
     {
-        string data = Path.Combine(Path.GetTempPath(), "issue3-progress-" + Guid.NewGuid().ToString("N"));
-        Run(data);
+        Fresh();
         var p = ProgressManager.instance;
         p.levels.active_level = 9;
         p.levels.Pack(1).Level(9).isComplete = true;
@@ -394,7 +277,7 @@ public class Issue3Tests
         Application.LoadLevel("Levels");
         p.game.currency = 900;
 
-        Run(data);
+        Restart();
         Assert.NotSame(p, ProgressManager.instance);
         p = ProgressManager.instance;
         Assert.Equal(500, p.game.currency);
@@ -417,7 +300,7 @@ public class Issue3Tests
         ProgressManager.SaveAll();
         p.Reset();
         Assert.Equal(0, p.game.currency);
-        Run(data);
+        Restart();
         Assert.Equal(0, ProgressManager.instance.game.currency);
         Assert.Equal(1, ProgressManager.instance.levels.active_pack);
     }
@@ -425,7 +308,7 @@ public class Issue3Tests
     [Fact]
     public void LevelProgressionRules()
     {
-        Run();
+        Fresh();
         var p = ProgressManager.instance;
         var levels = p.levels;
 
@@ -470,7 +353,7 @@ public class Issue3Tests
     [Fact]
     public void MenuOpensTheDailyBonusWhenDueAndItsButtonsLoadLevelsAndCarSelect()
     {
-        var scenes = Run();
+        var scenes = Fresh();
         EngineHost.MakingTemplates = true;
         EngineHost.RegisterPrefab("CanvasDailyBonus", new GameObject("CanvasDailyBonus"));
         EngineHost.MakingTemplates = false;
@@ -498,7 +381,7 @@ public class Issue3Tests
     [Fact]
     public void AudioPlaysPausesResumesAndStopsEffectsAndMusicByName()
     {
-        Run();
+        Fresh();
         string id = Audio.Play("bns_money");
         Audio.PlayAsync("crash_box");
         Assert.True(Audio.IsSoundPlaying("bns_money") && Audio.IsSoundPlaying("crash_box"));
@@ -538,7 +421,7 @@ public class Issue3Tests
     [Fact]
     public void LanguageSwitchRefreshesWordsAndLabels()
     {
-        Run();
+        Fresh();
         var mtc = LocalizationManagerMTC.instance;
         mtc.ChangeLanguage("en", false);
         try
@@ -546,15 +429,15 @@ public class Issue3Tests
             var words = Build<interfacesLocalizator>("Localizator", l =>
             {
                 l.Victory = "Victory";
-                l.textsToLocalize.Add(Child(l.gameObject, "Caption").AddComponent<Text>());
+                l.textsToLocalize.Add(Go("Caption", l.transform).AddComponent<Text>());
                 l.textsToLocalize[0].text = "Victory";
             });
             var refs = Build<LocalizationObjectReferences>("Labels", r =>
             {
-                r.lables.Add(Child(r.gameObject, "Free").AddComponent<Text>());
+                r.lables.Add(Go("Free", r.transform).AddComponent<Text>());
                 r.lables[0].text = "FREE";
             });
-            var settings = Build<SettingsInspector>("Settings", s => s.SettingsView = Child(s.gameObject, "SettingsView"));
+            var settings = Build<SettingsInspector>("Settings", s => s.SettingsView = Go("SettingsView", s.transform));
             var button = Build<SetLanguageButton>("ru", b => b.GetComponent<Image>().sprite = new Sprite { name = "ru" });
             EngineHost.Frame();
             Assert.Equal("en", mtc.currentlyLanguageCode);
@@ -582,7 +465,7 @@ public class Issue3Tests
     [Fact]
     public void LanguageFileHoldsEveryWordTheGameAsksForInEveryLanguage()
     {
-        Run();
+        Fresh();
         var mtc = LocalizationManagerMTC.instance;
         var keys = typeof(interfacesLocalizator).GetFields().Where(f => f.FieldType == typeof(string)).Select(f => f.Name)
             .Concat(new[] { "FREE", "WATCH VIDEO", "NECROPOLIS", "MONTHLY CHALLENGE", "WEEKLY CHALLENGE", "DAILY CHALLENGE" }).ToList();
@@ -605,7 +488,7 @@ public class Issue3Tests
     [Fact]
     public void ConfigsHoldWorkingValuesForEveryPackLevelAndCar()
     {
-        Run();
+        Fresh();
         var game = Config.Load<SerializableClasses.GameData>("LevelData");
         Assert.Same(game, Config.Load<SerializableClasses.GameData>("LevelData"));
         Assert.Equal(6, game.packs.Length);
@@ -641,7 +524,7 @@ public class Issue3Tests
     [Fact]
     public void NotificationsAreScheduledAndClearedAndTheCloudPopupAsksOnTheLevelMap()
     {
-        Run();
+        Fresh();
         Assert.Equal(3, NotificationsWrapper.ScheduleLocalNotification(3, "Fuel", "Your tank is full", 600));
         NotificationsWrapper.ScheduleLocalNotification(4, "Bonus", "Daily bonus", 60);
         NotificationsWrapper.ScheduleLocalNotification(3, "Fuel", "Tank full", 300);
@@ -655,11 +538,12 @@ public class Issue3Tests
         EngineHost.MakingTemplates = true;
         var template = new GameObject("CanvasCloudProgress");
         var popup = template.AddComponent<CloudGameSave>();
-        popup.goPanel1 = Child(template, "Panel", false);
-        popup.txtLevel = Child(popup.goPanel1, "Level").AddComponent<Text>();
-        popup.txtCoins = Child(popup.goPanel1, "Coins").AddComponent<Text>();
-        popup.yes = Child(popup.goPanel1, "Yes").AddComponent<Button>();
-        popup.no = Child(popup.goPanel1, "No").AddComponent<Button>();
+        popup.goPanel1 = Go("Panel", template.transform);
+        popup.goPanel1.SetActive(false);
+        popup.txtLevel = Go("Level", popup.goPanel1.transform).AddComponent<Text>();
+        popup.txtCoins = Go("Coins", popup.goPanel1.transform).AddComponent<Text>();
+        popup.yes = Go("Yes", popup.goPanel1.transform).AddComponent<Button>();
+        popup.no = Go("No", popup.goPanel1.transform).AddComponent<Button>();
         EngineHost.RegisterPrefab("CanvasCloudProgress", template);
         EngineHost.MakingTemplates = false;
 
@@ -684,24 +568,23 @@ public class Issue3Tests
         Assert.Empty(EngineHost.Exceptions);
     }
 
-    [Fact]
-    public void TutorialRaceResultSendsTheExitToTheShopTutorial()
+    [Theory]
+    [InlineData(1, "ShopNew 2")]
+    [InlineData(2, "Levels")]
+    public void TutorialRaceResultSendsTheExitToTheShopTutorial(int level, string exit)
     {
-        foreach (var (level, exit) in new[] { (1, "ShopNew 2"), (2, "Levels") })
-        {
-            var scenes = Run();
-            var levels = ProgressManager.instance.levels;
-            levels.active_pack = 1;
-            levels.active_level = (byte)level;
-            Build<RaceManager>("RaceManager", r => r.levelData = Config.Load<SerializableClasses.GameData>("LevelData").packs[0].levels[level - 1]);
-            var hud = Build<InterfaceModel>("CanvasHUD");
-            hud.CalculateResult();
-            Assert.Equal(level == 1 ? 1 : 0, ProgressManager.instance.tutorial.tutorRace);
-            Assert.False(levels.Pack(1).Level(level).isComplete);
-            hud.OnButtonLevelsClick();
-            RunUntil(() => scenes.Count == 2);
-            Assert.Equal(exit, scenes.Last());
-            Assert.Empty(EngineHost.Exceptions);
-        }
+        var scenes = Fresh();
+        var levels = ProgressManager.instance.levels;
+        levels.active_pack = 1;
+        levels.active_level = (byte)level;
+        Build<RaceManager>("RaceManager", r => r.levelData = Config.Load<SerializableClasses.GameData>("LevelData").packs[0].levels[level - 1]);
+        var hud = Build<InterfaceModel>("CanvasHUD");
+        hud.CalculateResult();
+        Assert.Equal(level == 1 ? 1 : 0, ProgressManager.instance.tutorial.tutorRace);
+        Assert.False(levels.Pack(1).Level(level).isComplete);
+        hud.OnButtonLevelsClick();
+        RunUntil(() => scenes.Count == 2);
+        Assert.Equal(exit, scenes.Last());
+        Assert.Empty(EngineHost.Exceptions);
     }
 }

@@ -4,52 +4,13 @@ using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
+using static TestHost;
 using Object = UnityEngine.Object;
 
 // Builds scene objects for the map and meta screens as the editor holds them.
 static class Issue4Rig
 {
     const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
-
-    // A fresh run: empty engine, a new save, no sounds or reminders left.
-    public static List<string> Fresh()
-    {
-        EngineHost.Reset();
-        ProgressManager.instance.Reset();
-        InAppManager.instance = null;
-        LocalNotification.scheduled.Clear();
-        var loads = new List<string>();
-        EngineHost.SceneLoading += loads.Add;
-        return loads;
-    }
-
-    public static GameObject Go(string name, Transform parent = null, params Type[] components)
-    {
-        var go = new GameObject(name);
-        if (parent != null) go.transform.SetParent(parent);
-        foreach (var t in components) go.AddComponent(t);
-        return go;
-    }
-
-    // A component on a new object that stays inactive until the caller activates it.
-    public static T Inactive<T>(string name, Transform parent = null) where T : Component
-    {
-        var go = Go(name, parent);
-        go.SetActive(false);
-        return go.AddComponent<T>();
-    }
-
-    // A button as the prefabs have it: Art/backdrop image, a label and an animator.
-    public static Button Btn(string name, Transform parent)
-    {
-        var b = Go(name, parent, typeof(RectTransform), typeof(Image), typeof(Animator), typeof(Button)).GetComponent<Button>();
-        var art = Go("Art", b.transform);
-        Go("backdrop", art.transform, typeof(Image));
-        Go("Button", art.transform, typeof(Animator));
-        Go("glow", art.transform);
-        Go("Text", b.transform, typeof(Text));
-        return b;
-    }
 
     // Fills every empty serialized reference with an engine object of its own (under a holder of its own),
     // empty arrays and lists as Unity's serializer does, and wires nested [Serializable] data.
@@ -83,66 +44,11 @@ static class Issue4Rig
         return type == typeof(Transform) || type == typeof(RectTransform) ? go.transform : go.AddComponent(type);
     }
 
-    public static void Set(object target, string field, object value)
-    {
-        for (var t = target.GetType(); t != null; t = t.BaseType)
-        {
-            var f = t.GetField(field, Fields);
-            if (f == null) continue;
-            f.SetValue(target, f.FieldType.IsEnum ? Enum.ToObject(f.FieldType, value) : value);
-            return;
-        }
-        throw new MissingFieldException(target.GetType().Name, field);
-    }
-
-    public static T Get<T>(object target, string field)
-    {
-        for (var t = target.GetType(); t != null; t = t.BaseType)
-            if (t.GetField(field, Fields) is FieldInfo f) return (T)f.GetValue(target);
-        throw new MissingFieldException(target.GetType().Name, field);
-    }
-
-    public static void Prefab(string path, Func<GameObject> build)
-    {
-        EngineHost.MakingTemplates = true;
-        try { EngineHost.RegisterPrefab(path, build()); }
-        finally { EngineHost.MakingTemplates = false; }
-    }
-
-    // The no-video popup the game instantiates when no video is available.
-    public static void NoVideoPrefab()
-    {
-        Prefab("CanvasNoVideo", () =>
-        {
-            var root = Go("CanvasNoVideo");
-            root.AddComponent<NoVideoAvailable>().content = Go("content", root.transform);
-            return root;
-        });
-    }
-
-    public static bool Playing(string sound) => Audio.IsSoundPlaying(sound);
-
     // Runs frames until the preloader has passed and the next scene is loaded.
     public static string Loaded()
     {
         EngineHost.Frames(6);
         return Application.loadedLevelName;
-    }
-
-    // The player cars as the briefing and shops spawn them.
-    public static void CarPrefabs()
-    {
-        for (int i = 0; i < 5; i++)
-            Prefab("Car_Player_" + i, () =>
-            {
-                var car = Go("Car", null, typeof(Rigidbody2D), typeof(NEWCar2DSkinerModule), typeof(Car2DController));
-                var body = Go("Body", car.transform).AddComponent<tk2dSprite>();
-                body.SetSprite("body_0.0");
-                car.GetComponent<NEWCar2DSkinerModule>().BodySkin.BodySprites = body;
-                Go("WheelBack", car.transform, typeof(Rigidbody2D), typeof(CircleCollider2D));
-                Go("WheelFront", car.transform, typeof(Rigidbody2D), typeof(CircleCollider2D));
-                return car;
-            });
     }
 
     public class Map
@@ -152,7 +58,6 @@ static class Issue4Rig
         public GalleryCanvasViewWindows win;
         public readonly CellContainer[,] cells = new CellContainer[7, 13];
         public ScrollRect scroll;
-        public ShopWindowView shop;
 
         public void Click(int pack, int level)
         {
@@ -166,7 +71,7 @@ static class Issue4Rig
     // The "Levels" scene with its additive scenes "LevelsViewCanvas" and "LevelsViewCanvasWindows".
     public static Map LevelMap()
     {
-        CarPrefabs();
+        for (int i = 0; i < 5; i++) Prefab("Car_Player_" + i, () => RaceRig.PlayerCar(i));
         NoVideoPrefab();
         DailyBonus.lastCollectedDB = DateTime.Now; // not due here: its own tests open it
         var map = new Map();
@@ -174,11 +79,8 @@ static class Issue4Rig
         {
             if (name == "LevelsViewCanvas") GalleryView(map);
             if (name == "LevelsViewCanvasWindows") map.win = Windows();
-            if (name == "ShopCanvasWindow") map.shop = ShopWindow();
         };
-        map.model = Inactive<LevelGalleryModel>("LevelGallery");
-        Wire(map.model, map.model.transform);
-        map.model.gameObject.SetActive(true);
+        map.model = Build<LevelGalleryModel>("LevelGallery", m => Wire(m, m.transform));
         EngineHost.RunSeconds(1.2f);
         return map;
     }
@@ -223,29 +125,6 @@ static class Issue4Rig
         return w;
     }
 
-    // The coins/fuel window of the additive scene "ShopCanvasWindow".
-    static ShopWindowView ShopWindow()
-    {
-        var v = Inactive<ShopWindowView>("ShopWindow");
-        var t = v.transform;
-        for (int i = 0; i < 5; i++)
-        {
-            Get<List<Text>>(v, "_currencyPacksAmount").Add(Go("amount" + i, t, typeof(Text)).GetComponent<Text>());
-            Get<List<Text>>(v, "_currencyPacksBenefits").Add(Go("benefit" + i, t, typeof(Text)).GetComponent<Text>());
-            Get<List<Text>>(v, "_fuelValues").Add(Go("fuel" + i, t, typeof(Text)).GetComponent<Text>());
-            Get<List<Button>>(v, "_buyCoinsBtns").Add(Btn(i.ToString(), t));
-            Get<List<Button>>(v, "_buyFuelBtns").Add(Btn(i.ToString(), t));
-        }
-        Set(v, "_tweenIcons", new[] { Go("tween0", t).AddComponent<TweenScale>(), Go("tween1", t).AddComponent<TweenScale>() });
-        var change = Btn("change", t);
-        Go("coins", change.transform.Find("Art"));
-        Go("fuel", change.transform.Find("Art"));
-        Set(v, "_showCoinsFuelNewButton", change);
-        Wire(v, t);
-        v.gameObject.SetActive(true);
-        return v;
-    }
-
     // The daily bonus prefab "CanvasDailyBonus": the model on the canvas, its view below.
     public static void DailyBonusPrefab()
     {
@@ -277,7 +156,7 @@ static class Issue4Rig
             Go("checkLabel", tile.transform, typeof(UILabel));
             Go("label", tile.transform, typeof(UILabel));
         }
-        for (int i = 0; i < v.days.Length; i++) v.days[i] = Go("dayText" + i, v.transform, typeof(Text)).GetComponent<Text>();
+        for (int i = 0; i < v.days.Length; i++) v.days[i] = Txt("dayText" + i, v.transform);
         v.buttonCollect = Go("Collect", v.transform, typeof(BoxCollider));
         Go("Label", v.buttonCollect.transform, typeof(Text));
         return Wire(v, v.transform);

@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 using static Issue4Rig;
+using static TestHost;
 using Object = UnityEngine.Object;
 
 public class Issue4Tests
@@ -32,7 +32,7 @@ public class Issue4Tests
         Assert.True(view.LocationsView[1].Closed.activeSelf);
 
         view.LocationsView[1].Btn.onClick.Invoke();
-        Assert.True(Playing("access_denied"));
+        Assert.True(Audio.IsSoundPlaying("access_denied"));
         Assert.Equal("", Application.loadedLevelName);
 
         first.Btn.onClick.Invoke();
@@ -68,7 +68,7 @@ public class Issue4Tests
         Assert.NotNull(map.win.todoSpawnPoint.GetComponentInChildren<Car2DController>());
 
         map.Click(1, 6);
-        Assert.True(Playing("access_denied"));
+        Assert.True(Audio.IsSoundPlaying("access_denied"));
         Assert.True(map.win.BuyPackPanel.activeSelf);
         Assert.Equal("$1.99", map.win.BuyPackBuyButton.GetComponentInChildren<Text>().text);
 
@@ -125,9 +125,9 @@ public class Issue4Tests
         GameEnergyLogic.instance.AddFuel(-GameEnergyLogic.instance.Energy);
         map.win.ToDoLoadLevel();
         EngineHost.Frames(2);
-        Assert.True(Playing("no_oil_to_start"));
-        Assert.True(map.shop.MainPanel.activeSelf);
-        Assert.True(Get<GameObject>(map.shop, "_getFuelContent").activeSelf);
+        Assert.True(Audio.IsSoundPlaying("no_oil_to_start"));
+        Assert.True(Issue5Rig.Window.MainPanel.activeSelf);
+        Assert.True(Get<GameObject>(Issue5Rig.Window, "_getFuelContent").activeSelf);
         Assert.Null(GameManager.instance.nextScene);
 
         GameEnergyLogic.instance.AddFuel(2);
@@ -271,7 +271,7 @@ public class Issue4Tests
         var fortune = ShowFortune(() => calls++);
         var view = fortune.GetComponent<FortuneView>();
         Assert.Single(Object.FindObjectsOfType<Fortune>());
-        Assert.True(Playing("screen_on"));
+        Assert.True(Audio.IsSoundPlaying("screen_on"));
         Assert.True(view.btnFree.interactable);
 
         Only(fortune, 4);
@@ -305,7 +305,7 @@ public class Issue4Tests
         var view = fortune.GetComponent<FortuneView>();
         var game = ProgressManager.instance.game;
         Only(fortune, 1);
-        PlayerPrefs.SetString("fortuneLastFreeSpin", DateTime.Now.ToString("yyyy.dd.MM HH:mm:ss", CultureInfo.InvariantCulture));
+        PlayerPrefs.SetString("fortuneLastFreeSpin", Ago(0));
 
         view.btnVideo.onClick.Invoke();
         EngineHost.Frames(8);
@@ -354,7 +354,7 @@ public class Issue4Tests
         Assert.Equal(0, ProgressManager.instance.game.currency);
 
         // While the discount runs, a new wheel shows 1500 coins in its place; unlimited fuel takes fuel off the wheel.
-        string now = DateTime.Now.ToString("yyyy.dd.MM HH:mm:ss", CultureInfo.InvariantCulture);
+        string now = Ago(0);
         PlayerPrefs.SetString("fortuneLastVideoSpin", now);
         Assert.InRange(FortuneView.minTimeToFreeOrVideoSpin(), 3590, 3600);
         Fortune.CloseAndDestroy();

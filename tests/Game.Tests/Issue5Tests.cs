@@ -3,6 +3,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static TestHost;
 
 public class Issue5Tests
 {
@@ -52,7 +53,7 @@ public class Issue5Tests
         Assert.Equal("380", shop.Engine.Price.text);
         Assert.Equal("1130", shop.coinsLabel.text);
 
-        var ram = Issue5Rig.Get<List<UIShopView.Ram>>(shop, "Rams")[0];
+        var ram = Get<List<UIShopView.Ram>>(shop, "Rams")[0];
         Issue5Rig.Press(ram.Buy);
         Assert.Equal(1, car.ramSkiner[0]);
         Assert.True(ram.Activated.activeSelf);
@@ -74,7 +75,7 @@ public class Issue5Tests
         Assert.Equal(10, Game.currency);
         var window = Issue5Rig.Window;
         Assert.True(window.MainPanel.activeSelf);
-        Assert.True(Issue5Rig.Part(window, "_getCoinsContent").activeSelf);
+        Assert.True(Get<GameObject>(window, "_getCoinsContent").activeSelf);
         Assert.Empty(EngineHost.Exceptions);
     }
 
@@ -125,13 +126,13 @@ public class Issue5Tests
         ProgressManager.instance.levels.active_pack = 2;
         ProgressManager.instance.levels.active_level = 3;
         Game.energy = 0;
-        Game.lastAddedDate = Issue5Rig.Ago(0);
+        Game.lastAddedDate = Ago(0);
         var shop = OpenShop();
 
         Issue5Rig.Press(shop.Race);
         EngineHost.Frames(2);
         Assert.True(Audio.IsSoundPlaying("no_oil_to_start"));
-        Assert.True(Issue5Rig.Part(Issue5Rig.Window, "_getFuelContent").activeSelf);
+        Assert.True(Get<GameObject>(Issue5Rig.Window, "_getFuelContent").activeSelf);
         Assert.Equal(new[] { "ShopCanvasWindow" }, Issue5Rig.Scenes.ToArray());
 
         GameEnergyLogic.instance.AddFuel(2);
@@ -211,13 +212,13 @@ public class Issue5Tests
     {
         Issue5Rig.Fresh();
         var view = OpenCarSelect();
-        var panel = Issue5Rig.Go("Megapack", view.gameObject);
+        var panel = Go("Megapack", view.transform);
         panel.SetActive(false);
         var megapack = panel.AddComponent<DiscondForCarSellect>();
-        megapack.discond = Issue5Rig.Go("Offer", panel);
-        megapack.Goldcount = Issue5Rig.Txt("Gold", megapack.discond);
-        megapack.Price = Issue5Rig.Txt("Price", megapack.discond);
-        megapack.Buy = Issue5Rig.Btn("Buy", megapack.discond);
+        megapack.discond = Go("Offer", panel.transform);
+        megapack.Goldcount = Txt("Gold", megapack.discond.transform);
+        megapack.Price = Txt("Price", megapack.discond.transform);
+        megapack.Buy = Btn("Buy", megapack.discond.transform);
         megapack.CSV = view;
         panel.SetActive(true);
         Assert.Equal("$8.00", megapack.Price.text);
@@ -254,36 +255,36 @@ public class Issue5Tests
         Issue5Rig.Fresh();
         Game.currency = 1000;
         Game.energy = 2;
-        Game.lastAddedDate = Issue5Rig.Ago(0);
+        Game.lastAddedDate = Ago(0);
         var view = Issue5Rig.BuildShopWindow();
         var model = new ShopWindowModel(view);
         Assert.False(view.MainPanel.activeSelf);
         ProgressManager.Game changed = null;
         model.ShowMainPanel(false, Game, g => changed = g);
         EngineHost.Frame();
-        var fuel = Issue5Rig.Buttons(view, "_buyFuelBtns");
-        var coins = Issue5Rig.Buttons(view, "_buyCoinsBtns");
-        Assert.True(Issue5Rig.Part(view, "_getFuelContent").activeSelf);
-        Assert.True(Issue5Rig.Get<Button>(view, "_fuelTimerBtn").gameObject.activeSelf);
+        var fuel = Get<List<Button>>(view, "_buyFuelBtns");
+        var coins = Get<List<Button>>(view, "_buyCoinsBtns");
+        Assert.True(Get<GameObject>(view, "_getFuelContent").activeSelf);
+        Assert.True(Get<Button>(view, "_fuelTimerBtn").gameObject.activeSelf);
         Assert.Equal("400", fuel[2].GetComponentInChildren<Text>().text);
-        Assert.Equal("15", Issue5Rig.Get<List<Text>>(view, "_fuelValues")[2].text);
+        Assert.Equal("15", Get<List<Text>>(view, "_fuelValues")[2].text);
         Assert.Equal("$2.99", fuel[4].GetComponentInChildren<Text>().text);
-        Assert.Equal("2", Issue5Rig.Get<Text>(view, "_fuelText").text);
+        Assert.Equal("2", Get<Text>(view, "_fuelText").text);
 
         Issue5Rig.Press(fuel[2]);
         EngineHost.Frame();
         Assert.Same(Game, changed);
         Assert.Equal(600, Game.currency);
         Assert.Equal(17, GameEnergyLogic.instance.Energy);
-        Assert.Equal("600", Issue5Rig.Get<Text>(view, "_coinsText").text);
-        Assert.Equal("17", Issue5Rig.Get<Text>(view, "_fuelText").text);
-        Assert.False(Issue5Rig.Get<Button>(view, "_fuelTimerBtn").gameObject.activeSelf);
+        Assert.Equal("600", Get<Text>(view, "_coinsText").text);
+        Assert.Equal("17", Get<Text>(view, "_fuelText").text);
+        Assert.False(Get<Button>(view, "_fuelTimerBtn").gameObject.activeSelf);
 
         // Too few coins for 30 fuel: the coins tab instead.
         Issue5Rig.Press(fuel[3]);
         Assert.Equal(600, Game.currency);
-        Assert.True(Issue5Rig.Part(view, "_getCoinsContent").activeSelf);
-        var amounts = Issue5Rig.Get<List<Text>>(view, "_currencyPacksAmount");
+        Assert.True(Get<GameObject>(view, "_getCoinsContent").activeSelf);
+        var amounts = Get<List<Text>>(view, "_currencyPacksAmount");
         Assert.Equal(ConfigFormap.instance.currency.CollCoinZaREclamu.ToString(), amounts[0].text);
         Assert.Equal("2000", amounts[1].text);
         Assert.Equal("$0.99", coins[1].GetComponentInChildren<Text>().text);
@@ -296,7 +297,7 @@ public class Issue5Tests
         Assert.False(Game.isInfinite);
         Assert.Equal(0, ProgressManager.instance.settings.CollReclamForRuby);
 
-        Issue5Rig.Press(Issue5Rig.Get<Button>(view, "_closeBtn"));
+        Issue5Rig.Press(Get<Button>(view, "_closeBtn"));
         EngineHost.Frames(2);
         Assert.False(view.MainPanel.activeSelf);
         Assert.Empty(EngineHost.Exceptions);
@@ -311,19 +312,19 @@ public class Issue5Tests
         var view = Issue5Rig.BuildShopWindow();
         var model = new ShopWindowModel(view);
         model.ShowMainPanel(true, Game, null);
-        Issue5Rig.Press(Issue5Rig.Buttons(view, "_buyCoinsBtns")[3]);
+        Issue5Rig.Press(Get<List<Button>>(view, "_buyCoinsBtns")[3]);
         Assert.Equal(new[] { "Moneytier3" }, store.bought.ToArray());
         Assert.Equal(PriceConfig.instance.currency.coinsPack4, Game.currency);
         Assert.True(ProgressManager.instance.review.atLeastOnePurchase);
 
         model.OnFuelButtonClick();
-        var fuel = Issue5Rig.Buttons(view, "_buyFuelBtns");
+        var fuel = Get<List<Button>>(view, "_buyFuelBtns");
         Issue5Rig.Press(fuel[4]);
         Assert.True(Game.isInfinite);
         Assert.False(fuel[0].interactable);
         Assert.True(fuel[1].interactable);
         EngineHost.Frame();
-        Assert.Equal("∞", Issue5Rig.Get<Text>(view, "_fuelText").text);
+        Assert.Equal("∞", Get<Text>(view, "_fuelText").text);
         Assert.Empty(EngineHost.Exceptions);
     }
 
@@ -341,11 +342,11 @@ public class Issue5Tests
         new ShopWindowModel(view).ShowMainPanel(true, Game, null);
         EngineHost.Frame();
 
-        Assert.False(Issue5Rig.Buttons(view, "_buyCoinsBtns")[0].interactable);
+        Assert.False(Get<List<Button>>(view, "_buyCoinsBtns")[0].interactable);
         Assert.True(view.CoinsVideoTimerObj.activeSelf);
         var left = System.TimeSpan.FromSeconds(limits.TimeCoinInSeconds - 100);
         Assert.Contains(view.CoinsVideoTimerObj.GetComponent<Text>().text, new[] { left, left.Add(System.TimeSpan.FromSeconds(-1)) }.Select(t => string.Format("{0:D2}:{1:D2}", t.Minutes, t.Seconds)));
-        Assert.True(Issue5Rig.Buttons(view, "_buyFuelBtns")[1].interactable);
+        Assert.True(Get<List<Button>>(view, "_buyFuelBtns")[1].interactable);
         Assert.True(view.FuelVideoTextObj.activeSelf);
         Assert.Equal(0, settings.CollReclamForFuel);
     }
@@ -361,15 +362,15 @@ public class Issue5Tests
         Assert.Equal(3, fuel.Energy);
 
         // One unit came back 300 s into the next one.
-        Game.lastAddedDate = Issue5Rig.Ago(900);
+        Game.lastAddedDate = Ago(900);
         Assert.Equal(4, fuel.Energy);
         Assert.InRange(fuel.GetTotalTime(), 299, 302);
         Assert.Contains(fuel.FuelTimer, new[] { "05:00", "04:59", "04:58" });
-        Game.lastAddedDate = Issue5Rig.Ago(100000);
+        Game.lastAddedDate = Ago(100000);
         Assert.Equal(5, fuel.Energy);
 
         fuel.AddFuel(10);
-        Issue5Rig.Restart();
+        Restart();
         Assert.Equal(15, fuel.Energy);
 
         fuel.AddFuel(-15);
@@ -383,7 +384,7 @@ public class Issue5Tests
     }
 
     [Fact]
-    public void LegacyShopLoadsItsDataAndInAppControlAddsCoins()
+    public void LegacyShopLoadsItsDataAndInAppControlAddsCoinsOnlyWhenPaid()
     {
         Issue5Rig.Fresh();
         var root = new GameObject("Shop");
@@ -394,14 +395,15 @@ public class Issue5Tests
         root.SetActive(true);
         Assert.Empty(EngineHost.Exceptions);
 
+        // The cheat is closed outside a debug build, and billing answers unpaid.
         control.BuyCoinsCheat(new GameObject("2"));
-        Assert.Equal(6000, Game.currency);
-        Assert.True(ProgressManager.instance.review.atLeastOnePurchase);
         control.BuyCoinsForRealMoney(new GameObject("4"));
-        Assert.Equal(6000, Game.currency);
+        Assert.Equal(0, Game.currency);
+        Assert.False(ProgressManager.instance.review.atLeastOnePurchase);
 
         InAppManager.instance = new Issue5PaidStore();
         control.BuyCoinsForRealMoney(new GameObject("4"));
-        Assert.Equal(26000, Game.currency);
+        Assert.Equal(20000, Game.currency);
+        Assert.True(ProgressManager.instance.review.atLeastOnePurchase);
     }
 }

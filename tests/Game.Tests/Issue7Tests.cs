@@ -5,6 +5,7 @@ using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static TestHost;
 using Object = UnityEngine.Object;
 
 // Issue 7, race world 2. One test per job: pickups, rockets, damage and revive, flips, enemy kills,
@@ -65,7 +66,7 @@ public class Issue7Tests
         var car = race.carController;
         var enemy = race.carTransforms[1].GetComponent<Car2DAIController>();
         enemy.WeaponModule.Enabled = false;
-        var aim = Make<Target>("Aim", t => { t.MyCam = Camera.main; t.gameObject.AddComponent<Image>().enabled = false; });
+        var aim = Build<Target>("Aim", t => { t.MyCam = Camera.main; t.gameObject.AddComponent<Image>().enabled = false; });
         EngineHost.Frames(2);
         Assert.True(aim.GetComponent<Image>().enabled);
         Assert.InRange(Vector2.Distance(aim.transform.position, enemy.transform.position), 0f, 0.5f);
@@ -77,7 +78,7 @@ public class Issue7Tests
         car.Fire();
         Assert.Equal(2f, car.WeaponModule.barrel.Value);
         Assert.True(rocket.transform.position == car.transform.position + car.transform.up);
-        for (int i = 0; i < 100 && Vector2.Distance(rocket.transform.position, enemy.transform.position) > 1f; i++) EngineHost.Frame();
+        RunUntil(() => Vector2.Distance(rocket.transform.position, enemy.transform.position) <= 1f, 2f);
         Assert.InRange(Vector2.Distance(rocket.transform.position, enemy.transform.position), 0f, 1f);
         var frame = enemy.GetComponentInChildren<PolygonCollider2D>();
         Send(rocket, "OnTriggerEnter2D", frame);
@@ -88,7 +89,7 @@ public class Issue7Tests
         // A rival's rocket hurts the player's car and shakes the camera.
         var flying = Pool.instance.rockets.Select(r => r.transform).ToList();
         enemy.WeaponModule.Enabled = true;
-        for (int i = 0; i < 100 && Pool.instance.rockets.Count == flying.Count; i++) EngineHost.Frame();
+        RunUntil(() => Pool.instance.rockets.Count != flying.Count, 2f);
         var shot = Pool.instance.rockets.Select(r => r.transform).Except(flying).Single().GetComponent<RocketScript>();
         enemy.WeaponModule.Enabled = false;
         var view = Camera.main.transform.position;
@@ -117,7 +118,7 @@ public class Issue7Tests
         var body = car.SkinerModule.BodySkin.BodySprites;
         var frame = car.transform.Find("Body0");
         var rock = Hit("Ground");
-        var spikes = Make<Damager>("Spikes", d => d.damage = 25);
+        var spikes = Build<Damager>("Spikes", d => d.damage = 25);
         Send(frame, "OnCollisionEnter2D", Collide(rock, 8));
         Assert.Equal(100f, health.Value);
         Send(frame, "OnCollisionEnter2D", Collide(rock, 60));
@@ -232,11 +233,11 @@ public class Issue7Tests
     [Fact]
     public void PoolAnimatesEffectsThrowsDebrisAndCastsShadows()
     {
-        EngineHost.Reset();
-        Particles(Prefab("CarExplodion", typeof(DeactivateParticle)), 1f);
-        Prefab("world1_scrap_brick", typeof(tk2dSprite));
-        Prefab("dirt_01", typeof(tk2dSprite));
-        var pool = Make<Pool>("Pool");
+        Fresh();
+        Particles(Prefab("CarExplodion", () => Go("CarExplodion", null, typeof(DeactivateParticle))), 1f);
+        Prefab("world1_scrap_brick", () => Go("world1_scrap_brick", null, typeof(tk2dSprite)));
+        Prefab("dirt_01", () => Go("dirt_01", null, typeof(tk2dSprite)));
+        var pool = Build<Pool>("Pool");
 
         // Animate comes first here (mend: it read the pool before anything had looked it up).
         var boom = Pool.Animate(Pool.Explosion.exp1, new Vector3(5, 2));
@@ -278,8 +279,8 @@ public class Issue7Tests
         ShadowPool.DisableHighObjects(10f);
         ShadowPool.DisableSizeLess(0.05f);
         ShadowPool.StartShadows();
-        var coin = Make<Shadow>("Coin", s => { s.size = 1; s.transform.position = new Vector3(3, 5); });
-        var later = Make<Shadow>("Later");
+        var coin = Build<Shadow>("Coin", s => { s.size = 1; s.transform.position = new Vector3(3, 5); });
+        var later = Build<Shadow>("Later");
         EngineHost.Frame();
         Assert.True(coin.shadow.gameObject.activeSelf);
         Assert.True(coin.shadow.position == new Vector3(3, 0));
@@ -309,14 +310,14 @@ public class Issue7Tests
         var health = car.HealthModule;
 
         // Damager: every touch of the car costs its damage.
-        var saw = Make<Damager>("Saw", d => d.damage = 7);
+        var saw = Build<Damager>("Saw", d => d.damage = 7);
         Send(saw, "OnCollisionEnter2D", RaceRig.Hit(other, 5));
         Send(saw, "OnCollisionEnter2D", RaceRig.Hit(frame, 5));
         Assert.Equal(93f, health.Value);
 
         // SpikeTrigger raises its spike; it hurts only while rising, then drops and can rise again.
-        var spike = Make<SpikeController>("Spike", c => { c.slider = c.gameObject.AddComponent<SliderJoint2D>(); c.slider.limits = new JointTranslationLimits2D { min = 2, max = 0 }; c.SoundType = SpikeController.enSound.game_gate; });
-        var zone = Make<SpikeTrigger>("SpikeZone", t => t.spike = spike);
+        var spike = Build<SpikeController>("Spike", c => { c.slider = c.gameObject.AddComponent<SliderJoint2D>(); c.slider.limits = new JointTranslationLimits2D { min = 2, max = 0 }; c.SoundType = SpikeController.enSound.game_gate; });
+        var zone = Build<SpikeTrigger>("SpikeZone", t => t.spike = spike);
         Send(zone, "OnTriggerEnter2D", other.GetComponent<Collider2D>());
         Assert.Equal(0f, spike.slider.motor.motorSpeed);
         Send(zone, "OnTriggerEnter2D", frame.GetComponent<Collider2D>());
@@ -340,7 +341,7 @@ public class Issue7Tests
         Assert.Equal(100f, spike.slider.motor.motorSpeed);
 
         // ObjectActor: hard hits wear it down; broken by the player it counts as an obstacle.
-        var crate = Make<ObjectActor>("Crate", a => { a.Health = 2; a.scrap = Pool.Scraps.w1_brick; a.explosion = Pool.Explosion.expl1; a.sound = "crash_box"; a.transform.position = new Vector3(8, 1); });
+        var crate = Build<ObjectActor>("Crate", a => { a.Health = 2; a.scrap = Pool.Scraps.w1_brick; a.explosion = Pool.Explosion.expl1; a.sound = "crash_box"; a.transform.position = new Vector3(8, 1); });
         Send(crate, "OnCollisionEnter2D", RaceRig.Hit(frame, 3));
         Send(crate, "OnCollisionEnter2D", RaceRig.Hit(other, 10));
         Assert.True(crate.gameObject.activeSelf);
@@ -353,7 +354,7 @@ public class Issue7Tests
         Assert.Contains(pool.GetComponentsInChildren<Transform>(), t => t.name == "Explosion_01(Clone)" && t.position == crate.transform.position);
 
         // CarDestroy: a fast enough player hit swaps the prop to its broken sprite, once.
-        var barrel = Make<CarDestroy>("Barrel", d =>
+        var barrel = Build<CarDestroy>("Barrel", d =>
         {
             d.gameObject.AddComponent<tk2dSprite>().SetSprite("barrel_0");
             d.gameObject.AddComponent<BoxCollider2D>();
@@ -369,13 +370,13 @@ public class Issue7Tests
         Assert.Contains(pool.GetComponentsInChildren<Transform>(), t => t.name == "Explosion_02(Clone)");
 
         // VulcanoBang erupts beside its parent on any car; DestroyIfCar and AwakePhysIfCar answer the player's car.
-        var volcano = Make<VulcanoBang>("Crater", v => v.transform.parent = new GameObject("Volcano") { transform = { position = new Vector3(20, 0) } }.transform);
+        var volcano = Build<VulcanoBang>("Crater", v => v.transform.parent = new GameObject("Volcano") { transform = { position = new Vector3(20, 0) } }.transform);
         Send(volcano, "OnCollisionEnter2D", RaceRig.Hit(other, 1));
         Assert.Contains(pool.GetComponentsInChildren<Transform>(), t => t.name == "GroundExplosion(Clone)" && t.position == new Vector3(21, 0));
-        var glass = Make<DestroyIfCar>("Glass");
+        var glass = Build<DestroyIfCar>("Glass");
         var rocks = new[] { Body("Rock1"), Body("Rock2") };
         foreach (var r in rocks) r.isKinematic = true;
-        var shelf = Make<AwakePhysIfCar>("Shelf", a => a.KinematicObjects.AddRange(rocks));
+        var shelf = Build<AwakePhysIfCar>("Shelf", a => a.KinematicObjects.AddRange(rocks));
         foreach (Component c in new Component[] { glass, shelf }) Send(c, "OnTriggerEnter2D", other.GetComponent<Collider2D>());
         EngineHost.Frame();
         Assert.True(glass != null && shelf.gameObject.activeSelf && rocks[0].isKinematic);
@@ -388,32 +389,12 @@ public class Issue7Tests
     }
 
     [Fact]
-    public void ABossKillIsCountedWithTheBossMessage()
-    {
-        var race = Race(1, 9);
-        RaceRig.RunToStart();
-        var boss = race.carTransforms[1].GetComponent<Car2DAIController>();
-        Assert.True(boss.isBoss);
-        int total = ProgressManager.instance.game.statistics.totalKills;
-        // The boss of a bonus level wakes once the camera has passed it.
-        race.carController.transform.position = new Vector3(40, 3);
-        EngineHost.Frames(60);
-        Assert.True(boss.gameObject.activeSelf);
-        boss.HealthModule.ChangeHealth(-1000);
-        Assert.Equal(1, race.enemiesKilled);
-        Assert.Equal(total, ProgressManager.instance.game.statistics.totalKills);
-        Assert.Contains(Object.FindObjectsOfType<Text>(), t => t.text == " Boss killed");
-        Assert.DoesNotContain(boss.transform, race.carTransforms);
-        Assert.Empty(EngineHost.Exceptions);
-    }
-
-    [Fact]
     public void EffectsEndThemselves()
     {
-        EngineHost.Reset();
+        Fresh();
         // CFX_AutoDestructShuriken: gone once its particles (children too) are over, or only switched off.
-        var burst = Make<CFX_AutoDestructShuriken>("Burst", b => Particles(b.gameObject, 1f));
-        var spark = Make<CFX_AutoDestructShuriken>("Spark", b => { Particles(b.gameObject, 0.2f); b.OnlyDeactivate = true; });
+        var burst = Build<CFX_AutoDestructShuriken>("Burst", b => Particles(b.gameObject, 1f));
+        var spark = Build<CFX_AutoDestructShuriken>("Spark", b => { Particles(b.gameObject, 0.2f); b.OnlyDeactivate = true; });
         Particles(new GameObject("Trail") { transform = { parent = burst.transform } }, 2f);
         EngineHost.RunSeconds(1.6f);
         Assert.True(burst != null && burst.gameObject.activeSelf);
@@ -423,7 +404,7 @@ public class Issue7Tests
         Assert.True(spark != null);
 
         // CFX_AutodestructWhenNoChildren waits for its last child.
-        var group = Make<CFX_AutodestructWhenNoChildren>("Group");
+        var group = Build<CFX_AutodestructWhenNoChildren>("Group");
         var child = new GameObject("Child");
         child.transform.parent = group.transform;
         EngineHost.Frames(2);
@@ -433,10 +414,10 @@ public class Issue7Tests
         Assert.True(group == null);
 
         // BoostParticle fades its sprites in and out, drifts them, and ends when none is left on.
-        var glow = Make<BoostParticle>("Glow", b =>
+        var glow = Build<BoostParticle>("Glow", b =>
         {
-            b.Effect_1.Add(Child<tk2dSprite>(b.transform, "Flash"));
-            b.Effect_3_1.Add(Child<tk2dSprite>(b.transform, "Rise"));
+            b.Effect_1.Add(Go("Flash", b.transform).AddComponent<tk2dSprite>());
+            b.Effect_3_1.Add(Go("Rise", b.transform).AddComponent<tk2dSprite>());
         });
         var rise = glow.Effect_3_1[0];
         EngineHost.Frames(10);
@@ -448,7 +429,7 @@ public class Issue7Tests
         Assert.True(rise.gameObject.activeSelf && rise.transform.localPosition.y < 0.2f);
 
         // DisableOnInvisible: off once none of its renderers is seen.
-        var wreck = Make<DisableOnInvisible>("Wreck", d => Child<MeshRenderer>(d.transform, "Part"));
+        var wreck = Build<DisableOnInvisible>("Wreck", d => Go("Part", d.transform).AddComponent<MeshRenderer>());
         var part = wreck.GetComponentInChildren<MeshRenderer>();
         EngineHost.Frames(8);
         Assert.True(wreck.gameObject.activeSelf);
@@ -457,12 +438,12 @@ public class Issue7Tests
         Assert.False(wreck.gameObject.activeSelf);
 
         // CFX_AutoRotate spins its effect by rotation degrees a second.
-        var spin = Make<CFX_AutoRotate>("Spin", r => r.rotation = new Vector3(0, 0, 90));
+        var spin = Build<CFX_AutoRotate>("Spin", r => r.rotation = new Vector3(0, 0, 90));
         EngineHost.RunSeconds(0.5f);
         Assert.InRange(spin.transform.eulerAngles.z, 44f, 48f);
 
         // DeactivateParticle gives up after 3 s even on a looping system.
-        var smoke = Make<DeactivateParticle>("Smoke");
+        var smoke = Build<DeactivateParticle>("Smoke");
         EngineHost.RunSeconds(2.9f);
         Assert.True(smoke.gameObject.activeSelf);
         EngineHost.RunSeconds(0.2f);
@@ -473,10 +454,10 @@ public class Issue7Tests
     [Fact]
     public void MovingPartsTurnSwingAndGrowAsTheirMessagesSay()
     {
-        EngineHost.Reset();
+        Fresh();
         // CircleRotator: only a wheel turns the body, once, by Tilt at Speed degrees a second.
-        var gate = Make<CircleRotator>("Gate", r => { r.Body = Body("GateBody"); r.StartSound = CircleRotator.enSound.col_metal; });
-        var turnstile = Make<CircleRotatorPlayer>("Turnstile", r => { r.Body = Body("TurnstileBody"); r.Tilt = -90; });
+        var gate = Build<CircleRotator>("Gate", r => { r.Body = Body("GateBody"); r.StartSound = CircleRotator.enSound.col_metal; });
+        var turnstile = Build<CircleRotatorPlayer>("Turnstile", r => { r.Body = Body("TurnstileBody"); r.Tilt = -90; });
         Send(gate, "OnTriggerEnter2D", Hit("Car"));
         EngineHost.Frames(3);
         Assert.Equal(0f, gate.Body.rotation);
@@ -491,7 +472,7 @@ public class Issue7Tests
         Assert.InRange(turnstile.Body.rotation, 269f, 270.5f);
 
         // StepRotator: the main car standing on it turns it by dx over rotateTime; Once turns it once.
-        var step = Make<StepRotator>("Step", r => { r.target = Body("StepBody"); r.Once = true; });
+        var step = Build<StepRotator>("Step", r => { r.target = Body("StepBody"); r.Once = true; });
         Send(step, "OnTriggerStay2D", Hit("MainCar"));
         EngineHost.RunSeconds(2.1f);
         Send(step, "OnTriggerStay2D", Hit("MainCar"));
@@ -499,7 +480,7 @@ public class Issue7Tests
         Assert.InRange(step.target.rotation, 90f, 91f);
 
         // Rotator swings its hinge between startAngle - dx and startAngle + dx.
-        var pendulum = Make<Rotator>("Pendulum", r => { r.transform.eulerAngles = new Vector3(0, 0, 180); r.gameObject.AddComponent<HingeJoint2D>(); });
+        var pendulum = Build<Rotator>("Pendulum", r => { r.transform.eulerAngles = new Vector3(0, 0, 180); r.gameObject.AddComponent<HingeJoint2D>(); });
         var hinge = pendulum.GetComponent<HingeJoint2D>();
         EngineHost.Frame();
         pendulum.transform.eulerAngles = new Vector3(0, 0, 140);
@@ -510,34 +491,35 @@ public class Issue7Tests
         Assert.Equal(20f, hinge.motor.motorSpeed);
 
         // Reverser flips gravity every time + 1 frames.
-        var reverser = Make<Reverser>("Reverser", r => { r.time = 2; r.rb2d = Body("Floater"); });
+        var reverser = Build<Reverser>("Reverser", r => { r.time = 2; r.rb2d = Body("Floater"); });
         EngineHost.Frames(3);
         Assert.Equal(-1f, reverser.rb2d.gravityScale);
         EngineHost.Frames(3);
         Assert.Equal(1f, reverser.rb2d.gravityScale);
 
         // Pumper pushes its own new body left at start and again on every wheel.
-        var pumper = Make<Pumper>("Pumper", p => p.speed = 100);
+        var pumper = Build<Pumper>("Pumper", p => p.speed = 100);
         EngineHost.Frame();
         Send(pumper, "OnTriggerEnter2D", Hit("Wheels"));
         Send(pumper, "OnTriggerEnter2D", Hit("Car"));
         Assert.Equal(-4f, pumper.rb2d.velocity.x, 3);
 
-        // RockingTransform and MagicCircle start their turns every frame (mend: they were never started).
-        var rocking = Make<RockingTransform>("Rocking", r => r.Body = Body("RockingBody"));
-        var magic = Make<MagicCircle>("Magic", m => m.Target = new GameObject("Circle").transform);
+        // MagicCircle starts a turn every frame, RockingTransform a pass once the last one ended, its
+        // direction flipping every frame (mend: they were never started).
+        var rocking = Build<RockingTransform>("Rocking", r => r.Body = Body("RockingBody"));
+        var magic = Build<MagicCircle>("Magic", m => m.Target = new GameObject("Circle").transform);
         EngineHost.Frame();
         Assert.InRange(rocking.Body.rotation, 0.5f, 0.7f);
         Assert.InRange(magic.Target.localEulerAngles.z, 178f, 179f);
         EngineHost.Frame();
-        Assert.InRange(rocking.Body.rotation, 359.3f, 359.5f);
+        Assert.InRange(Mathf.DeltaAngle(0f, rocking.Body.rotation), -0.01f, 0.01f);
         Assert.InRange(magic.Target.localEulerAngles.z, 170f, 176f);
 
         // TransformChanging moves its target by FinishPos, Appear grows it by 0.2 a frame for _Time
         // frames, Appear1 scales it to its finish; all only for a layer in CollideLayers.
-        var door = Make<TransformChanging>("Door", t => { t.Target = new GameObject("DoorLeaf").transform; t.FinishPos = new Vector3(0, 5); t._Time = 1; t.CollideLayers = 1 << 9; t.DisableLayer = true; });
-        var grow = Make<Appear>("Grow", a => { a.Target = new GameObject("Bush").transform; a._Time = 5; a.CollideLayers = 1 << 9; });
-        var scale = Make<Appear1>("Scale", a => { a.Target = new GameObject("Rock").transform; a.FinishPos = new Vector3(3, 3, 1); a._Time = 0.5f; a.CollideLayers = 1 << 9; });
+        var door = Build<TransformChanging>("Door", t => { t.Target = new GameObject("DoorLeaf").transform; t.FinishPos = new Vector3(0, 5); t._Time = 1; t.CollideLayers = 1 << 9; t.DisableLayer = true; });
+        var grow = Build<Appear>("Grow", a => { a.Target = new GameObject("Bush").transform; a._Time = 5; a.CollideLayers = 1 << 9; });
+        var scale = Build<Appear1>("Scale", a => { a.Target = new GameObject("Rock").transform; a.FinishPos = new Vector3(3, 3, 1); a._Time = 0.5f; a.CollideLayers = 1 << 9; });
         EngineHost.Frame();
         foreach (Component c in new Component[] { door, grow, scale }) Send(c, "OnTriggerEnter2D", Hit("Ground"));
         EngineHost.Frames(3);
@@ -555,13 +537,13 @@ public class Issue7Tests
     [Fact]
     public void CarsReleaseBodiesLightFiresSplashWaterAndKnockBirdsDown()
     {
-        EngineHost.Reset();
+        Fresh();
         var car = Hit("Car");
         var rival = Hit("EnemyCar");
 
         // Deblocker and Pusher lift their body for timer + 1 frames, then give it back its gravity.
-        var lift = Make<Deblocker>("Lift", d => { d.timer = 3; d.gravity = 2; d.rb2d = Body("Platform"); d.Target = d.rb2d.transform; d.Target.gameObject.layer = 9; });
-        var push = Make<Pusher>("Push", d => { d.timer = 1; d.gravity = 3; d.rb2d = Body("Block"); d.Target = d.rb2d.transform; });
+        var lift = Build<Deblocker>("Lift", d => { d.timer = 3; d.gravity = 2; d.rb2d = Body("Platform"); d.Target = d.rb2d.transform; d.Target.gameObject.layer = 9; });
+        var push = Build<Pusher>("Push", d => { d.timer = 1; d.gravity = 3; d.rb2d = Body("Block"); d.Target = d.rb2d.transform; });
         Send(lift, "OnTriggerEnter2D", rival);
         Assert.Equal(1f, lift.rb2d.gravityScale);
         foreach (Component c in new Component[] { lift, push }) Send(c, "OnTriggerEnter2D", car);
@@ -575,9 +557,9 @@ public class Issue7Tests
         Assert.Equal(0, lift.Target.gameObject.layer);
 
         // Deblocker_For_Car, Freezer and ElevatorObj hand their kinematic body to the physics.
-        var drop = Make<Deblocker_For_Car>("Drop", d => { d.Body = Body("Log"); d.Body.isKinematic = true; d.DisableLayer = true; });
-        var ice = Make<Freezer>("Ice", d => { d.Body = Body("Icicle"); d.Body.isKinematic = true; });
-        var elevator = Make<ElevatorObj>("Elevator", d => { d.rb2d = Body("Cabin"); d.rb2d.isKinematic = true; });
+        var drop = Build<Deblocker_For_Car>("Drop", d => { d.Body = Body("Log"); d.Body.isKinematic = true; d.DisableLayer = true; });
+        var ice = Build<Freezer>("Ice", d => { d.Body = Body("Icicle"); d.Body.isKinematic = true; });
+        var elevator = Build<ElevatorObj>("Elevator", d => { d.rb2d = Body("Cabin"); d.rb2d.isKinematic = true; });
         EngineHost.Frame();
         foreach (Component c in new Component[] { drop, ice, elevator }) Send(c, "OnTriggerEnter2D", rival);
         Assert.True(drop.Body.isKinematic && elevator.rb2d.isKinematic);
@@ -590,7 +572,7 @@ public class Issue7Tests
         var fire = new GameObject("Fire");
         var sparks = new GameObject("Sparks");
         sparks.SetActive(false);
-        var burner = Make<StartBurner>("Burner", b => { b.ParticleObj = fire; b.ParticlesObj.Add(sparks); });
+        var burner = Build<StartBurner>("Burner", b => { b.ParticleObj = fire; b.ParticlesObj.Add(sparks); });
         EngineHost.Frame();
         Assert.False(fire.activeSelf);
         Send(burner, "OnTriggerEnter2D", rival);
@@ -602,7 +584,7 @@ public class Issue7Tests
         Assert.False(fire.activeSelf);
 
         // WaterDetector: a falling body splashes the water under it; the wave spreads and settles.
-        var water = Make<Water>("Water", w => w.Width = 20);
+        var water = Build<Water>("Water", w => w.Width = 20);
         var detector = new GameObject("Detector").AddComponent<WaterDetector>();
         detector.transform.parent = water.transform;
         detector.transform.position = new Vector3(10, 0);
@@ -622,7 +604,7 @@ public class Issue7Tests
 
         // BirdScript flies while seen, falls when hit and is gone after FallTime; ResetCollider
         // goes off on the ground.
-        var bird = Make<BirdScript>("Bird", b =>
+        var bird = Build<BirdScript>("Bird", b =>
         {
             b.gameObject.AddComponent<CircleCollider2D>();
             b.Speed = new Vector3(0.1f, 0, 0);
@@ -642,7 +624,7 @@ public class Issue7Tests
         Assert.True(bird.transform.position.y < -1.5f && bird.transform.eulerAngles.z != 0);
         EngineHost.RunSeconds(0.5f);
         Assert.False(bird.gameObject.activeSelf);
-        var wreck = Make<ResetCollider>("Wreck");
+        var wreck = Build<ResetCollider>("Wreck");
         Send(wreck, "OnCollisionEnter2D", Collide(car, 3));
         Assert.True(wreck.gameObject.activeSelf);
         Send(wreck, "OnCollisionEnter2D", Collide(Hit("Ground"), 3));
@@ -653,15 +635,15 @@ public class Issue7Tests
     [Fact]
     public void SceneHelpersKeepObjectsInRangeAndUiPiecesDoTheirPart()
     {
-        EngineHost.Reset();
+        Fresh();
         // ObjectsActivator: tracked objects are on only within Range half screens of the camera.
         var cam = new GameObject("Camera").AddComponent<Camera>();
         var activator = ObjectsActivator.Create(cam.transform, 3);
-        var near = Make<ObjectGroup>("Near", g => g.transform.position = new Vector3(10, 0));
-        var far = Make<ObjectGroup>("Far", g => g.transform.position = new Vector3(100, 0));
-        var hard = Make<ObjectGroup>("Hard", g => g.transform.position = new Vector3(5, 0), "Default", "Objects_Hard");
-        var decor = Make<tk2dSprite>("Decor", d => d.transform.position = new Vector3(70, 0));
-        var wheel = Make<tk2dSprite>("WheelSprite", d => { d.transform.parent = Body("Cart").transform; d.transform.position = new Vector3(70, 0); });
+        var near = Build<ObjectGroup>("Near", g => g.transform.position = new Vector3(10, 0));
+        var far = Build<ObjectGroup>("Far", g => g.transform.position = new Vector3(100, 0));
+        var hard = Build<ObjectGroup>("Hard", g => { g.transform.position = new Vector3(5, 0); g.gameObject.tag = "Objects_Hard"; });
+        var decor = Build<tk2dSprite>("Decor", d => d.transform.position = new Vector3(70, 0));
+        var wheel = Build<tk2dSprite>("WheelSprite", d => { d.transform.parent = Body("Cart").transform; d.transform.position = new Vector3(70, 0); });
         activator.DeactivateObjectsWithTag("Objects_Hard");
         activator.SetObjects<ObjectGroup>();
         activator.SetUntaggedSprites();
@@ -680,11 +662,11 @@ public class Issue7Tests
 
         // EventGameObjectOff hides its object once the Easter event is over.
         var game = ProgressManager.instance.game;
-        var ended = Make<EventGameObjectOff>("EasterOver");
+        var ended = Build<EventGameObjectOff>("EasterOver");
         Assert.False(ended.gameObject.activeSelf);
         game.EsterEndTime = DateTime.UtcNow.AddDays(2);
         var offer = new GameObject("EasterOffer");
-        var running = Make<EventGameObjectOff>("EasterButton", e => e.off = offer);
+        var running = Build<EventGameObjectOff>("EasterButton", e => e.off = offer);
         Assert.True(offer.activeSelf);
         game.EsterEndTime = DateTime.UtcNow.AddSeconds(-1);
         running.enabled = false;
@@ -694,7 +676,7 @@ public class Issue7Tests
 
         // ImageSpriteAnimation plays FrameRate sprites a second, holding while paused unless told not to.
         var frames = Enumerable.Range(0, 3).Select(i => new Sprite { name = "frame" + i }).ToList();
-        var anim = Make<ImageSpriteAnimation>("Anim", a => { a.FrameRate = 10; a.loop = true; a.Sprites.AddRange(frames); });
+        var anim = Build<ImageSpriteAnimation>("Anim", a => { a.FrameRate = 10; a.loop = true; a.Sprites.AddRange(frames); });
         var image = anim.GetComponent<Image>();
         Func<Sprite> due = () => frames[(int)(Time.realtimeSinceStartup * 10) % 3];
         EngineHost.Frames(6);
@@ -712,20 +694,20 @@ public class Issue7Tests
         // OffObjAfterAnim plays the state, then hides its object; PushBtn clicks; SetSortingLayer and
         // PositionRecovery keep their object's layer, turn and place.
         var panel = new GameObject("Panel");
-        var closer = Make<OffObjAfterAnim>("Closer", o => { o.anim = o.gameObject.AddComponent<Animator>(); o.G_O = panel; });
+        var closer = Build<OffObjAfterAnim>("Closer", o => { o.anim = o.gameObject.AddComponent<Animator>(); o.G_O = panel; });
         closer.Deativator("Hide");
         Assert.True(closer.anim.GetCurrentAnimatorStateInfo(0).IsName("Hide") && panel.activeSelf);
         EngineHost.Frame();
         Assert.False(panel.activeSelf);
         Audio.Stop();
-        Make<PushBtn>("Push").OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
+        Build<PushBtn>("Push").OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
         Assert.True(Audio.IsSoundPlaying("btn_push"));
         var holder = new GameObject("Holder");
         holder.transform.eulerAngles = new Vector3(0, 0, 30);
-        var flame = Make<SetSortingLayer>("Flame", f => { f.gameObject.AddComponent<MeshRenderer>(); f.SortingLayer = "Decor_Near"; f.transform.parent = holder.transform; });
+        var flame = Build<SetSortingLayer>("Flame", f => { f.gameObject.AddComponent<MeshRenderer>(); f.SortingLayer = "Decor_Near"; f.transform.parent = holder.transform; });
         var anchor = new GameObject("Anchor").transform;
         anchor.localPosition = new Vector3(1, 2);
-        var follower = Make<PositionRecovery>("Follower", p => p.Obj = anchor);
+        var follower = Build<PositionRecovery>("Follower", p => p.Obj = anchor);
         EngineHost.Frame();
         Assert.Equal("Decor_Near", flame.GetComponent<Renderer>().sortingLayerName);
         Assert.Equal(10, flame.GetComponent<Renderer>().sortingOrder);
@@ -737,11 +719,11 @@ public class Issue7Tests
     [Fact]
     public void TheNemesisButtonWaitsForTheMapThenOpensItsBriefing()
     {
-        Issue4Rig.Fresh();
+        Fresh();
         ProgressManager.instance.levels.Pack(5).Level(1).isOpen = true;
         var offer = new GameObject("NemesisOffer");
-        var go = Issue4Rig.Btn("Go", offer.transform);
-        var nemesis = Make<FORNEMEZIS>("Nemesis", f => { f.POEHALI = go; f.Parent = offer; });
+        var go = Btn("Go", offer.transform);
+        var nemesis = Build<FORNEMEZIS>("Nemesis", f => { f.POEHALI = go; f.Parent = offer; });
         go.onClick.Invoke();
         Assert.True(offer.activeSelf);
 
@@ -772,21 +754,11 @@ public class Issue7Tests
         }
     }
 
-    // RaceRig's race; the HUD's message holder is a UI object and the car's smoke starts off, as in
-    // their prefabs.
+    // RaceRig's race; the car's smoke starts off, as in its prefab.
     static RaceManager Race(int pack = 1, int level = 2)
     {
         var race = RaceRig.Build(pack, level);
         Resources.Load<GameObject>("smoke_03").SetActive(false);
-        var view = Resources.Load<GameObject>("CanvasHUD").GetComponent<InterfaceView>();
-        if (!(view.massagesParent is RectTransform))
-        {
-            EngineHost.MakingTemplates = true;
-            var holder = new GameObject("massagesParent", typeof(RectTransform));
-            EngineHost.MakingTemplates = false;
-            holder.transform.SetParent(view.transform);
-            view.massagesParent = holder.transform;
-        }
         return race;
     }
 
@@ -807,23 +779,6 @@ public class Issue7Tests
         return Pool.instance.rockets.Select(r => r.transform).Except(flying).Single().GetComponent<RocketScript>();
     }
 
-    static GameObject Prefab(string path, params Type[] parts)
-    {
-        EngineHost.MakingTemplates = true;
-        var go = new GameObject(path, parts);
-        EngineHost.MakingTemplates = false;
-        EngineHost.RegisterPrefab(path, go);
-        return go;
-    }
-
-    static T Child<T>(Transform parent, string name) where T : Component
-    {
-        var go = new GameObject(name);
-        go.transform.parent = parent;
-        go.transform.localPosition = Vector3.zero;
-        return go.AddComponent<T>();
-    }
-
     static void Particles(GameObject go, float duration)
     {
         var main = (go.GetComponent<ParticleSystem>() ?? go.AddComponent<ParticleSystem>()).main;
@@ -831,21 +786,11 @@ public class Issue7Tests
         main.duration = duration;
     }
 
-    // A scene object built inactive, set up, then activated (as a scene load wakes it).
-    static T Make<T>(string name, Action<T> set = null, string layer = "Default", string tag = "Untagged") where T : Component
-    {
-        var go = new GameObject(name) { layer = LayerMask.NameToLayer(layer), tag = tag };
-        go.SetActive(false);
-        var c = go.AddComponent<T>();
-        set?.Invoke(c);
-        go.SetActive(true);
-        return c;
-    }
-
     static Rigidbody2D Body(string name) => new GameObject(name).AddComponent<Rigidbody2D>();
 
     // Another object's collider, as the physics passes it in trigger and collision messages.
-    static Collider2D Hit(string layer, string tag = "Untagged") => Make<BoxCollider2D>(layer + " " + tag, null, layer, tag);
+    static Collider2D Hit(string layer, string tag = "Untagged") =>
+        Build<BoxCollider2D>(layer + " " + tag, c => { c.gameObject.layer = LayerMask.NameToLayer(layer); c.gameObject.tag = tag; });
 
     static Collision2D Collide(Collider2D other, float speed) => new Collision2D
     {

@@ -3,12 +3,13 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static TestHost;
 
 public class Issue8Tests
 {
     // A race scene from RaceRig, its prefabs completed as the editor holds them: the countdown
-    // hidden until it runs, the position label in its own panel, the bonus messages under a UI
-    // holder, captions on the window buttons, Animators on the result buttons; and "CanvasNoVideo".
+    // hidden until it runs, the position label in its own panel, captions on the window buttons,
+    // Animators on the result buttons; and "CanvasNoVideo".
     static RaceManager Race(int pack, int level, Action<ProgressManager> progress = null)
     {
         var rm = RaceRig.Build(pack, level, 0, progress);
@@ -18,51 +19,23 @@ public class Issue8Tests
         view.GoSprite.gameObject.SetActive(false);
         Array.ForEach(view.CountSprite, c => c.SetActive(false));
         EngineHost.MakingTemplates = true;
-        var panel = new GameObject("PositionPanel", typeof(RectTransform));
-        panel.transform.SetParent(view.transform);
-        view.positionLable.transform.SetParent(panel.transform);
-        view.massagesParent = new GameObject("Messages", typeof(RectTransform)).transform;
-        view.massagesParent.SetParent(view.transform);
+        view.positionLable.transform.SetParent(Go("PositionPanel", view.transform, typeof(RectTransform)).transform);
         foreach (var f in typeof(CanvasWindows).GetFields())
             if (f.GetValue(windows) is Button b)
-                new GameObject("Caption").AddComponent<Text>().transform.SetParent(b.transform);
+                Go("Caption", b.transform, typeof(Text));
         windows.ResultResume.gameObject.AddComponent<Animator>();
         windows.ResultRestart.gameObject.AddComponent<Animator>();
-        var popup = new GameObject("CanvasNoVideo").AddComponent<NoVideoAvailable>();
-        popup.content = new GameObject("Content");
-        popup.content.transform.SetParent(popup.transform);
-        popup.content.SetActive(false);
         EngineHost.MakingTemplates = false;
-        EngineHost.RegisterPrefab("CanvasNoVideo", popup.gameObject);
+        NoVideoPrefab();
         return rm;
     }
 
-    // Scenes loaded from now on; "ShopCanvasWindow" holds the coins/fuel window.
-    static List<string> Loads()
-    {
-        var scenes = new List<string>();
-        EngineHost.SceneLoading += name =>
-        {
-            scenes.Add(name);
-            if (name == "ShopCanvasWindow") Issue5Rig.BuildShopWindow();
-        };
-        return scenes;
-    }
-
     // Crosses the finish line and waits through the result screen's count-up; returns the log.
-    static string Finish(RaceManager rm)
+    static string Finish(RaceManager rm) => Logged(() =>
     {
-        var log = new System.IO.StringWriter();
-        var console = Console.Out;
-        Console.SetOut(log);
-        try
-        {
-            rm.car.position = new Vector3(RaceRig.FinishX + 5, 0, 0);
-            EngineHost.Frames(300);
-        }
-        finally { Console.SetOut(console); }
-        return log.ToString();
-    }
+        rm.car.position = new Vector3(RaceRig.FinishX + 5, 0, 0);
+        EngineHost.Frames(300);
+    });
 
     static InterfaceView Hud => InterfaceModel.instance.view;
     static CanvasWindows Windows => CanvasWindows.instance;
@@ -239,7 +212,7 @@ public class Issue8Tests
     [Fact]
     public void RestartWithoutFuelOpensTheFuelWindowPackFiveNeedsAVideoTutorialExitGoesToTheShop()
     {
-        Race(1, 2, p => { p.game.energy = 0; p.game.lastAddedDate = DateTime.Now.ToString("yyyy.dd.MM HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture); });
+        Race(1, 2, p => { p.game.energy = 0; p.game.lastAddedDate = Ago(0); });
         var scenes = Loads();
         RaceRig.RunToStart();
         InterfaceModel.instance.OnButtonPauseClick();
@@ -314,9 +287,7 @@ public class Issue8Tests
         Assert.True(ProgressManager.instance.game.ShowIterstitial);
 
         // Saved: a new run of the game reads level 3 as the current, open level.
-        string path = Application.persistentDataPath;
-        EngineHost.Reset();
-        EngineHost.Reset(path);
+        Restart();
         Assert.Equal(3, ProgressManager.instance.levels.active_level);
         Assert.True(ProgressManager.instance.levels.Pack(1).Level(3).isOpen);
         Assert.Empty(EngineHost.Exceptions);
@@ -366,7 +337,7 @@ public class Issue8Tests
         rm = Race(1, 2, p =>
         {
             p.levels.Pack(1).Level(2).isFirstPlace = p.levels.Pack(1).Level(2).isComplete = true;
-            PlayerPrefs.SetString("resultLastVideoAd", DateTime.Now.AddMinutes(-5).ToString("yyyy.dd.MM HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture));
+            PlayerPrefs.SetString("resultLastVideoAd", Ago(300));
         });
         RaceRig.RunToStart();
         coins = ProgressManager.instance.game.currency;

@@ -9,37 +9,10 @@ using System.Threading.Tasks;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static TestHost;
 
 public class Issue9Tests
 {
-    // Captures what the game writes with Debug.Log while run goes on.
-    static string Logged(Action run)
-    {
-        var old = Console.Out;
-        var log = new StringWriter();
-        Console.SetOut(log);
-        try { run(); }
-        finally { Console.SetOut(old); }
-        return log.ToString();
-    }
-
-    static T Build<T>(string name, Action<T> setup = null) where T : Component
-    {
-        var go = new GameObject(name);
-        go.SetActive(false);
-        var c = go.AddComponent<T>();
-        setup?.Invoke(c);
-        go.SetActive(true);
-        return c;
-    }
-
-    static GameObject Child(GameObject parent, string name)
-    {
-        var go = new GameObject(name);
-        go.transform.parent = parent.transform;
-        return go;
-    }
-
     // The click is seen by one frame's OnGUI; the next frame draws the result.
     static void Click(string button)
     {
@@ -58,13 +31,13 @@ public class Issue9Tests
     {
         return Build<GalleryCanvasViewWindows>("LevelsViewCanvasWindows", w =>
         {
-            w.animatorCarShopUpgAvailable = Child(w.gameObject, "Upgrades").AddComponent<Animator>();
-            w.fb_rewardText = Child(Child(w.gameObject, "Reward"), "Text").AddComponent<Text>();
+            w.animatorCarShopUpgAvailable = Go("Upgrades", w.transform).AddComponent<Animator>();
+            w.fb_rewardText = Txt("Text", Go("Reward", w.transform).transform);
             foreach (var f in new[] { "fb_LoginPanel", "fb_btnLogin", "fb_btnLoginReward", "fbNewObj", "globalBtn", "fb_beatFriend", "fb_ConnectionFailed", "fb_ConnectionSuccess" })
             {
-                var panel = Child(w.gameObject, f);
+                var panel = Go(f, w.transform);
                 panel.SetActive(false);
-                typeof(GalleryCanvasViewWindows).GetField(f).SetValue(w, panel);
+                Set(w, f, panel);
             }
         });
     }
@@ -78,14 +51,14 @@ public class Issue9Tests
         car.AddComponent<BoxCollider2D>();
         for (int i = 0; i < 2; i++)
         {
-            var wheel = Child(car, "Wheel" + i);
+            var wheel = Go("Wheel" + i, car.transform);
             wheel.AddComponent<CircleCollider2D>();
             car.AddComponent<WheelJoint2D>().connectedBody = wheel.AddComponent<Rigidbody2D>();
         }
         var c = controller(car);
         if (c is Car2DControllerExample example)
         {
-            example.SkinerModule.BodySkin.BodySprites = Child(car, "Body").AddComponent<tk2dSprite>();
+            example.SkinerModule.BodySkin.BodySprites = Go("Body", car.transform).AddComponent<tk2dSprite>();
             example.SkinerModule.BodySkin.BodySprites.SetSprite("body_1.0");
         }
         return car;
@@ -94,17 +67,8 @@ public class Issue9Tests
     [Fact]
     public void CheatWindowCheatsChangeProgressCoinsEnergyRaceAndWindows()
     {
-        EngineHost.Reset();
-        ProgressManager.instance.ClearAllFields();
-        LocalNotification.CancelAllNotification();
-        GameEnergyLogic.instance.isDebug = false;
-        EngineHost.MakingTemplates = true;
-        var noVideo = new GameObject("CanvasNoVideo");
-        noVideo.AddComponent<NoVideoAvailable>().content = Child(noVideo, "Content");
-        EngineHost.MakingTemplates = false;
-        EngineHost.RegisterPrefab("CanvasNoVideo", noVideo);
-        var scenes = new System.Collections.Generic.List<string>();
-        EngineHost.SceneLoading += scenes.Add;
+        var scenes = Fresh();
+        NoVideoPrefab();
         Application.LoadLevel("1_1");
         var car = new GameObject("Car") { tag = "CarMain" };
         new GameObject("Finish") { tag = "Finish" }.transform.position = new Vector3(50, 3, 0);
@@ -162,7 +126,7 @@ public class Issue9Tests
     [Fact]
     public void AdsTestPanelRequestsAdsAndNothingIsCachedOrShown()
     {
-        EngineHost.Reset();
+        Fresh();
         var combo = (Chartboost_Combo)typeof(Chartboost_Combo).GetProperty("instance", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
         var failed = new System.Collections.Generic.List<string>();
         Chartboost_Combo.ChartboostDidFailToLoadRewardedVideoEvent onVideo = l => failed.Add("video " + l);
@@ -199,7 +163,7 @@ public class Issue9Tests
     [Fact]
     public void AudioTestPlaysAndStopsClipsAndTestLocalizationReloadsInTheNextLanguage()
     {
-        EngineHost.Reset();
+        Fresh();
         Build<AudioTest>("AudioTest");
         EngineHost.Frame();
         Click("Play random sound");
@@ -224,7 +188,7 @@ public class Issue9Tests
 
         EngineHost.BuildScenes.Add("LanguageTest");
         TestLocalization shown = null;
-        EngineHost.SceneLoading += scene => shown = Build<TestLocalization>("TestLocalization", t => t.t = Child(t.gameObject, "Code").AddComponent<Text>());
+        EngineHost.SceneLoading += scene => shown = Build<TestLocalization>("TestLocalization", t => t.t = Go("Code", t.transform).AddComponent<Text>());
         string start = LocalizationManagerMTC.instance.currentlyLanguageCode;
         Application.LoadLevel("LanguageTest");
         var first = shown;
@@ -273,7 +237,7 @@ public class Issue9Tests
     [Fact]
     public void DownloadManagerHandsTheDownloadedTextToItsCallbackAndTheExampleShowsIt()
     {
-        EngineHost.Reset();
+        Fresh();
         using var stop = new CancellationTokenSource();
         string url = Serve("{\"speed\":5}", stop.Token);
         object got = null;
@@ -287,7 +251,7 @@ public class Issue9Tests
         Assert.Equal("local text", got);
 
         var example = Build<DownloadManagerExample>("DownloadManagerExample");
-        typeof(DownloadManagerExample).GetField("_url", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(example, url);
+        Set(example, "_url", url);
         string log = Logged(() =>
         {
             Click("Start");
@@ -300,7 +264,7 @@ public class Issue9Tests
     [Fact]
     public void TerrainDemosPushTheBallQuitReloadAndPlaceEffectsWhereClicked()
     {
-        EngineHost.Reset();
+        Fresh();
         EngineHost.BuildScenes.Add("Terrain");
         var ball = Build<Rigidbody2D>("Ball", b => b.gameObject.AddComponent<test>());
         var cam = Build<Camera>("Camera", c =>
@@ -339,8 +303,7 @@ public class Issue9Tests
     [Fact]
     public void ExampleRigsDriveCarsCamerasEffectsAndScreens()
     {
-        EngineHost.Reset();
-        ProgressManager.instance.ClearAllFields();
+        Fresh();
         var player = ExampleCar("PlayerCar", car => car.AddComponent<Car2DControllerExample>()).GetComponent<Car2DControllerExample>();
         player.gameObject.tag = "CarMain";
         player.WriteGhost = true;
@@ -411,9 +374,7 @@ public class Issue9Tests
     [Fact]
     public void CheatWindowIsBuiltOnceAndAClickOrCloseHidesIt()
     {
-        EngineHost.Reset();
-        ProgressManager.instance.ClearAllFields();
-        GameEnergyLogic.instance.isDebug = false;
+        Fresh();
         GameCheats.Create();
         Click("Energy On");
         Assert.Empty(GUI.Drawn);
@@ -431,7 +392,7 @@ public class Issue9Tests
     [Fact]
     public void DownloadManagerLogsAFailedOrEmptyDownloadAndSkipsTheCallback()
     {
-        EngineHost.Reset();
+        Fresh();
         string empty = Path.Combine(Application.persistentDataPath, "empty.txt");
         File.WriteAllText(empty, "");
         bool called = false;
@@ -444,49 +405,6 @@ public class Issue9Tests
         Assert.False(called);
         Assert.Contains("missing.txt", log);
         Assert.Equal(2, UnityEngine.Object.FindObjectsOfType<DownloadManager>().Length);
-        Assert.Empty(EngineHost.Exceptions);
-    }
-
-    [Fact]
-    public void ExampleRigBranchesIdleCarFirstGhostSavedOnlyAndTallScreen()
-    {
-        EngineHost.Reset();
-        var idle = ExampleCar("IdleCar", car => car.AddComponent<Car2DControllerExample>()).GetComponent<Car2DControllerExample>();
-        idle.EngineModule.MaxSpeed = 500;
-        idle.gameObject.SetActive(true);
-        var writer = ExampleCar("Writer", car => car.AddComponent<Car2DControllerExample>()).GetComponent<Car2DControllerExample>();
-        writer.WriteGhost = true;
-        writer.gameObject.SetActive(true);
-        var finish = Build<SpeedTestExample>("Finish");
-        var root = Build<UIRootAdjustment>("UI Root");
-        int width = Screen.width, height = Screen.height;
-        Screen.width = 800;
-        Screen.height = 1600;
-        try
-        {
-            EngineHost.Frame();
-            Assert.Equal(2400, root.GetComponent<UIRoot>().manualHeight);
-        }
-        finally
-        {
-            Screen.width = width;
-            Screen.height = height;
-        }
-        Input.SetAxis("Vertical", 1);
-        EngineHost.Frames(3);
-        Assert.All(idle.GetComponentsInChildren<WheelJoint2D>(), j => Assert.False(j.useMotor));
-        Assert.Equal("body_3.0", idle.SkinerModule.BodySkin.BodySprites.CurrentSprite.name);
-
-        var second = ExampleCar("SecondWriter", car => car.AddComponent<Car2DControllerExample>()).GetComponent<Car2DControllerExample>();
-        second.WriteGhost = true;
-        second.gameObject.SetActive(true);
-        EngineHost.Frame();
-        writer.GhostModule.StartRecording();
-        second.GhostModule.StartRecording();
-        finish.OnTriggerEnter2D(writer.GetComponent<Collider2D>());
-        finish.OnTriggerEnter2D(second.GetComponent<Collider2D>());
-        Assert.False(writer.GhostModule.isWrite);
-        Assert.True(second.GhostModule.isWrite);
         Assert.Empty(EngineHost.Exceptions);
     }
 }

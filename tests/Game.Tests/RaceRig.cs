@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
+using static TestHost;
 
 // Builds a race scene "{pack}_{level}" as the editor holds it (camera, start, finish, RaceManager,
 // effects pool, parallax colours) and registers the prefabs the race code loads: "Car_Player_{n}",
@@ -16,15 +17,12 @@ public static class RaceRig
     public static GameObject Camera, Start, Finish, Ground;
     public static RaceManager Manager;
 
-    // Resets the engine and the progress, selects the level and car, registers the prefabs and
+    // A new run (TestHost.Fresh) that selects the level and car, registers the prefabs and
     // loads the scene (its objects are built again on every load of a race scene, as for a restart).
     // scene adds the level's own objects (hills, pickups, mechanisms) to each load.
     public static RaceManager Build(int pack = 1, int level = 2, int car = 0, Action<ProgressManager> progress = null, Action scene = null)
     {
-        EngineHost.Reset();
-        ProgressManager.instance.ClearAllFields();
-        TutorialInterface.isTutorial = false;
-        RateUs.previousSuccessLevelAndFirstWin = false;
+        TestHost.Fresh();
         var p = ProgressManager.instance;
         p.levels.active_pack = (byte)pack;
         p.levels.active_level = (byte)level;
@@ -44,11 +42,8 @@ public static class RaceRig
     }
 
     // Runs frames until the countdown is over and the race has started (state Race).
-    public static void RunToStart(int maxFrames = 600)
-    {
-        for (int i = 0; i < maxFrames && !(Manager.isStarted && GameManager.instance.currentState == GameManager.gameState.Race); i++)
-            EngineHost.Frame();
-    }
+    public static void RunToStart() =>
+        TestHost.RunUntil(() => Manager.isStarted && GameManager.instance.currentState == GameManager.gameState.Race, 12f);
 
     public static void BuildScene()
     {
@@ -147,27 +142,20 @@ public static class RaceRig
         return go;
     }
 
-    static GameObject Child(GameObject parent, string name, Vector3 local = default)
-    {
-        var go = new GameObject(name);
-        go.transform.SetParent(parent.transform);
-        go.transform.localPosition = local;
-        return go;
-    }
-
     // Body with two wheels on wheel joints: "Body0" (sprite and collider) is the damageable part,
     // "Player" is the pilot.
     static GameObject Car(string name, string tag, string childTag, tk2dSpriteCollectionData collection, out tk2dSprite body, out List<tk2dSprite> wheels)
     {
         var car = new GameObject(name) { tag = tag };
         car.AddComponent<Rigidbody2D>();
-        body = SpriteOn(Child(car, "Body0"), "body_0.0", collection);
+        body = SpriteOn(Go("Body0", car.transform), "body_0.0", collection);
         body.gameObject.tag = childTag;
         body.gameObject.AddComponent<PolygonCollider2D>();
         wheels = new List<tk2dSprite>();
         foreach (var (wheelName, x) in new[] { ("RearWheel", -1.5f), ("FrontWheel", 1.5f) })
         {
-            var wheel = Child(car, wheelName, new Vector3(x, -1, 0));
+            var wheel = Go(wheelName, car.transform);
+            wheel.transform.localPosition = new Vector3(x, -1, 0);
             wheel.tag = childTag;
             wheel.AddComponent<CircleCollider2D>();
             wheel.AddComponent<Rigidbody2D>();
@@ -175,7 +163,7 @@ public static class RaceRig
             wheels.Add(SpriteOn(wheel, "wheel_0.0", collection));
             car.AddComponent<WheelJoint2D>().connectedBody = wheel.GetComponent<Rigidbody2D>();
         }
-        Child(car, "Player");
+        Go("Player", car.transform);
         return car;
     }
 
@@ -186,13 +174,13 @@ public static class RaceRig
         var skin = car.AddComponent<NEWCar2DSkinerModule>();
         skin.BodySkin.BodySprites = body;
         skin.WheelSkin.WheelsSprites = wheels;
-        skin.TurboSkin.TurboSprite = SpriteOn(Child(car, "Turbo"), "turbo_0");
-        for (int i = 0; i < 3; i++) skin.engineSkin.EngineSprites.Add(SpriteOn(Child(car, "Engine" + i), "engine_" + i));
-        skin.AbsorsesSkin.AbsorsesSprites = SpriteOn(Child(car, "Absorber"), "absorber_0");
-        for (int i = 0; i < 4; i++) skin.TuningSkin.TuningSprites.Add(SpriteOn(Child(car, "Ram" + i), "ram_" + i + "00"));
-        skin.PaintsSkin.PaintsSprites = SpriteOn(Child(car, "Paint"), "paint_0.0.0", body.Collection);
+        skin.TurboSkin.TurboSprite = SpriteOn(Go("Turbo", car.transform), "turbo_0");
+        for (int i = 0; i < 3; i++) skin.engineSkin.EngineSprites.Add(SpriteOn(Go("Engine" + i, car.transform), "engine_" + i));
+        skin.AbsorsesSkin.AbsorsesSprites = SpriteOn(Go("Absorber", car.transform), "absorber_0");
+        for (int i = 0; i < 4; i++) skin.TuningSkin.TuningSprites.Add(SpriteOn(Go("Ram" + i, car.transform), "ram_" + i + "00"));
+        skin.PaintsSkin.PaintsSprites = SpriteOn(Go("Paint", car.transform), "paint_0.0.0", body.Collection);
         skin.PaintsSkin.PaintsSprites.GetComponent<Renderer>().enabled = false;
-        skin.RocketSkin.WeaponSprite = SpriteOn(Child(car, "Weapon"), "weapon_0");
+        skin.RocketSkin.WeaponSprite = SpriteOn(Go("Weapon", car.transform), "weapon_0");
         return car;
     }
 
@@ -230,7 +218,7 @@ public static class RaceRig
         var bar = new GameObject("AIHealthBar");
         foreach (var part in new[] { "line", "frame" })
         {
-            var s = Child(bar, part).AddComponent<tk2dSlicedSprite>();
+            var s = Go(part, bar.transform).AddComponent<tk2dSlicedSprite>();
             s.SetSprite("health_" + part);
         }
         return bar;
@@ -269,27 +257,29 @@ public static class RaceRig
         var go = new GameObject("Parallax");
         var system = go.AddComponent<ParallaxSystem>();
         system.DecorSpeed = new Vector2(10, 1);
-        var holder = Child(go, "Layers");
+        var holder = Go("Layers", go.transform);
         for (int i = 1; i <= 3; i++)
         {
-            var layer = Child(holder, i == 1 ? "gradient" : "layer" + i);
+            var layer = Go(i == 1 ? "gradient" : "layer" + i, holder.transform);
             var r = layer.AddComponent<SpriteRenderer>();
             r.material.mainTexture = new Texture2D(4, 4) { name = "bg_" + i };
             system.ParallaxParts.Add(new ParallaxSystem.ParallaxPart { Parallax = r, Speed = new Vector2(10 * i, 1) });
         }
-        system.Planet = Child(go, "Planet");
+        system.Planet = Go("Planet", go.transform);
         system.Planet.AddComponent<SpriteRenderer>();
         return go;
     }
 
-    // The race HUD: InterfaceModel and InterfaceView with every part the view names, the control
+    // The race HUD: InterfaceModel and InterfaceView with every part the view names (the bonus
+    // messages under a UI holder), the control
     // buttons (ControllsMessenger), the health/turbo/rocket labels and the progress sliders.
     public static GameObject Hud()
     {
         var hud = new GameObject("CanvasHUD", typeof(RectTransform));
-        Child(hud, "HudCamera").AddComponent<Camera>();
+        Go("HudCamera", hud.transform).AddComponent<Camera>();
         var view = hud.AddComponent<InterfaceView>();
         hud.AddComponent<InterfaceModel>().view = view;
+        view.massagesParent = Go("massagesParent", hud.transform, typeof(RectTransform)).transform;
         Fill(view);
         view.StartCountPanel.AddComponent<Animation>();
         view.ReviveForUi.Window.SetActive(false);
@@ -307,14 +297,14 @@ public static class RaceRig
 
     static Slider Slider(GameObject parent, string name)
     {
-        var go = Child(parent, name);
+        var go = Go(name, parent.transform);
         var slider = go.AddComponent<Slider>();
         var holder = go.AddComponent<CarsPositionsEnemyHolder>();
-        holder.ObjAlive = Child(go, "Alive");
+        holder.ObjAlive = Go("Alive", go.transform);
         holder.ObjAlive.AddComponent<Image>();
-        holder.ObjDead = Child(go, "Dead");
+        holder.ObjDead = Go("Dead", go.transform);
         holder.ObjDead.SetActive(false);
-        Child(go, "pbr");
+        Go("pbr", go.transform);
         return slider;
     }
 
@@ -324,7 +314,7 @@ public static class RaceRig
         var windows = go.AddComponent<CanvasWindows>();
         Fill(windows);
         windows.watchAdBoosterAnimator.gameObject.SetActive(false);
-        for (int i = 0; i < 5; i++) windows.LocationsImages.Add(Child(go, "Location" + (i + 1)));
+        for (int i = 0; i < 5; i++) windows.LocationsImages.Add(Go("Location" + (i + 1), go.transform));
         return go;
     }
 
@@ -366,7 +356,7 @@ public static class RaceRig
 
     static object Make(Type type, GameObject parent, string name, int depth)
     {
-        var go = Child(parent, name);
+        var go = Go(name, parent.transform);
         if (type == typeof(GameObject)) return go;
         if (type == typeof(Transform)) return go.transform;
         var c = go.AddComponent(type);

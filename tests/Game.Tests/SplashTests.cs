@@ -6,18 +6,8 @@ public class SplashTests
     [Fact]
     public void SplashFadesShowsTheLogoAndLoadsTheTitle()
     {
-        EngineHost.Reset();
-        string scene = null;
-        EngineHost.SceneLoading += name => scene = name;
-        var root = new GameObject("Splash");
-        root.SetActive(false);
-        var splash = root.AddComponent<SplashManager>();
-        splash.SplashCamera = new GameObject("Camera").AddComponent<Camera>();
-        splash.LogoSelrinex = new GameObject("LogoSelrinex");
-        splash.LogoLorvizo = new GameObject("LogoLorvizo");
-        splash.LogoLorvizo.SetActive(false);
-        root.SetActive(true);
-
+        var scenes = TestHost.Fresh();
+        var splash = Program.BuildSplash();
         EngineHost.Frames(10);
         Assert.False(splash.LogoSelrinex.activeSelf);
         Assert.False(splash.LogoLorvizo.activeSelf);
@@ -26,7 +16,7 @@ public class SplashTests
         Assert.True(splash.LogoLorvizo.activeSelf);
 
         splash.LoadMenu();
-        Assert.Equal("MainPreloader", scene);
+        Assert.Equal("MainPreloader", Assert.Single(scenes));
         Assert.Equal("MainPreloader", Application.loadedLevelName);
     }
 }
