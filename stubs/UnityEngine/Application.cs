@@ -20,7 +20,7 @@ namespace UnityEngine
     {
         public static string persistentDataPath { get; internal set; } = NewDataFolder();
         public static RuntimePlatform platform => RuntimePlatform.Android;
-        public static string identifier { get; } = "com.selrinex.mtc";
+        public static string identifier { get; } = "com.example.racing";
         public static int targetFrameRate { get; set; } = -1;
         public static int loadedLevel { get; internal set; }
         public static string loadedLevelName { get; internal set; } = "";

@@ -437,8 +437,8 @@ public class Issue8Tests
         EngineHost.Frames(100);
         Assert.Null(EngineHost.LastOpenedUrl);
 
-        SendMail.EmailUs("Mad Truck Challenge/Suggestion", string.Empty);
-        Assert.Equal("mailto:?subject=Mad%20Truck%20Challenge%2FSuggestion&body=", EngineHost.LastOpenedUrl);
+        SendMail.EmailUs("Game/Suggestion", string.Empty);
+        Assert.Equal("mailto:?subject=Game%2FSuggestion&body=", EngineHost.LastOpenedUrl);
 
         // Winning level 5 again asks nothing.
         rm = Race(1, 5, p => p.levels.Pack(1).Level(5).isFirstPlace = true);

@@ -97,7 +97,8 @@ public class Issue9Tests
         Assert.NotNull(UnityEngine.Object.FindObjectOfType<NoVideoAvailable>());
         Assert.Contains("no video", Logged(() => { Cheat("show adcolony"); Cheat("show adcolony inter"); }));
         Cheat("Email");
-        Assert.StartsWith("mailto:?subject=Mad%20Truck%20Challenge", EngineHost.LastOpenedUrl);
+        Assert.StartsWith("mailto:?subject=", EngineHost.LastOpenedUrl);
+        Assert.EndsWith("%2FSuggestion&body=", EngineHost.LastOpenedUrl);
         Cheat("RateApp");
         Assert.Equal(-5, PlayerPrefs.GetInt("Rated"));
         EngineHost.RunSeconds(1.5f);
