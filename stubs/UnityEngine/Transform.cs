@@ -74,7 +74,8 @@ namespace UnityEngine
         public Quaternion rotation
         {
             get => parentT == null ? localRotation : parentT.rotation * localRotation;
-            set => localRotation = parentT == null ? value : Quaternion.Inverse(parentT.rotation) * value;
+            // As in Unity, an all-zero rotation is taken as none.
+            set => localRotation = Quaternion.Inverse(parentT == null ? Quaternion.identity : parentT.rotation) * Quaternion.Normalize(value);
         }
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
         public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
