@@ -22,6 +22,7 @@ public class CarSelectModel : MonoBehaviour
         InitView();
         GameManager.instance.OnStateChange(GameManager.gameState.CarSelect);
         CheckAutoBuy();
+        StartCoroutine(waitAndAnimateCups(ProgressBase<ProgressManager>.instance.game.boughtCars[1]));
     }
 
     IEnumerator waitAndAnimateCups(bool onlyLoop)

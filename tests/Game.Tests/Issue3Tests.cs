@@ -88,6 +88,7 @@ public class Issue3Tests
         Assert.Contains("Analytics: retention 1", log);
         Assert.False(p.game.LoginToGP);
         Assert.NotNull(GameManager.instance.GetComponent<EscQuitGame>());
+        Assert.True(Get<bool>(GameManager.instance, "isInited"));
         Assert.Empty(EngineHost.Exceptions);
 
         // An older save: six packs, level 9 of pack 5 complete, first played yesterday, some fuel spent.
@@ -96,7 +97,9 @@ public class Issue3Tests
         old[5]._level[9] = new ProgressManager.LevelInfo { isComplete = true };
         p.levels._pack = old;
         p.levels.retention[0].day = DateTime.Now.AddDays(-1).ToString(ProgressManager.Retention.dateFormat);
-        p.game.energy = 1;
+        // All fuel spent one and a half restore periods ago: the boot gives back one unit.
+        p.game.energy = 0;
+        p.game.lastAddedDate = Ago(1.5 * PriceConfig.instance.energy.fuelRestoreSeconds);
         ProgressManager.SaveAll();
 
         Restart();
@@ -111,6 +114,7 @@ public class Issue3Tests
         Assert.Equal(2, p.levels.retention.Length);
         Assert.Contains("Analytics: retention 2", log);
         Assert.Equal(1, p.game.energy);
+        Assert.InRange(GameEnergyLogic.instance.GetTotalTime(), 0.4 * PriceConfig.instance.energy.fuelRestoreSeconds, 0.6 * PriceConfig.instance.energy.fuelRestoreSeconds);
         Assert.Empty(EngineHost.Exceptions);
     }
 

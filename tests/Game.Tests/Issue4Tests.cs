@@ -396,6 +396,8 @@ public class Issue4Tests
         Assert.True(s.chalengesStart && s.StartWeek && !s.StartDailt && !s.StartMonth);
         Assert.Equal(s.weekChal.MT == ChallengesItem.MissionType.Flips, s.StartMissionsFlips);
         Assert.Equal(s.weekChal.MT == ChallengesItem.MissionType.Coins, s.StartMissionsCoin);
+        Assert.Equal(s.weekChal.MT == ChallengesItem.MissionType.Cubki, s.StartMissionsCups);
+        Assert.Equal(s.weekChal.MT == ChallengesItem.MissionType.Kills, s.StartMissionsKils);
         Assert.Equal(4, GameEnergyLogic.instance.Energy);
         Assert.Equal("1_1", Loaded());
 
@@ -495,6 +497,15 @@ public class Issue4Tests
         Assert.Equal("$3.99", dragon.price.text);
         dragon.buy.onClick.Invoke();
         Assert.False(game.boughtCars[3]);
+        // A boss loss shows it too, and the flag is used up with the losses in a row.
+        dragon.gameObject.SetActive(false);
+        dragon.GO.SetActive(false);
+        game.loseBoss = true;
+        game.losePodryad = 1;
+        dragon.gameObject.SetActive(true);
+        Assert.True(dragon.GO.activeSelf);
+        Assert.False(game.loseBoss);
+        Assert.Equal(0, game.losePodryad);
 
         var video = Wire(Inactive<ForMapBtnVideo>("MapVideo"), null);
         video.gameObject.SetActive(true);

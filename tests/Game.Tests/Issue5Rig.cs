@@ -184,6 +184,7 @@ static class Issue5Rig
         v.FueLabel = Txt("Fuel", root.transform);
         v.btnFortune = Btn("Fortune", root.transform);
         v.fortuneTimer = Txt("FortuneTimer", root.transform);
+        v.cupsAnimator = Go("CupsAnimation", root.transform).AddComponent<Animator>();
         var locked = Go("Locked", root.transform);
         v.LockedWindow = new CarSelectView.LockerCarWindow
         {

@@ -76,6 +76,17 @@ public class Issue5Tests
         var window = Issue5Rig.Window;
         Assert.True(window.MainPanel.activeSelf);
         Assert.True(Get<GameObject>(window, "_getCoinsContent").activeSelf);
+
+        // Health, nitro and absorbers rise a level each, at the next level's price of "ShopPricesCar1".
+        var prices = Config.Load<SerializableClasses.ShopData>("ShopPricesCar1");
+        var (armor, nitro, absorb) = (car.armorActLev, car.nitroActLev, car.boughtAbsorbers);
+        Game.currency = 1000;
+        Issue5Rig.Press(shop.Armor.Upg);
+        Issue5Rig.Press(shop.Nitro.Upg);
+        Issue5Rig.Press(shop.Absorb.Upg);
+        Assert.Equal((armor + 1, nitro + 1, absorb + 1), (car.armorActLev, car.nitroActLev, car.boughtAbsorbers));
+        Assert.Equal(1000 - prices.Armor[armor + 1] - prices.Nitro[nitro + 1] - prices.Absorbers[absorb + 1], Game.currency);
+        Assert.Equal(Game.currency.ToString(), shop.coinsLabel.text);
         Assert.Empty(EngineHost.Exceptions);
     }
 
@@ -193,15 +204,25 @@ public class Issue5Tests
         Game.currency = 7000;
         Win(1, 1, 9);
         Win(2, 1, 3);
+        ProgressManager.instance.levels.Pack(1).Level(1).isFirstPlace = true;
         var view = OpenCarSelect();
+        // Each car's cups are its "CarCups"; the cups panel shows on car 1, which is bought for coins and cups, until it is owned.
+        Assert.Equal(new[] { 0, 17, 0, 0, 0 }, view.CarsInfo.Select(c => c.CupsPrice).ToArray());
+        Assert.True(view.CarsViews[1].CupsCostPanel.activeSelf);
+        // After a second the cups won count up on car 1's panel, and the count is kept.
+        EngineHost.RunSeconds(1.5f);
+        Assert.Equal("1/17", view.CarsViews[1].CupsCostTxt.text);
+        Assert.Equal(1, ProgressManager.instance.levels.animatedCups);
+        Assert.False(view.CarsViews[0].CupsCostPanel.activeSelf);
         Issue5Rig.Press(view.CarsViews[1].CarBuyBtn);
         Assert.False(Game.boughtCars[1]);
         Assert.True(view.LockedWindow.NoEnoughtCups.activeSelf);
         Assert.Equal("12/17", view.LockedWindow.txtLevel.text);
 
         Win(2, 9, 9);
-        OpenCarSelect();
+        view = OpenCarSelect();
         Assert.True(Game.boughtCars[1]);
+        Assert.False(view.CarsViews[1].CupsCostPanel.activeSelf);
         Assert.Equal(4000, Game.currency);
         OpenCarSelect();
         Assert.Equal(4000, Game.currency);
@@ -381,6 +402,11 @@ public class Issue5Tests
         Assert.Equal(0, fuel.Energy);
         GameEnergyLogic.Reset();
         Assert.Equal(5, fuel.Energy);
+
+        // The cheat switch logs each change of the fuel, and only when it is on.
+        Assert.DoesNotContain("Energy", Logged(() => fuel.AddFuel(1)));
+        fuel.isDebug = true;
+        Assert.Contains("Energy 7 (1)", Logged(() => fuel.AddFuel(1)));
     }
 
     [Fact]

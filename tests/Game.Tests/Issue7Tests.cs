@@ -75,6 +75,10 @@ public class Issue7Tests
         float health = enemy.HealthModule.Value;
         var rocket = Fire(car);
         Assert.Equal(2f, car.WeaponModule.barrel.Value);
+        // Its transform setter (mend: it called itself) keeps the rocket's own transform.
+        ((IItemBase)rocket).transform = new GameObject("Other").transform;
+        Assert.Same(rocket.gameObject.transform, ((IItemBase)rocket).transform);
+        Assert.Same(rocket.gameObject.transform, rocket.transform);
         car.Fire();
         Assert.Equal(2f, car.WeaponModule.barrel.Value);
         Assert.True(rocket.transform.position == car.transform.position + car.transform.up);
@@ -227,6 +231,21 @@ public class Issue7Tests
         Assert.Equal(1, race.position);
         EngineHost.RunSeconds(4.1f);
         Assert.False(pilot.gameObject.activeSelf);
+
+        // A boss (level 9's type-3 car) is counted through OnBossKilled with its own message. On
+        // this level AIMove wakes a parked car once the camera is well past it.
+        race = Race(1, 9);
+        RaceRig.RunToStart();
+        var boss = race.carTransforms[1].GetComponent<Car2DAIController>();
+        Assert.True(boss.isBoss);
+        boss.transform.position = new Vector3(Camera.main.transform.position.x - 100, 100);
+        EngineHost.Frame();
+        Assert.True(boss.gameObject.activeSelf);
+        Send(boss.transform.Find("Body0"), "OnCollisionEnter2D", Collide(Hit("Ground"), 1000));
+        Assert.False(boss.gameObject.activeSelf);
+        Assert.Equal(1, race.enemiesKilled);
+        Assert.Contains(Object.FindObjectsOfType<Text>(), t => t.text == " Boss killed");
+        Assert.DoesNotContain(boss.transform, race.carTransforms);
         Assert.Empty(EngineHost.Exceptions);
     }
 

@@ -134,6 +134,12 @@ public class Issue8Tests
         Assert.True(label.gameObject.activeSelf);
         EngineHost.RunSeconds(1.2f);
         Assert.False(label.gameObject.activeSelf);
+
+        // Left-handed without tilt: the left-hand layout alone.
+        Race(1, 8, p => { p.settings.isTilt = false; p.settings.isLeftHanded = true; p.settings.isExtraControlls = true; });
+        RaceRig.RunToStart();
+        Assert.True(Hud.LeftHandControlls.activeSelf);
+        Assert.False(Hud.RightHandControlls.activeSelf || Hud.TiltControlls.activeSelf || Hud.ExtraControlls.activeSelf);
         Assert.Empty(EngineHost.Exceptions);
     }
 
@@ -167,6 +173,9 @@ public class Issue8Tests
         Assert.True(Hud.MissionProgressIcon.Coins.activeSelf);
         Assert.False(Hud.MissionProgressIcon.Flips.activeSelf);
         Assert.False(Hud.positionLable.transform.parent.gameObject.activeSelf);
+        InterfaceModel.instance.OnButtonPauseClick();
+        Assert.True(Windows.PauseWindow.activeSelf);
+        Assert.Equal("42/100", Windows.chalngesssTEXTpause.text);
         Assert.Empty(EngineHost.Exceptions);
     }
 
@@ -300,6 +309,12 @@ public class Issue8Tests
         EngineHost.Frames(6);
         Assert.True(Windows.MissionImages.Boss[0].activeSelf);
         Assert.False(Windows.MissionImages.Boss[1].activeSelf);
+        // Pack 2's boss level shows the second boss icon.
+        Race(2, 9);
+        EngineHost.Frames(6);
+        Assert.True(Windows.MissionImages.Boss[1].activeSelf);
+        Assert.False(Windows.MissionImages.Boss[0].activeSelf);
+        rm = Race(1, 9);
         RaceRig.RunToStart();
         rm.carTransforms[1].position = new Vector3(RaceRig.FinishX + 50, 0, 0);
         string log = Finish(rm);

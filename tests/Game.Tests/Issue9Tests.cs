@@ -313,6 +313,7 @@ public class Issue9Tests
         player.SuspensionModule.BodyMass = player.SuspensionModule.WheelMass = 1;
         player.JumpModule.Angle = 90;
         player.JumpModule.barrel.MaxValue = player.JumpModule.barrel.Value = 5;
+        player.TurboModule.barrel.MaxValue = player.TurboModule.barrel.Value = 100;
         player.gameObject.SetActive(true);
         var ghost = ExampleCar("GhostCar", car => car.AddComponent<Car2DControllerExample>()).GetComponent<Car2DControllerExample>();
         ghost.gameObject.SetActive(true);
@@ -369,6 +370,12 @@ public class Issue9Tests
         string time = GUI.Drawn.Single();
         EngineHost.Frames(5);
         Assert.Equal(time, GUI.Drawn.Single());
+
+        // The example's nitro key (left shift) drains the turbo barrel while held.
+        Assert.Equal(100, player.TurboModule.barrel.Value);
+        Input.SetKey(KeyCode.LeftShift, true);
+        EngineHost.Frames(10);
+        Assert.InRange(player.TurboModule.barrel.Value, 80, 99);
         Assert.Empty(EngineHost.Exceptions);
     }
 
