@@ -291,9 +291,3 @@ namespace UnityEngine
         public RequireComponent(Type requiredComponent) { type = requiredComponent; }
     }
 }
-
-namespace UnityEngine.SceneManagement
-{
-    // GalleryCanvasView.cs names this namespace and calls nothing in it.
-    public static class SceneManager { }
-}

@@ -24,7 +24,7 @@ public static class TestHost
         GameEnergyLogic.instance.isDebug = false;
         TutorialInterface.isTutorial = false;
         RateUs.previousSuccessLevelAndFirstWin = false;
-        EngineHost.SceneLoading += name => { if (name == "ShopCanvasWindow") Issue5Rig.BuildShopWindow(); };
+        EngineHost.SceneLoading += name => { if (name == "ShopCanvasWindow") ShopRig.BuildShopWindow(); };
         return Loads();
     }
 

@@ -8,7 +8,7 @@ using static TestHost;
 using Object = UnityEngine.Object;
 
 // Builds scene objects for the map and meta screens as the editor holds them.
-static class Issue4Rig
+static class MapRig
 {
     const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
@@ -119,7 +119,7 @@ static class Issue4Rig
         w.Localizator = loc;
         Wire(w, w.transform);
         for (int i = 0; i < 12; i++) w.TurnireLVLButtons.Add(Btn("Turnire" + i, w.TurniresPanel.transform));
-        foreach (var hidden in new[] { w.fb_ConnectionSuccess, w.fb_ConnectionFailed, w.fbNewObjConnected, w.fb_beatFriend, w.TurniresPanel, w.loadingObj, w.ToDoAnimator.gameObject })
+        foreach (var hidden in new[] { w.fbNewObj, w.fb_ConnectionSuccess, w.fb_ConnectionFailed, w.fbNewObjConnected, w.fb_beatFriend, w.TurniresPanel, w.loadingObj, w.ToDoAnimator.gameObject })
             hidden.SetActive(false);
         w.gameObject.SetActive(true);
         return w;

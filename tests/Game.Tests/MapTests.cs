@@ -3,11 +3,11 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
-using static Issue4Rig;
+using static MapRig;
 using static TestHost;
 using Object = UnityEngine.Object;
 
-public class Issue4Tests
+public class MapTests
 {
     static ProgressManager.Levels Levels => ProgressManager.instance.levels;
 
@@ -126,8 +126,8 @@ public class Issue4Tests
         map.win.ToDoLoadLevel();
         EngineHost.Frames(2);
         Assert.True(Audio.IsSoundPlaying("no_oil_to_start"));
-        Assert.True(Issue5Rig.Window.MainPanel.activeSelf);
-        Assert.True(Get<GameObject>(Issue5Rig.Window, "_getFuelContent").activeSelf);
+        Assert.True(ShopRig.Window.MainPanel.activeSelf);
+        Assert.True(Get<GameObject>(ShopRig.Window, "_getFuelContent").activeSelf);
         Assert.Null(GameManager.instance.nextScene);
 
         GameEnergyLogic.instance.AddFuel(2);

@@ -11,7 +11,7 @@ using UnityEngine.UI;
 using Xunit;
 using static TestHost;
 
-public class Issue9Tests
+public class DebugTests
 {
     // The click is seen by one frame's OnGUI; the next frame draws the result.
     static void Click(string button)

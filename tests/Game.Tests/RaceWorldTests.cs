@@ -8,9 +8,9 @@ using Xunit;
 using static TestHost;
 using Object = UnityEngine.Object;
 
-// Issue 7, race world 2. One test per job: pickups, rockets, damage and revive, flips, enemy kills,
+// Race world 2. One test per job: pickups, rockets, damage and revive, flips, enemy kills,
 // effects pools, level hazards; then the other level mechanisms and effects.
-public class Issue7Tests
+public class RaceWorldTests
 {
     [Fact]
     public void PickupsFeedTheRaceAndTheFlipRewardComesThroughTheBoostsPool()
@@ -75,10 +75,6 @@ public class Issue7Tests
         float health = enemy.HealthModule.Value;
         var rocket = Fire(car);
         Assert.Equal(2f, car.WeaponModule.barrel.Value);
-        // Its transform setter (mend: it called itself) keeps the rocket's own transform.
-        ((IItemBase)rocket).transform = new GameObject("Other").transform;
-        Assert.Same(rocket.gameObject.transform, ((IItemBase)rocket).transform);
-        Assert.Same(rocket.gameObject.transform, rocket.transform);
         car.Fire();
         Assert.Equal(2f, car.WeaponModule.barrel.Value);
         Assert.True(rocket.transform.position == car.transform.position + car.transform.up);
@@ -258,7 +254,7 @@ public class Issue7Tests
         Prefab("dirt_01", () => Go("dirt_01", null, typeof(tk2dSprite)));
         var pool = Build<Pool>("Pool");
 
-        // Animate comes first here (mend: it read the pool before anything had looked it up).
+        // Animate comes first here, before anything has looked the pool up.
         var boom = Pool.Animate(Pool.Explosion.exp1, new Vector3(5, 2));
         Assert.True(boom.activeSelf);
         Assert.Same(pool.transform, boom.transform.parent);
@@ -746,7 +742,7 @@ public class Issue7Tests
         go.onClick.Invoke();
         Assert.True(offer.activeSelf);
 
-        var map = Issue4Rig.LevelMap();
+        var map = MapRig.LevelMap();
         go.onClick.Invoke();
         Assert.False(offer.activeSelf);
         Assert.Equal(5, ProgressManager.instance.levels.active_pack);

@@ -7,9 +7,9 @@ using UnityEngine.UI;
 using Xunit;
 using static TestHost;
 
-// Issue 3: boot, title, comic, scene changes, game states, back key, progress, menu, audio,
+// Boot, title, comic, scene changes, game states, back key, progress, menu, audio,
 // localization, configs, notifications and the cloud-save popup.
-public class Issue3Tests
+public class StartTests
 {
     static bool Playing(string clip) =>
         UnityEngine.Object.FindObjectsOfType<AudioSource>().Any(s => s.isPlaying && s.clip != null && s.clip.name == clip);

@@ -5,20 +5,20 @@ using UnityEngine.UI;
 using Xunit;
 using static TestHost;
 
-public class Issue5Tests
+public class ShopTests
 {
     static ProgressManager.Game Game { get { return ProgressManager.instance.game; } }
 
     static UIShopView OpenShop()
     {
-        var shop = Issue5Rig.BuildShop();
+        var shop = ShopRig.BuildShop();
         EngineHost.Frame();
         return shop;
     }
 
     static CarSelectView OpenCarSelect()
     {
-        var view = Issue5Rig.BuildCarSelect();
+        var view = ShopRig.BuildCarSelect();
         EngineHost.Frame();
         return view;
     }
@@ -32,7 +32,7 @@ public class Issue5Tests
     [Fact]
     public void UpgradeShopSpendsCoinsOnPartsRamsAndDecalsAndRefreshesTheView()
     {
-        Issue5Rig.Fresh();
+        ShopRig.Fresh();
         Game.currency = 1500;
         Game.boughtCars[1] = true;
         Game.activeCar = 1;
@@ -44,8 +44,8 @@ public class Issue5Tests
         Assert.Equal("150", shop.Engine.Price.text);
         Assert.True(shop.Engine.ActiveBtn.activeSelf);
 
-        Issue5Rig.Press(shop.Engine.Upg);
-        Issue5Rig.Press(shop.Rockets.Upg);
+        ShopRig.Press(shop.Engine.Upg);
+        ShopRig.Press(shop.Rockets.Upg);
         Assert.Equal(1, car.engineActLev);
         Assert.Equal(1, car.activeWeapon);
         Assert.True(shop.Engine.Points[0].activeSelf);
@@ -54,26 +54,26 @@ public class Issue5Tests
         Assert.Equal("1130", shop.coinsLabel.text);
 
         var ram = Get<List<UIShopView.Ram>>(shop, "Rams")[0];
-        Issue5Rig.Press(ram.Buy);
+        ShopRig.Press(ram.Buy);
         Assert.Equal(1, car.ramSkiner[0]);
         Assert.True(ram.Activated.activeSelf);
         Assert.False(ram.PricePanel.activeSelf);
 
-        Issue5Rig.Press(shop.Decals[1].Buy);
-        Issue5Rig.Press(shop.Decals[0].Buy);
+        ShopRig.Press(shop.Decals[1].Buy);
+        ShopRig.Press(shop.Decals[0].Buy);
         Assert.Equal(10, Game.currency);
-        Issue5Rig.Press(shop.Decals[1].Buy);
+        ShopRig.Press(shop.Decals[1].Buy);
         Assert.Equal(10, Game.currency);
         Assert.Equal(1, car.activeDecal);
         Assert.True(shop.Decals[1].Activated.activeSelf);
         Assert.True(shop.Decals[0].Avalible.activeSelf);
         Assert.False(shop.Engine.ActiveBtn.activeSelf);
 
-        Issue5Rig.Press(shop.Wheels.Upg);
+        ShopRig.Press(shop.Wheels.Upg);
         EngineHost.Frames(2);
         Assert.Equal(0, car.boughtWheels);
         Assert.Equal(10, Game.currency);
-        var window = Issue5Rig.Window;
+        var window = ShopRig.Window;
         Assert.True(window.MainPanel.activeSelf);
         Assert.True(Get<GameObject>(window, "_getCoinsContent").activeSelf);
 
@@ -81,9 +81,9 @@ public class Issue5Tests
         var prices = Config.Load<SerializableClasses.ShopData>("ShopPricesCar1");
         var (armor, nitro, absorb) = (car.armorActLev, car.nitroActLev, car.boughtAbsorbers);
         Game.currency = 1000;
-        Issue5Rig.Press(shop.Armor.Upg);
-        Issue5Rig.Press(shop.Nitro.Upg);
-        Issue5Rig.Press(shop.Absorb.Upg);
+        ShopRig.Press(shop.Armor.Upg);
+        ShopRig.Press(shop.Nitro.Upg);
+        ShopRig.Press(shop.Absorb.Upg);
         Assert.Equal((armor + 1, nitro + 1, absorb + 1), (car.armorActLev, car.nitroActLev, car.boughtAbsorbers));
         Assert.Equal(1000 - prices.Armor[armor + 1] - prices.Nitro[nitro + 1] - prices.Absorbers[absorb + 1], Game.currency);
         Assert.Equal(Game.currency.ToString(), shop.coinsLabel.text);
@@ -93,15 +93,15 @@ public class Issue5Tests
     [Fact]
     public void ShopTutorialAndButtonsFollowTheProgress()
     {
-        Issue5Rig.Fresh();
+        ShopRig.Fresh();
         Game.currency = 99;
         var shop = OpenShop();
         Assert.False(shop.TutorialGO.activeSelf);
         Assert.True(shop.Levels.gameObject.activeSelf);
         Assert.False(shop.Race.gameObject.activeSelf);
-        Issue5Rig.Press(shop.Levels);
+        ShopRig.Press(shop.Levels);
         EngineHost.Frames(5);
-        Assert.Equal(new[] { "Preloader", "Levels" }, Issue5Rig.Scenes.ToArray());
+        Assert.Equal(new[] { "Preloader", "Levels" }, ShopRig.Scenes.ToArray());
 
         Game.currency = 100;
         Game.activeLevelSelected = true;
@@ -115,16 +115,16 @@ public class Issue5Tests
         Assert.Equal(1, ProgressManager.instance.tutorial.tutorShop);
 
         // Pack 5 races need a video: there is none, so nothing is spent or loaded.
-        Issue5Rig.Press(shop.RACEAD);
+        ShopRig.Press(shop.RACEAD);
         EngineHost.RunSeconds(1);
         Assert.Equal(5, GameEnergyLogic.instance.Energy);
         Assert.Equal("Levels", Application.loadedLevelName);
 
-        Issue5Rig.Press(shop.BackButton);
+        ShopRig.Press(shop.BackButton);
         Assert.Equal("CarSelect", Application.loadedLevelName);
         ProgressManager.instance.levels.isTurnire = true;
         shop = OpenShop();
-        Issue5Rig.Press(shop.BackButton);
+        ShopRig.Press(shop.BackButton);
         Assert.Equal("Levels", Application.loadedLevelName);
         Assert.Empty(EngineHost.Exceptions);
     }
@@ -132,7 +132,7 @@ public class Issue5Tests
     [Fact]
     public void PlayFromTheShopSpendsFuelAndLoadsTheLevelOrOpensTheFuelWindow()
     {
-        Issue5Rig.Fresh();
+        ShopRig.Fresh();
         Game.activeLevelSelected = true;
         ProgressManager.instance.levels.active_pack = 2;
         ProgressManager.instance.levels.active_level = 3;
@@ -140,24 +140,24 @@ public class Issue5Tests
         Game.lastAddedDate = Ago(0);
         var shop = OpenShop();
 
-        Issue5Rig.Press(shop.Race);
+        ShopRig.Press(shop.Race);
         EngineHost.Frames(2);
         Assert.True(Audio.IsSoundPlaying("no_oil_to_start"));
-        Assert.True(Get<GameObject>(Issue5Rig.Window, "_getFuelContent").activeSelf);
-        Assert.Equal(new[] { "ShopCanvasWindow" }, Issue5Rig.Scenes.ToArray());
+        Assert.True(Get<GameObject>(ShopRig.Window, "_getFuelContent").activeSelf);
+        Assert.Equal(new[] { "ShopCanvasWindow" }, ShopRig.Scenes.ToArray());
 
         GameEnergyLogic.instance.AddFuel(2);
-        Issue5Rig.Press(shop.Race);
+        ShopRig.Press(shop.Race);
         Assert.Equal(1, GameEnergyLogic.instance.Energy);
         EngineHost.RunSeconds(1);
-        Assert.Equal(new[] { "ShopCanvasWindow", "Preloader", "2_3" }, Issue5Rig.Scenes.ToArray());
+        Assert.Equal(new[] { "ShopCanvasWindow", "Preloader", "2_3" }, ShopRig.Scenes.ToArray());
         Assert.Empty(EngineHost.Exceptions);
     }
 
     [Fact]
     public void CarSelectShowsEachCarSelectsAnOwnedOneAndBuysCarOneForCoins()
     {
-        Issue5Rig.Fresh();
+        ShopRig.Fresh();
         Game.currency = 2000;
         Win(1, 1, 9);
         Win(2, 1, 9);
@@ -173,24 +173,24 @@ public class Issue5Tests
         Assert.Equal(4, ProgressManager.instance.cars[4].armorActLev);
 
         // Too few coins: the window opens, nothing is bought.
-        Issue5Rig.Press(view.CarsViews[1].CarBuyBtn);
+        ShopRig.Press(view.CarsViews[1].CarBuyBtn);
         EngineHost.Frames(2);
         Assert.False(Game.boughtCars[1]);
-        Assert.True(Issue5Rig.Window.MainPanel.activeSelf);
+        Assert.True(ShopRig.Window.MainPanel.activeSelf);
 
         Game.currency = 3500;
-        Issue5Rig.Press(view.CarsViews[1].CarBuyBtn);
+        ShopRig.Press(view.CarsViews[1].CarBuyBtn);
         Assert.True(Game.boughtCars[1]);
         Assert.Equal(500, Game.currency);
         Assert.False(view.CarsViews[1].CoinsCostPanel.activeSelf);
 
         ProgressManager.instance.levels.Pack(5).Level(1).isComplete = true;
         ProgressManager.instance.levels.Pack(5).Level(2).isComplete = true;
-        Issue5Rig.Press(view.CarsViews[4].CarSellectBtn);
+        ShopRig.Press(view.CarsViews[4].CarSellectBtn);
         Assert.True(view.LockedWindow.CompleteNemesis.activeSelf);
         Assert.StartsWith("2/", view.LockedWindow.NemesisProgress.text);
 
-        Issue5Rig.Press(view.CarsViews[1].CarSellectBtn);
+        ShopRig.Press(view.CarsViews[1].CarSellectBtn);
         Assert.Equal(1, Game.activeCar);
         Assert.Equal(1, Game.RealActiveCar);
         Assert.Equal("ShopNew 2", Application.loadedLevelName);
@@ -200,7 +200,7 @@ public class Issue5Tests
     [Fact]
     public void CarOneNeedsPackTwoLevelNineAndIsBoughtByItselfOnlyOnce()
     {
-        Issue5Rig.Fresh();
+        ShopRig.Fresh();
         Game.currency = 7000;
         Win(1, 1, 9);
         Win(2, 1, 3);
@@ -214,7 +214,7 @@ public class Issue5Tests
         Assert.Equal("1/17", view.CarsViews[1].CupsCostTxt.text);
         Assert.Equal(1, ProgressManager.instance.levels.animatedCups);
         Assert.False(view.CarsViews[0].CupsCostPanel.activeSelf);
-        Issue5Rig.Press(view.CarsViews[1].CarBuyBtn);
+        ShopRig.Press(view.CarsViews[1].CarBuyBtn);
         Assert.False(Game.boughtCars[1]);
         Assert.True(view.LockedWindow.NoEnoughtCups.activeSelf);
         Assert.Equal("12/17", view.LockedWindow.txtLevel.text);
@@ -231,7 +231,7 @@ public class Issue5Tests
     [Fact]
     public void PremiumCarsAndTheMegapackAreGrantedOnlyByAPaidPurchase()
     {
-        Issue5Rig.Fresh();
+        ShopRig.Fresh();
         var view = OpenCarSelect();
         var panel = Go("Megapack", view.transform);
         panel.SetActive(false);
@@ -244,26 +244,26 @@ public class Issue5Tests
         panel.SetActive(true);
         Assert.Equal("$8.00", megapack.Price.text);
 
-        Issue5Rig.Press(view.CarsViews[2].CarBuyBtn);
-        Issue5Rig.Press(view.CarsViews[3].CarSellectBtn);
-        Issue5Rig.Press(megapack.Buy);
+        ShopRig.Press(view.CarsViews[2].CarBuyBtn);
+        ShopRig.Press(view.CarsViews[3].CarSellectBtn);
+        ShopRig.Press(megapack.Buy);
         Assert.False(Game.boughtCars[2] || Game.boughtCars[3]);
         Assert.Equal(0, Game.currency);
         Assert.False(ProgressManager.instance.review.atLeastOnePurchase);
 
-        var store = new Issue5PaidStore();
+        var store = new PaidStore();
         InAppManager.instance = store;
         view.TempRefresh();
         Assert.Equal("CarAlianAnd price", view.CarsViews[2].CoinsTxt.text);
         Assert.Equal("CarDragon price", view.CarsViews[3].CoinsTxt.text);
-        Issue5Rig.Press(view.CarsViews[3].CarBuyBtn);
+        ShopRig.Press(view.CarsViews[3].CarBuyBtn);
         Assert.Equal(new[] { "CarDragon" }, store.bought.ToArray());
         Assert.True(Game.boughtCars[3]);
         Assert.Equal(3, Game.activeCar);
         Assert.True(ProgressManager.instance.review.atLeastOnePurchase);
         Assert.False(view.CarsViews[3].CoinsCostPanel.activeSelf);
 
-        Issue5Rig.Press(megapack.Buy);
+        ShopRig.Press(megapack.Buy);
         Assert.True(Game.boughtCars[2]);
         Assert.Equal(PriceConfig.instance.currency.coinsPack4, Game.currency);
         Assert.False(megapack.discond.activeSelf);
@@ -273,11 +273,11 @@ public class Issue5Tests
     [Fact]
     public void CoinsAndFuelWindowSellsFuelForCoinsAndHandsBackTheGame()
     {
-        Issue5Rig.Fresh();
+        ShopRig.Fresh();
         Game.currency = 1000;
         Game.energy = 2;
         Game.lastAddedDate = Ago(0);
-        var view = Issue5Rig.BuildShopWindow();
+        var view = ShopRig.BuildShopWindow();
         var model = new ShopWindowModel(view);
         Assert.False(view.MainPanel.activeSelf);
         ProgressManager.Game changed = null;
@@ -292,7 +292,7 @@ public class Issue5Tests
         Assert.Equal("$2.99", fuel[4].GetComponentInChildren<Text>().text);
         Assert.Equal("2", Get<Text>(view, "_fuelText").text);
 
-        Issue5Rig.Press(fuel[2]);
+        ShopRig.Press(fuel[2]);
         EngineHost.Frame();
         Assert.Same(Game, changed);
         Assert.Equal(600, Game.currency);
@@ -302,7 +302,7 @@ public class Issue5Tests
         Assert.False(Get<Button>(view, "_fuelTimerBtn").gameObject.activeSelf);
 
         // Too few coins for 30 fuel: the coins tab instead.
-        Issue5Rig.Press(fuel[3]);
+        ShopRig.Press(fuel[3]);
         Assert.Equal(600, Game.currency);
         Assert.True(Get<GameObject>(view, "_getCoinsContent").activeSelf);
         var amounts = Get<List<Text>>(view, "_currencyPacksAmount");
@@ -311,14 +311,14 @@ public class Issue5Tests
         Assert.Equal("$0.99", coins[1].GetComponentInChildren<Text>().text);
 
         // Unpaid purchases and no video: nothing is given.
-        Issue5Rig.Press(coins[1]);
-        Issue5Rig.Press(coins[0]);
-        Issue5Rig.Press(fuel[4]);
+        ShopRig.Press(coins[1]);
+        ShopRig.Press(coins[0]);
+        ShopRig.Press(fuel[4]);
         Assert.Equal(600, Game.currency);
         Assert.False(Game.isInfinite);
         Assert.Equal(0, ProgressManager.instance.settings.CollReclamForRuby);
 
-        Issue5Rig.Press(Get<Button>(view, "_closeBtn"));
+        ShopRig.Press(Get<Button>(view, "_closeBtn"));
         EngineHost.Frames(2);
         Assert.False(view.MainPanel.activeSelf);
         Assert.Empty(EngineHost.Exceptions);
@@ -327,20 +327,20 @@ public class Issue5Tests
     [Fact]
     public void PaidPacksGrantTheirOwnCoinsAndUnlimitedFuel()
     {
-        Issue5Rig.Fresh();
-        var store = new Issue5PaidStore();
+        ShopRig.Fresh();
+        var store = new PaidStore();
         InAppManager.instance = store;
-        var view = Issue5Rig.BuildShopWindow();
+        var view = ShopRig.BuildShopWindow();
         var model = new ShopWindowModel(view);
         model.ShowMainPanel(true, Game, null);
-        Issue5Rig.Press(Get<List<Button>>(view, "_buyCoinsBtns")[3]);
+        ShopRig.Press(Get<List<Button>>(view, "_buyCoinsBtns")[3]);
         Assert.Equal(new[] { "Moneytier3" }, store.bought.ToArray());
         Assert.Equal(PriceConfig.instance.currency.coinsPack4, Game.currency);
         Assert.True(ProgressManager.instance.review.atLeastOnePurchase);
 
         model.OnFuelButtonClick();
         var fuel = Get<List<Button>>(view, "_buyFuelBtns");
-        Issue5Rig.Press(fuel[4]);
+        ShopRig.Press(fuel[4]);
         Assert.True(Game.isInfinite);
         Assert.False(fuel[0].interactable);
         Assert.True(fuel[1].interactable);
@@ -352,14 +352,14 @@ public class Issue5Tests
     [Fact]
     public void VideoButtonsLockAfterTheirCountUntilTheCooldownEnds()
     {
-        Issue5Rig.Fresh();
+        ShopRig.Fresh();
         var limits = ConfigFormap.instance.currency;
         var settings = ProgressManager.instance.settings;
         settings.CollReclamForRuby = limits.CollReclamToTimerCoin;
         settings.timerForRuby = System.DateTime.Now.AddSeconds(-100).ToString();
         settings.CollReclamForFuel = limits.CollReclamToTimerFuel;
         settings.timerForFuel = System.DateTime.Now.AddSeconds(-limits.TimeFuelInSeconds - 1).ToString();
-        var view = Issue5Rig.BuildShopWindow();
+        var view = ShopRig.BuildShopWindow();
         new ShopWindowModel(view).ShowMainPanel(true, Game, null);
         EngineHost.Frame();
 
@@ -375,7 +375,7 @@ public class Issue5Tests
     [Fact]
     public void FuelIsSpentPerRaceComesBackOverTimeAndIsSaved()
     {
-        Issue5Rig.Fresh();
+        ShopRig.Fresh();
         var fuel = GameEnergyLogic.instance;
         Assert.Equal(5, fuel.Energy);
         fuel.GetFuelForRace();
@@ -412,7 +412,7 @@ public class Issue5Tests
     [Fact]
     public void LegacyShopLoadsItsDataAndInAppControlAddsCoinsOnlyWhenPaid()
     {
-        Issue5Rig.Fresh();
+        ShopRig.Fresh();
         var root = new GameObject("Shop");
         root.SetActive(false);
         var model = root.AddComponent<ShopModel>();
@@ -427,7 +427,7 @@ public class Issue5Tests
         Assert.Equal(0, Game.currency);
         Assert.False(ProgressManager.instance.review.atLeastOnePurchase);
 
-        InAppManager.instance = new Issue5PaidStore();
+        InAppManager.instance = new PaidStore();
         control.BuyCoinsForRealMoney(new GameObject("4"));
         Assert.Equal(20000, Game.currency);
         Assert.True(ProgressManager.instance.review.atLeastOnePurchase);

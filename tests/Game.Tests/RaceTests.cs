@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-public class Issue6Tests
+public class RaceTests
 {
     static Car2DController Player => RaceManager.instance.carController;
 

@@ -5,7 +5,7 @@ using UnityEngine.UI;
 using static TestHost;
 
 // A store that charges and grants: only tests put it in InAppManager.instance.
-public class Issue5PaidStore : InAppManager
+public class PaidStore : InAppManager
 {
     public List<string> bought = new List<string>();
     public override string GetPrice(Enum product) { return product + " price"; }
@@ -17,7 +17,7 @@ public class Issue5PaidStore : InAppManager
 }
 
 // The event system: a tap runs the button's listeners during a frame.
-public class Issue5Tap : MonoBehaviour
+public class Tap : MonoBehaviour
 {
     public Button button;
 
@@ -29,7 +29,7 @@ public class Issue5Tap : MonoBehaviour
 }
 
 // The objects of the shop scenes, built as the editor would.
-static class Issue5Rig
+static class ShopRig
 {
     public static List<string> Scenes = new List<string>();
 
@@ -42,7 +42,7 @@ static class Issue5Rig
 
     public static void Press(Button button)
     {
-        new GameObject("Tap").AddComponent<Issue5Tap>().button = button;
+        new GameObject("Tap").AddComponent<Tap>().button = button;
         EngineHost.Frame();
     }
 

@@ -5,7 +5,7 @@ using UnityEngine.UI;
 using Xunit;
 using static TestHost;
 
-public class Issue8Tests
+public class RaceHudTests
 {
     // A race scene from RaceRig, its prefabs completed as the editor holds them: the countdown
     // hidden until it runs, the position label in its own panel, captions on the window buttons,
@@ -228,7 +228,7 @@ public class Issue8Tests
         Windows.PauseRestert.onClick.Invoke();
         EngineHost.Frames(2);
         Assert.Equal(new[] { "ShopCanvasWindow" }, scenes);
-        Assert.True(Issue5Rig.Window.MainPanel.activeSelf);
+        Assert.True(ShopRig.Window.MainPanel.activeSelf);
         Assert.Equal(0, ProgressManager.instance.game.energy);
         Assert.False(LevelBooster.IsPreviousLost(1, 2));
 
@@ -440,12 +440,16 @@ public class Issue8Tests
         Finish(rm);
         Assert.True(RateUs.previousSuccessLevelAndFirstWin);
 
-        // As the Levels screen does after such a win: the store page after 15 s, once.
-        RateUs.RateApp(15);
+        // Next goes to the Levels screen, whose windows ask for the store page 15 s later, once.
+        Windows.ResultResume.onClick.Invoke();
+        Assert.Equal("Levels", MapRig.Loaded());
+        float asked = -1;
+        EngineHost.SceneLoading += name => { if (name == "LevelsViewCanvasWindows") asked = Time.realtimeSinceStartup; };
+        MapRig.LevelMap();
         Assert.False(RateUs.previousSuccessLevelAndFirstWin);
-        EngineHost.Frames(740);
         Assert.Null(EngineHost.LastOpenedUrl);
-        EngineHost.Frames(20);
+        RunUntil(() => EngineHost.LastOpenedUrl != null, 20f);
+        Assert.InRange(Time.realtimeSinceStartup - asked, 15f, 15.05f);
         Assert.Equal("market://details?id=" + Application.identifier, EngineHost.LastOpenedUrl);
         EngineHost.LastOpenedUrl = null;
         RateUs.RateApp(1);
