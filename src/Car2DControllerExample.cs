@@ -71,6 +71,7 @@ public class Car2DControllerExample : MonoBehaviour, ICarControlls {
         TurboModule.Enabled = true;
         JumpModule.Enabled = true;
         WeaponModule.Enabled = true;
+        GhostModule.StartRecording();
     }
 
     void Start() {

@@ -18,7 +18,9 @@ public class Car2DGhostModuleBase : Car2DModuleBase
 
     private List<Transform> joints;
     private Transform body;
-    private string id;
+    // The record's key; a ghost replays the record of the car it was spawned as.
+    [HideInInspector]
+    public string id;
     // Per sample: time, body x, y, angle, then x, y, angle of each joint.
     private List<float> record = new List<float>();
 

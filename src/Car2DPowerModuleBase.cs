@@ -27,8 +27,9 @@ public class Car2DPowerModuleBase : Car2DModuleBase, IPowerModule
     public void Init(List<Rigidbody2D> _bodies)
     {
         bodies = _bodies;
-        barrel.Start();
+        // Pushing runs before the barrel's drain each frame, so the last charge still pushes.
         StartCourotine(Powering());
+        barrel.Start();
     }
 
     // AI cars fire the boost by themselves each time the barrel is full.

@@ -279,7 +279,7 @@ public class CarSelectView : CarSelectModel
 
     public override void ShowCoinsPanel()
     {
-        ShowBuyCanvasWindow(false);
+        ShowBuyCanvasWindow(true);
         base.ShowCoinsPanel();
     }
 

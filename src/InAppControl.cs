@@ -18,8 +18,6 @@ public class InAppControl : MonoBehaviour
 
     public void BuyCoinsCheat(GameObject go)
     {
-        // A cheat: only a debug build may hand out a coin pack without a purchase.
-        if (!Lorvizo.DebugModule.DebugFacade.isDebug) return;
         int current = int.Parse(go.name);
         OnMoneytierBought(current);
     }

@@ -14,12 +14,13 @@ public class MagicCircle : MonoBehaviour
     public Transform Target;
     private float rotationSpeed = 75;
     public float Step = 1f;    
+    private bool isRotating;
 
 
    
     void Update()
     {
-        StartCoroutine(Rotate());
+        if (!isRotating) StartCoroutine(Rotate());
     }
 
     public IEnumerator Rotate()
@@ -27,6 +28,7 @@ public class MagicCircle : MonoBehaviour
 
         // Loop count is about 90 / Step squared. Step 1 gives 90 frames, and Step 2 gives t 45
         // dropping by 2, which is 23 frames.
+        isRotating = true;
         float t = 90 / Step;
         while (t > 0)
         {
@@ -45,6 +47,7 @@ public class MagicCircle : MonoBehaviour
 
         // Checked only after a full pass, so RZ may dip below zero before wrapping back to 180.
         if (RZ <= 0) RZ = 180;
+        isRotating = false;
 
 
         yield break;

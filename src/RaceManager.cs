@@ -222,9 +222,7 @@ public class RaceManager : RaceManagerBase
         SpawnGUI();
 		start = GameObject.FindGameObjectWithTag("Start").transform;
 		carController = SpawnPlayer(start);
-		if (ProgressBase<ProgressManager>.instance.levels.active_pack != 5) {
-			carController.Init ();
-		}
+		carController.Init ();
 		carController.HealthModule.OnDieEvent += OnDie;
 
 		carController.EngineModule.Break(true);
@@ -506,6 +504,7 @@ public class RaceManager : RaceManagerBase
 				carGhostController = ghostCar.GetComponent<Car2DController>();
 				carGhostController.GhostModule.Enabled = true;
 				carGhostController.Init();
+				carGhostController.GhostModule.id = ProgressBase<ProgressManager>.instance.levels.active_pack + "_" + ProgressBase<ProgressManager>.instance.levels.active_level + "_" + i;
 				carGhostController.SkinerModule.Render.GhostAlpha(ghostCar.transform);
 				ghost = carGhostController.gameObject.transform;   
 				ghost.gameObject.SetActive(false);

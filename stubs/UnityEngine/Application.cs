@@ -190,10 +190,12 @@ namespace UnityEngine
                     if (fields.TryGetValue(p.Name, out var f)) f.SetValue(so, p.Value.Deserialize(f.FieldType, Json));
                 return so;
             }
+            // Unity answers null for a path that holds no asset; a typed load gets blank art.
+            if (type == typeof(Object)) return null;
             var key = path + "\n" + type.FullName;
             if (!EngineHost.placeholders.TryGetValue(key, out var blank))
             {
-                blank = Placeholder(type == typeof(Object) ? typeof(GameObject) : type);
+                blank = Placeholder(type);
                 blank.name = Path.GetFileName(path);
                 EngineHost.placeholders[key] = blank;
             }

@@ -68,7 +68,6 @@ public class DebugTests
     public void CheatWindowCheatsChangeProgressCoinsEnergyRaceAndWindows()
     {
         var scenes = Fresh();
-        NoVideoPrefab();
         Application.LoadLevel("1_1");
         var car = new GameObject("Car") { tag = "CarMain" };
         new GameObject("Finish") { tag = "Finish" }.transform.position = new Vector3(50, 3, 0);
@@ -312,7 +311,7 @@ public class DebugTests
         player.JumpModule.Power = 50;
         player.SuspensionModule.BodyMass = player.SuspensionModule.WheelMass = 1;
         player.JumpModule.Angle = 90;
-        player.JumpModule.barrel.MaxValue = player.JumpModule.barrel.Value = 5;
+        player.JumpModule.barrel.MaxValue = player.JumpModule.barrel.Value = 1;
         player.TurboModule.barrel.MaxValue = player.TurboModule.barrel.Value = 100;
         player.gameObject.SetActive(true);
         var ghost = ExampleCar("GhostCar", car => car.AddComponent<Car2DControllerExample>()).GetComponent<Car2DControllerExample>();
@@ -335,7 +334,6 @@ public class DebugTests
         for (int i = 0; i < 16; i++) source.SetPixel(i % 4, i / 4, new Color(i / 16f, 1, 0, 1));
         var images = Build<testImages>("Images", t => { t.image = t.gameObject.AddComponent<RawImage>(); t.textures = new[] { source }; });
         EngineHost.Frame();
-        player.GhostModule.StartRecording();
 
         Assert.Equal("body_3.0", player.SkinerModule.BodySkin.BodySprites.CurrentSprite.name);
         Assert.Equal(new Vector3(6, 2, -10), cam.transform.position);
@@ -347,6 +345,7 @@ public class DebugTests
         EngineHost.Frames(50);
         Assert.All(player.GetComponentsInChildren<WheelJoint2D>(), j => Assert.True(j.useMotor && j.motor.motorSpeed == -500));
         Assert.All(ai.GetComponentsInChildren<WheelJoint2D>(), j => Assert.True(j.useMotor && j.motor.motorSpeed == -300));
+        // A jump barrel of one charge gives one jump; the empty barrel gives no second one.
         Assert.Equal(50 * 0.02f, player.GetComponent<Rigidbody2D>().velocity.y, 3);
         Assert.True(Vector3.Distance(Quaternion.AngleAxis(90 * Time.time, Vector3.up) * new Vector3(0, 0, -10), orbit.transform.position) < 1e-4f);
         Assert.Equal(30 * Time.time, shot.transform.position.z, 3);
@@ -359,6 +358,11 @@ public class DebugTests
         Assert.True(Enumerable.Range(0, 16).All(i => shown.GetPixel(i % 4, i / 4) == source.GetPixel(i % 4, i / 4)));
         typeof(CFX_InspectorHelp).GetMethod("Unlock", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(help, null);
         Assert.False(help.Locked);
+        Input.SetKey(KeyCode.Space, false);
+        EngineHost.Frame();
+        Input.SetKey(KeyCode.Space, true);
+        EngineHost.Frames(2);
+        Assert.Equal(50 * 0.02f, player.GetComponent<Rigidbody2D>().velocity.y, 3);
 
         ghost.GhostModule.Enabled = true;
         finish.OnTriggerEnter2D(ghost.GetComponent<Collider2D>());

@@ -72,7 +72,6 @@ static class MapRig
     public static Map LevelMap()
     {
         for (int i = 0; i < 5; i++) Prefab("Car_Player_" + i, () => RaceRig.PlayerCar(i));
-        NoVideoPrefab();
         DailyBonus.lastCollectedDB = DateTime.Now; // not due here: its own tests open it
         var map = new Map();
         EngineHost.SceneLoading += name =>

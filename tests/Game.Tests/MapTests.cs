@@ -300,7 +300,6 @@ public class MapTests
     {
         Fresh();
         FortunePrefab();
-        NoVideoPrefab();
         var fortune = ShowFortune();
         var view = fortune.GetComponent<FortuneView>();
         var game = ProgressManager.instance.game;
@@ -373,7 +372,6 @@ public class MapTests
     public void ChallengesAreDrawnShownStartedAndPaidOnce()
     {
         Fresh();
-        NoVideoPrefab();
         var panel = Challenges();
         panel.gameObject.SetActive(true);
         var s = ProgressManager.instance.settings;
@@ -453,7 +451,6 @@ public class MapTests
     public void MapOffersRotateHideWhatIsOwnedAndGrantNothingUnpaidOrWithoutVideo()
     {
         Fresh();
-        NoVideoPrefab();
         var game = ProgressManager.instance.game;
         for (int p = 1; p <= 6; p++) Levels.Pack(p);
         Levels.Pack(1).Level(4).isOpen = true;

@@ -9,7 +9,7 @@ public class RaceHudTests
 {
     // A race scene from RaceRig, its prefabs completed as the editor holds them: the countdown
     // hidden until it runs, the position label in its own panel, captions on the window buttons,
-    // Animators on the result buttons; and "CanvasNoVideo".
+    // Animators on the result buttons.
     static RaceManager Race(int pack, int level, Action<ProgressManager> progress = null)
     {
         var rm = RaceRig.Build(pack, level, 0, progress);
@@ -26,7 +26,6 @@ public class RaceHudTests
         windows.ResultResume.gameObject.AddComponent<Animator>();
         windows.ResultRestart.gameObject.AddComponent<Animator>();
         EngineHost.MakingTemplates = false;
-        NoVideoPrefab();
         return rm;
     }
 
@@ -246,6 +245,7 @@ public class RaceHudTests
         InterfaceModel.instance.OnButtonPauseClick();
         Assert.True(Windows.PauseRestertADS.gameObject.activeSelf);
         Assert.Equal("Restart", Windows.PauseRestert.GetComponentInChildren<Text>(true).text);
+        Assert.Empty(EngineHost.Exceptions);
 
         Race(1, 1, p => p.tutorial.p_tutorRace = 1);
         RaceRig.RunToStart();

@@ -258,7 +258,8 @@ public static class RaceRig
         var system = go.AddComponent<ParallaxSystem>();
         system.DecorSpeed = new Vector2(10, 1);
         var holder = Go("Layers", go.transform);
-        for (int i = 1; i <= 3; i++)
+        // Layers 1-3 have their "world_{loc}_{n}" art registered below; layer 4 has none.
+        for (int i = 1; i <= 4; i++)
         {
             var layer = Go(i == 1 ? "gradient" : "layer" + i, holder.transform);
             var r = layer.AddComponent<SpriteRenderer>();

@@ -283,7 +283,8 @@ public class RaceTests
         EngineHost.Frames(2);
         var parallax = Object.FindObjectOfType<ParallaxSystem>();
         var colors = Object.FindObjectOfType<CollorForParallax>().Location[1];
-        var layers = parallax.ParallaxParts.Select(p => p.Parallax).ToArray();
+        var layers = parallax.ParallaxParts.Select(p => p.Parallax).Take(3).ToArray();
+        Assert.False(parallax.ParallaxParts[3].Parallax.gameObject.activeSelf);
         Assert.Equal(new[] { "world_2_1(Clone)", "world_2_2(Clone)", "world_2_3(Clone)" }, layers.Select(l => l.material.mainTexture.name));
         Assert.Equal(new[] { 0, -1, -2 }, layers.Select(l => l.sortingOrder));
         Assert.All(layers, l => Assert.Equal(colors.ColorLvl1Top, l.material.GetColor("_Color1")));
@@ -314,6 +315,8 @@ public class RaceTests
         EngineHost.Frame();
         Assert.True(PlayerPrefs.HasKey("1_2_0"));
 
+        // The next race of the level, with another car: the ghost replays car 0's record.
+        ProgressManager.instance.game.activeCar = 1;
         GameManager.instance.LoadLevel("1_2", false);
         RaceRig.RunToStart();
         rm = RaceManager.instance;

@@ -519,8 +519,8 @@ public class RaceWorldTests
         Send(pumper, "OnTriggerEnter2D", Hit("Car"));
         Assert.Equal(-4f, pumper.rb2d.velocity.x, 3);
 
-        // MagicCircle starts a turn every frame, RockingTransform a pass once the last one ended, its
-        // direction flipping every frame (mend: they were never started).
+        // MagicCircle and RockingTransform each start a pass once the last one ended, the rocking's
+        // direction flipping every frame.
         var rocking = Build<RockingTransform>("Rocking", r => r.Body = Body("RockingBody"));
         var magic = Build<MagicCircle>("Magic", m => m.Target = new GameObject("Circle").transform);
         EngineHost.Frame();
@@ -528,7 +528,7 @@ public class RaceWorldTests
         Assert.InRange(magic.Target.localEulerAngles.z, 178f, 179f);
         EngineHost.Frame();
         Assert.InRange(Mathf.DeltaAngle(0f, rocking.Body.rotation), -0.01f, 0.01f);
-        Assert.InRange(magic.Target.localEulerAngles.z, 170f, 176f);
+        Assert.Equal(180f - 2 * 0.02f * 75, magic.Target.localEulerAngles.z, 3);
 
         // TransformChanging moves its target by FinishPos, Appear grows it by 0.2 a frame for _Time
         // frames, Appear1 scales it to its finish; all only for a layer in CollideLayers.

@@ -172,11 +172,12 @@ public class ShopTests
         Assert.Equal(6, ProgressManager.instance.cars[3].engineActLev);
         Assert.Equal(4, ProgressManager.instance.cars[4].armorActLev);
 
-        // Too few coins: the window opens, nothing is bought.
+        // Too few coins: the window opens on its coins tab, nothing is bought.
         ShopRig.Press(view.CarsViews[1].CarBuyBtn);
         EngineHost.Frames(2);
         Assert.False(Game.boughtCars[1]);
         Assert.True(ShopRig.Window.MainPanel.activeSelf);
+        Assert.True(Get<GameObject>(ShopRig.Window, "_getCoinsContent").activeSelf);
 
         Game.currency = 3500;
         ShopRig.Press(view.CarsViews[1].CarBuyBtn);
@@ -410,7 +411,7 @@ public class ShopTests
     }
 
     [Fact]
-    public void LegacyShopLoadsItsDataAndInAppControlAddsCoinsOnlyWhenPaid()
+    public void LegacyShopLoadsItsDataAndInAppControlAddsCoinsWhenPaidOrByItsCheat()
     {
         ShopRig.Fresh();
         var root = new GameObject("Shop");
@@ -421,15 +422,16 @@ public class ShopTests
         root.SetActive(true);
         Assert.Empty(EngineHost.Exceptions);
 
-        // The cheat is closed outside a debug build, and billing answers unpaid.
-        control.BuyCoinsCheat(new GameObject("2"));
+        // Billing answers unpaid; the cheat adds the coin pack its button names.
         control.BuyCoinsForRealMoney(new GameObject("4"));
         Assert.Equal(0, Game.currency);
         Assert.False(ProgressManager.instance.review.atLeastOnePurchase);
+        control.BuyCoinsCheat(new GameObject("2"));
+        Assert.Equal(6000, Game.currency);
 
         InAppManager.instance = new PaidStore();
         control.BuyCoinsForRealMoney(new GameObject("4"));
-        Assert.Equal(20000, Game.currency);
+        Assert.Equal(26000, Game.currency);
         Assert.True(ProgressManager.instance.review.atLeastOnePurchase);
     }
 }

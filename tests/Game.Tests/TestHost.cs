@@ -14,7 +14,7 @@ public static class TestHost
 
     // A new run: the engine reset (an empty scene, a fresh save in a new data folder unless one is
     // given), the static state of the game and the services put back, "ShopCanvasWindow" built
-    // when the game loads it. Returns the scenes loaded from now on.
+    // when the game loads it, the no-video popup registered. Returns the scenes loaded from now on.
     public static List<string> Fresh(string dataPath = null)
     {
         EngineHost.Reset(dataPath);
@@ -25,6 +25,7 @@ public static class TestHost
         TutorialInterface.isTutorial = false;
         RateUs.previousSuccessLevelAndFirstWin = false;
         EngineHost.SceneLoading += name => { if (name == "ShopCanvasWindow") ShopRig.BuildShopWindow(); };
+        NoVideoPrefab();
         return Loads();
     }
 
@@ -93,7 +94,7 @@ public static class TestHost
     }
 
     // The no-video popup the game instantiates when no video is available.
-    public static void NoVideoPrefab()
+    static void NoVideoPrefab()
     {
         Prefab("CanvasNoVideo", () =>
         {
