@@ -25,10 +25,10 @@ public class MagicCircle : MonoBehaviour
 
     public IEnumerator Rotate()
     {
+        isRotating = true;
 
         // Loop count is about 90 / Step squared. Step 1 gives 90 frames, and Step 2 gives t 45
         // dropping by 2, which is 23 frames.
-        isRotating = true;
         float t = 90 / Step;
         while (t > 0)
         {
