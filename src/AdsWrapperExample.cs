@@ -12,7 +12,7 @@ public class AdsWrapperExample : MonoBehaviour {
 	{
 		get {
 			if(_instance == null) {
-				_instance = new AdsWrapperExample();
+				_instance = new GameObject("AdsWrapperExample").AddComponent<AdsWrapperExample>();
 			}
 			return _instance;
 		}

@@ -11,7 +11,7 @@ public class AnimatedRawImage: MonoBehaviour
 {
     /// <summary>
     /// Order matters. GetXPos and GetYPos map TopLeft and TopRight onto the value two places
-    /// earlier, so reordering the values breaks the mapping.
+    /// earlier (GetYPos mirrored vertically), so reordering the values breaks the mapping.
     /// </summary>
     public enum AnimType
     {
@@ -39,6 +39,8 @@ public class AnimatedRawImage: MonoBehaviour
             component = go.AddComponent<AnimatedRawImage>();
         }
         Color32[] pix = texture.GetPixels32();
+        // The copy made by an earlier call is released before it is replaced.
+        Destroy(component.texture);
         component.texture = new Texture2D(texture.width, texture.height, TextureFormat.ARGB32, false);
         component.texture.SetPixels32(pix);
         component.texture.Apply();
@@ -54,6 +56,7 @@ public class AnimatedRawImage: MonoBehaviour
         var component = go.GetComponent<AnimatedRawImage>();
         if(component != null)
         {
+            Destroy(component.texture);
             Destroy(component);
         }
         // Deactivating the object also stops any running wipe coroutine.
@@ -69,6 +72,8 @@ public class AnimatedRawImage: MonoBehaviour
         }
 
         var component = SetTexture(go, textures[0]);
+        // A wipe started by an earlier call stops, so only one coroutine draws on the copy.
+        component.StopAllCoroutines();
 
         component.textures = textures;
 
@@ -118,10 +123,12 @@ public class AnimatedRawImage: MonoBehaviour
     private System.Collections.IEnumerator Diagonalic(AnimType type)
     {
         {
+            // Runs over the longer side, so a tall picture meets phase two without a gap; each
+            // diagonal starts inside the width.
             int x = 0;
-            while(x < texture.width)
+            while(x < Mathf.Max(texture.width, texture.height))
             {
-                int i = x, j = 0;
+                int i = Mathf.Min(x, texture.width - 1), j = x - i;
                 while(i >= 0 && j <= texture.height)
                 {
                     texture.SetPixel(GetXPos(i, type, 0), GetYPos(j, type, 0), textures[currentImage].GetPixel(GetXPos(i, type, 0), GetYPos(j, type, 0)));
@@ -130,8 +137,8 @@ public class AnimatedRawImage: MonoBehaviour
                 }
                 texture.Apply();
                 rawImage.texture = texture;
-                // Pausing only every third diagonal keeps the wipe quick. A 300-pixel width takes
-                // 100 fixed steps for phase one.
+                // Pausing only every third diagonal keeps the wipe quick. A 300-pixel longer side
+                // takes 100 fixed steps for phase one.
                 if(x % 3 == 0)
                 {
                     yield return new WaitForFixedUpdate();
@@ -163,7 +170,7 @@ public class AnimatedRawImage: MonoBehaviour
 
     /// <summary>
     /// Unity's pixel (0,0) is bottom-left, so BottomLeft with num 0 returns i unchanged. The Top
-    /// types swap axes via GetYPos.
+    /// types take the Bottom type's x and its y mirrored from the top.
     /// </summary>
     private int GetXPos(int i, AnimType type, int num)
     {
@@ -175,7 +182,7 @@ public class AnimatedRawImage: MonoBehaviour
                 return num == 0 ? texture.width - i : i;
             case AnimType.TopLeft:
             case AnimType.TopRight:
-                return GetYPos(i, (AnimType)((int)type - 2), num);
+                return GetXPos(i, (AnimType)((int)type - 2), num);
             default:
                 return 0;
         }
@@ -191,7 +198,7 @@ public class AnimatedRawImage: MonoBehaviour
                 return num == 0 ? j : texture.height - j;
             case AnimType.TopLeft:
             case AnimType.TopRight:
-                return GetXPos(j, (AnimType)((int)type - 2), num);
+                return texture.height - GetYPos(j, (AnimType)((int)type - 2), num);
             default:
                 return 0;
         }

@@ -25,13 +25,14 @@ public class DownloadManager : MonoBehaviour
 		if (www.bytesDownloaded == 0)
 		{
 			Debug.Log(www.error);
+			Destroy (gameObject);
 			yield break;
 		}
         if (action != null)
         {
             action(www.text);
         }
-        Destroy (this);
+        Destroy (gameObject);
     }
 
 }

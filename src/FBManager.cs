@@ -386,19 +386,19 @@ public static class FBManager
     {
         if (result.Error != null)
         {
-            OnUserScoreSubmited(false);
+            OnUserScoreDeleted(false);
         }
         else
         {
             Dictionary<string, System.Object> parsedResult = Json.Deserialize(result.Text) as Dictionary<string, System.Object>;
             if (!parsedResult.ContainsKey("success"))
             {
-                OnUserScoreSubmited(false);
+                OnUserScoreDeleted(false);
             }
             else
             {
                 // On success, lastSubmitedScore is reset to 0 and a zero-score entry for the
-                // player is cached; the outcome is reported through OnUserScoreSubmited.
+                // player is cached; the outcome is reported through OnUserScoreDeleted.
                 if (Convert.ToBoolean(parsedResult["success"]))
                 {
                     FBUserScore score = new FBUserScore();
@@ -408,11 +408,11 @@ public static class FBManager
                     score.Score = lastSubmitedScore;
                     AddToUserScores(score);
                     AddToAppScores(score);
-                    OnUserScoreSubmited(true);
+                    OnUserScoreDeleted(true);
                 }
                 else
                 {
-                    OnUserScoreSubmited(false);
+                    OnUserScoreDeleted(false);
                 }
             }
         }

@@ -55,12 +55,14 @@ public class GameCheats : MonoBehaviour
   public void Show()
   {
     // An already built window is shown again rather than rebuilt, so its buttons and labels stay
-    // as they were on the first call.
+    // as they were on the first call; only the energy button renames itself when clicked.
     if (modal.HasWindow(cheatsWindowID))
     {
       modal.Show(cheatsWindowID);
       return;
     }
+
+    ButtonInfo energyButton = null;
 
     cheatsWindowID = modal.Show(
               "Some game cheats"
@@ -202,10 +204,11 @@ public class GameCheats : MonoBehaviour
              GameManager.instance.LoadLevel(Application.loadedLevelName);
            }
          })
-         , new ButtonInfo((GameEnergyLogic.instance.isDebug ? "Energy Off": "Energy On"), () =>
+         , energyButton = new ButtonInfo((GameEnergyLogic.instance.isDebug ? "Energy Off": "Energy On"), () =>
          {
-           // The label above was chosen from isDebug when the window was first built.
+           // The label follows isDebug, as the window is reused and not rebuilt.
            GameEnergyLogic.instance.isDebug = !GameEnergyLogic.instance.isDebug;
+           energyButton.Name = GameEnergyLogic.instance.isDebug ? "Energy Off" : "Energy On";
          })
          , new ButtonInfo("Race Finish", () =>
          {

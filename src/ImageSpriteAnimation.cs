@@ -8,7 +8,8 @@ public class ImageSpriteAnimation : MonoBehaviour
     public bool loop;
     public bool IgnoreTimeScale;
     public List<Sprite> Sprites = new List<Sprite>();
-    bool play;
+    // A looping animation keeps playing; one that does not loop plays until its last sprite.
+    bool play = true;
     Image _img;
     Image img
     {

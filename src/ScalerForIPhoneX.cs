@@ -14,7 +14,7 @@ public class ScalerForIPhoneX : MonoBehaviour {
 			
 			RectTransform rect = ObjectForChangePosition.GetComponent<RectTransform>();
 
-			rect.anchoredPosition3D = new Vector3(rect.anchoredPosition3D.x + position.x, rect.anchoredPosition3D.y + position.y);
+			rect.anchoredPosition3D = new Vector3(rect.anchoredPosition3D.x + position.x, rect.anchoredPosition3D.y + position.y, rect.anchoredPosition3D.z + position.z);
 		}
 	}
 }

@@ -7,10 +7,14 @@ public class SpeedTestExample : MonoBehaviour {
 
     private bool saved;
 
-    void OnGUI() {
-        // Timing stops once any collider enters the trigger.
+    void Update() {
+        // Timing stops once any collider enters the trigger. Counted here, once a frame, as
+        // OnGUI runs for several events each frame.
         if (!isFinished)
             time += Time.deltaTime;
+    }
+
+    void OnGUI() {
         GUI.TextField(new Rect(10, 10, 65, 20), time.ToString());
     }
 

@@ -10,7 +10,7 @@ public class testImages: MonoBehaviour
 {
     /// <summary>
     /// Same order rule as AnimatedRawImage.AnimType: TopLeft and TopRight map to the value two
-    /// places earlier.
+    /// places earlier, with y mirrored from the top.
     /// </summary>
     public enum AnimType
     {
@@ -157,9 +157,9 @@ public class testImages: MonoBehaviour
             // Diagonal x paints pixels where i + j = x. For x = 2 under BottomLeft, that is (2,0),
             // (1,1), (0,2).
             int x = 0;
-            while(x < text.width)
+            while(x < Mathf.Max(text.width, text.height))
             {
-                int i = x, j = 0;
+                int i = Mathf.Min(x, text.width - 1), j = x - i;
                 while(i >= 0 && j <= text.height)
                 {
                     text.SetPixel(GetXPos(i, type, 0), GetYPos(j, type, 0), textures[currentImage].GetPixel(GetXPos(i, type, 0), GetYPos(j, type, 0)));
@@ -169,8 +169,8 @@ public class testImages: MonoBehaviour
                 text.Apply();
                 image.texture = text;
 
-                // Unlike AnimatedRawImage, this yields after every diagonal. A 300-pixel width
-                // takes 300 fixed steps for phase one.
+                // Unlike AnimatedRawImage, this yields after every diagonal. A 300-pixel longer
+                // side takes 300 fixed steps for phase one.
                 yield return new WaitForFixedUpdate();
                 x++;
             }
@@ -212,7 +212,7 @@ public class testImages: MonoBehaviour
                 return num == 0 ? text.width - i : i;
             case AnimType.TopLeft:
             case AnimType.TopRight:
-                return GetYPos(i, (AnimType)((int)type - 2), num);
+                return GetXPos(i, (AnimType)((int)type - 2), num);
             default:
                 return 0;
         }
@@ -228,7 +228,7 @@ public class testImages: MonoBehaviour
                 return num == 0 ? j : text.height - j;
             case AnimType.TopLeft:
             case AnimType.TopRight:
-                return GetXPos(j, (AnimType)((int)type - 2), num);
+                return text.height - GetYPos(j, (AnimType)((int)type - 2), num);
             default:
                 return 0;
         }

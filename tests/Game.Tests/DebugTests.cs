@@ -392,7 +392,7 @@ public class DebugTests
         Assert.Empty(GUI.Drawn);
         GameCheats.Create();
         EngineHost.Frame();
-        Assert.Contains("Energy On", GUI.Drawn);
+        Assert.Contains("Energy Off", GUI.Drawn);
         Click("Close");
         Assert.Empty(GUI.Drawn);
         Click("5k coins");
@@ -416,7 +416,7 @@ public class DebugTests
         });
         Assert.False(called);
         Assert.Contains("missing.txt", log);
-        Assert.Equal(2, UnityEngine.Object.FindObjectsOfType<DownloadManager>().Length);
+        Assert.Empty(UnityEngine.Object.FindObjectsOfType<DownloadManager>());
         Assert.Empty(EngineHost.Exceptions);
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -561,6 +562,51 @@ public class MapTests
         Assert.Equal(fuel, GameEnergyLogic.instance.Energy);
         win.gameObject.SetActive(false);
         avatars.gameObject.SetActive(false);
+
+        // A failed delete of the player's score reaches the delete listeners.
+        bool? deleted = null;
+        FBManager.DelUserScoresRequest onDeleted = ok => deleted = ok;
+        FBManager.OnUserScoreDeleted += onDeleted;
+        FBManager.DeletePlayerScores();
+        FBManager.OnUserScoreDeleted -= onDeleted;
+        Assert.False(deleted);
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    [Fact]
+    public void AnAvatarSlotWipesInEachPictureWholeFromAnyCorner()
+    {
+        Fresh();
+        const int W = 6, H = 10;
+        Texture2D Plain(Color c) { var t = new Texture2D(W, H); for (int i = 0; i < W * H; i++) t.SetPixel(i % W, i / W, c); return t; }
+        var slot = Go("slot", null, typeof(RawImage));
+        AnimatedRawImage.SetAnimatedTextures(slot, Plain(Color.red), Plain(Color.blue));
+        EngineHost.Frames(3);
+        AnimatedRawImage.SetAnimatedTextures(slot, Plain(Color.red), Plain(Color.blue));
+
+        // Each wipe of the tall picture first reaches the corner it starts from and ends with every
+        // pixel changed; in time each corner starts one.
+        var corners = new[] { (1, 1), (W - 2, 1), (1, H - 2), (W - 2, H - 2) };
+        var starts = new HashSet<(int, int)>();
+        Color shown = Color.red;
+        bool started = false;
+        for (int f = 0; f < 20000 && starts.Count < 4; f++)
+        {
+            EngineHost.Frame();
+            var tex = (Texture2D)slot.GetComponent<RawImage>().texture;
+            var changed = corners.Where(c => tex.GetPixel(c.Item1, c.Item2) != shown).ToList();
+            if (!started && changed.Count > 0)
+            {
+                starts.Add(Assert.Single(changed));
+                started = true;
+            }
+            if (Enumerable.Range(0, W * H).All(i => tex.GetPixel(i % W, i / W) != shown))
+            {
+                shown = shown == Color.red ? Color.blue : Color.red;
+                started = false;
+            }
+        }
+        Assert.Equal(4, starts.Count);
         Assert.Empty(EngineHost.Exceptions);
     }
 }

@@ -705,6 +705,12 @@ public class RaceWorldTests
         EngineHost.Frame();
         Assert.Same(due(), image.overrideSprite);
         Time.timeScale = 1;
+        // Without loop it plays up to its last sprite and holds it.
+        var once = Build<ImageSpriteAnimation>("Once", a => { a.FrameRate = 10; a.Sprites.AddRange(frames); }).GetComponent<Image>();
+        EngineHost.Frames(20);
+        Assert.Same(frames[2], once.overrideSprite);
+        EngineHost.Frames(5);
+        Assert.Same(frames[2], once.overrideSprite);
 
         // OffObjAfterAnim plays the state, then hides its object; PushBtn clicks; SetSortingLayer and
         // PositionRecovery keep their object's layer, turn and place.
