@@ -41,7 +41,7 @@ public class Appear1 : MonoBehaviour {
 			// t reaches 1 after about _Time seconds. A zero _Time makes t infinite, so the change
 			// finishes in one frame.
 			t += Time.deltaTime / _Time;
-			Target.transform.localScale = Vector3.Lerp(Target.transform.localScale, _finish, t);
+			Target.transform.localScale = Vector3.Lerp(Target.transform.localScale, FinishPos, t);
             yield return null;
 		}
         isChanged = true;

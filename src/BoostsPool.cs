@@ -41,7 +41,7 @@ public class BoostsPool : MonoBehaviour
                     BoostDict[Type].Add(gameObject);
                 else
                     BoostDict.Add(Type, new List<GameObject> { gameObject });
-                CurrectBoost(gameObject, _cost, StartActive);
+                CurrectBoost(gameObject, _cost, StartActive, startpos);
             break;
 
             case Boosts.enBoost.Health:
@@ -50,7 +50,7 @@ public class BoostsPool : MonoBehaviour
                     BoostDict[Type].Add(gameObject2);
                 else
                     BoostDict.Add(Type, new List<GameObject> { gameObject2 });
-                CurrectBoost(gameObject2, _cost, StartActive);
+                CurrectBoost(gameObject2, _cost, StartActive, startpos);
             break;
 
             case Boosts.enBoost.Nitro:
@@ -68,7 +68,7 @@ public class BoostsPool : MonoBehaviour
                     BoostDict[Type].Add(gameObject4);
                 else
                     BoostDict.Add(Type, new List<GameObject> { gameObject4 });
-                CurrectBoost(gameObject4, _cost, StartActive);
+                CurrectBoost(gameObject4, _cost, StartActive, startpos);
             break;
         }
     }

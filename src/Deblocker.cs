@@ -7,15 +7,17 @@ public class Deblocker : MonoBehaviour
     public Transform Target;
 
     bool activate;
+    int left;
     public Rigidbody2D rb2d;
     
     void OnTriggerEnter2D(Collider2D other)
     {
         if (other.gameObject.layer == LayerMask.NameToLayer("Car"))
         {
-            rb2d.GetComponent<Rigidbody2D>();
+            if (rb2d == null) rb2d = GetComponent<Rigidbody2D>();
             // A negative gravity scale makes the body rise while the timer runs.
             rb2d.gravityScale = -1 * gravity;
+            left = timer;
             activate = true;
         }
     }
@@ -23,11 +25,10 @@ public class Deblocker : MonoBehaviour
     {
         if (activate)
         {
-            // timer counts frames, not seconds, and is not refilled, so a second car contact
-            // restores gravity on the next frame.
-            timer--;
+            // timer counts frames, not seconds, and each car contact counts it again.
+            left--;
 
-            if (timer < 0) {
+            if (left < 0) {
 
                 rb2d.gravityScale = gravity;
                 activate = false;

@@ -71,8 +71,8 @@ public class NumberCarPosition : MonoBehaviour
                 }
                 else
                     texts.gameObject.SetActive(false);
+                TargetDirect(Camera.main.WorldToScreenPoint(target.position));
             }
-            TargetDirect(Camera.main.WorldToScreenPoint(target.position));
         }
         else
         {

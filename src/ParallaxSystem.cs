@@ -244,11 +244,11 @@ public class ParallaxSystem : MonoBehaviour
                 // Both extents start at 0, so the origin always lies inside them. distanceLeft
                 // ends up as the furthest right edge, and distanceRight ends up as the furthest
                 // left edge, which is zero or negative.
-                if (v.gameObject.transform.localPosition.x + v.bounds.size.x > LocationComponent[i].distanceLeft)
+                if (v.gameObject.transform.localPosition.x + v.bounds.size.x / 2 > LocationComponent[i].distanceLeft)
                 {
                     LocationComponent[i].distanceLeft = v.gameObject.transform.localPosition.x + v.bounds.size.x / 2;
                 }
-                if (v.gameObject.transform.localPosition.x - v.bounds.size.x < LocationComponent[i].distanceRight)
+                if (v.gameObject.transform.localPosition.x - v.bounds.size.x / 2 < LocationComponent[i].distanceRight)
                 {
                     LocationComponent[i].distanceRight = v.gameObject.transform.localPosition.x - v.bounds.size.x / 2;
                 }
@@ -327,9 +327,8 @@ public class ParallaxSystem : MonoBehaviour
             ParallaxParts[i].Parallax.material.mainTextureOffset = new Vector2(ParallaxParts[i].Parallax.material.mainTextureOffset.x + speedX * ParallaxParts[i].Speed.x / 1000, 0);
             if (ParallaxParts[i].Parallax.material.mainTextureOffset.x > 1 || ParallaxParts[i].Parallax.material.mainTextureOffset.x < -1)
             {
-                // 1 / dir is integer division, giving 1 when moving right and -1 when moving left.
                 // This pulls the offset back toward zero by one texture width.
-                ParallaxParts[i].Parallax.material.mainTextureOffset = new Vector2(ParallaxParts[i].Parallax.material.mainTextureOffset.x + speedX * ParallaxParts[i].Speed.x / 1000 - 1 / dir, 0);
+                ParallaxParts[i].Parallax.material.mainTextureOffset = new Vector2(ParallaxParts[i].Parallax.material.mainTextureOffset.x - Mathf.Sign(ParallaxParts[i].Parallax.material.mainTextureOffset.x), 0);
             }
         }
 

@@ -7,15 +7,17 @@ public class Pusher : MonoBehaviour
     public Transform Target;
 
     bool activate;
+    int left;
     public Rigidbody2D rb2d;
 
     void OnTriggerEnter2D(Collider2D other)
     {
         if (other.gameObject.layer == LayerMask.NameToLayer("Car"))
         {
-            rb2d.GetComponent<Rigidbody2D>();
+            if (rb2d == null) rb2d = GetComponent<Rigidbody2D>();
             // A negative gravity scale lifts the body until the frame timer runs out.
             rb2d.gravityScale = -1 * gravity;
+            left = timer;
             activate = true;
         }
     }
@@ -25,11 +27,10 @@ public class Pusher : MonoBehaviour
     {
         if (activate)
         {
-            // Counts frames, so duration depends on frame rate. timer is never refilled, so a
-            // later contact restores gravity almost at once.
-            timer--;
+            // Counts frames, so duration depends on frame rate. Each contact counts timer again.
+            left--;
 
-            if (timer < 0)
+            if (left < 0)
             {
 
                 rb2d.gravityScale = gravity;

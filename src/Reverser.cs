@@ -9,7 +9,7 @@ public class Reverser : MonoBehaviour
     void Start()
     {
         this.timer = time;
-        rb2d.GetComponent<Rigidbody2D>();
+        if (rb2d == null) rb2d = GetComponent<Rigidbody2D>();
     }
     void Update()
     {

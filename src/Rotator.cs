@@ -36,6 +36,7 @@ public class Rotator : MonoBehaviour
         joint = GetComponent<HingeJoint2D>();
         motor = joint.motor;
         motor.motorSpeed = motorSpeed;	
+        joint.motor = motor;
     }
 
 	/// <summary>
@@ -45,7 +46,7 @@ public class Rotator : MonoBehaviour
 	{
 		if(isLeft)
 		{
-			if(transform.eulerAngles.z > startAngle + dx)
+			if(Mathf.DeltaAngle(startAngle, transform.eulerAngles.z) > dx)
 			{
 				isLeft = !isLeft;
                 motor.motorSpeed *= -1;
@@ -56,7 +57,7 @@ public class Rotator : MonoBehaviour
 		}
 		else
 		{
-			if(transform.eulerAngles.z < startAngle - dx)
+			if(Mathf.DeltaAngle(startAngle, transform.eulerAngles.z) < -dx)
 			{
 				isLeft = !isLeft;
                 motor.motorSpeed *= -1;

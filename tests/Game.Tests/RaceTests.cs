@@ -223,6 +223,7 @@ public class RaceTests
         Assert.Equal("3rd", LabelOf(enemies[1].transform).GetComponent<UnityEngine.UI.Text>().text);
         var positions = Object.FindObjectOfType<CarsPositionsControll>();
         Assert.Equal(90 / RaceRig.FinishX, positions._progressSlider.value, 3);
+        LabelOf(enemies[1].transform).target = null;
 
         Player.transform.position = new Vector3(150, 4, 0);
         EngineHost.Frame();
@@ -279,9 +280,22 @@ public class RaceTests
     [Fact]
     public void ParallaxShowsTheLocationLayersColouredByLevelTypeAndScrolls()
     {
-        RaceRig.Build(2, 3);
+        // Decor of two pieces, 10 wide at 0 and 4 wide at 2: a copy spans -5..5.
+        RaceRig.Build(2, 3, 0, _ =>
+        {
+            var decor = new GameObject("decor_2");
+            foreach (var (x, w) in new[] { (0f, 10f), (2f, 4f) })
+            {
+                var piece = TestHost.Go("Piece", decor.transform, typeof(MeshRenderer)).transform;
+                piece.localPosition = new Vector3(x, 0);
+                piece.localScale = new Vector3(w, 1, 1);
+            }
+            EngineHost.RegisterPrefab("decor_2", decor);
+        });
         EngineHost.Frames(2);
         var parallax = Object.FindObjectOfType<ParallaxSystem>();
+        var copies = parallax.ParallaxParts[1].Parallax.transform.parent.Cast<Transform>().Where(t => t.name == "decor_2(Clone)").ToArray();
+        Assert.Equal(10f, copies[1].position.x - copies[0].position.x, 3);
         var colors = Object.FindObjectOfType<CollorForParallax>().Location[1];
         var layers = parallax.ParallaxParts.Select(p => p.Parallax).Take(3).ToArray();
         Assert.False(parallax.ParallaxParts[3].Parallax.gameObject.activeSelf);

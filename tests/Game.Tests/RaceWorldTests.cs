@@ -55,6 +55,12 @@ public class RaceWorldTests
         BoostsPool.AddBoost(Boosts.enBoost.Nitro, 20, true, car.transform.position);
         Assert.Same(nitro, BoostsPool.BoostDict[Boosts.enBoost.Nitro].Last());
         Assert.Equal(70f, car.TurboModule.barrel.Value, 3);
+        // Each kind the pool has to make is placed where it was asked for.
+        foreach (var type in new[] { Boosts.enBoost.Coin, Boosts.enBoost.Health, Boosts.enBoost.Rocket })
+        {
+            BoostsPool.AddBoost(type, 5, false, new Vector2(40, 3));
+            Assert.True(BoostsPool.BoostDict[type].Last().transform.position == new Vector3(40, 3));
+        }
         Assert.Empty(EngineHost.Exceptions);
     }
 
@@ -497,10 +503,14 @@ public class RaceWorldTests
         // Rotator swings its hinge between startAngle - dx and startAngle + dx.
         var pendulum = Build<Rotator>("Pendulum", r => { r.transform.eulerAngles = new Vector3(0, 0, 180); r.gameObject.AddComponent<HingeJoint2D>(); });
         var hinge = pendulum.GetComponent<HingeJoint2D>();
+        var low = Build<Rotator>("LowPendulum", r => { r.transform.eulerAngles = new Vector3(0, 0, 10); r.gameObject.AddComponent<HingeJoint2D>(); });
         EngineHost.Frame();
+        Assert.Equal(20f, hinge.motor.motorSpeed);
+        low.transform.eulerAngles = new Vector3(0, 0, 335);
         pendulum.transform.eulerAngles = new Vector3(0, 0, 140);
         EngineHost.Frame();
         Assert.Equal(-20f, hinge.motor.motorSpeed);
+        Assert.Equal(-20f, low.GetComponent<HingeJoint2D>().motor.motorSpeed);
         pendulum.transform.eulerAngles = new Vector3(0, 0, 215);
         EngineHost.Frame();
         Assert.Equal(20f, hinge.motor.motorSpeed);
@@ -534,7 +544,7 @@ public class RaceWorldTests
         // frames, Appear1 scales it to its finish; all only for a layer in CollideLayers.
         var door = Build<TransformChanging>("Door", t => { t.Target = new GameObject("DoorLeaf").transform; t.FinishPos = new Vector3(0, 5); t._Time = 1; t.CollideLayers = 1 << 9; t.DisableLayer = true; });
         var grow = Build<Appear>("Grow", a => { a.Target = new GameObject("Bush").transform; a._Time = 5; a.CollideLayers = 1 << 9; });
-        var scale = Build<Appear1>("Scale", a => { a.Target = new GameObject("Rock").transform; a.FinishPos = new Vector3(3, 3, 1); a._Time = 0.5f; a.CollideLayers = 1 << 9; });
+        var scale = Build<Appear1>("Scale", a => { a.Target = new GameObject("Rock").transform; a.Target.position = new Vector3(0, 4); a.FinishPos = new Vector3(3, 3, 1); a._Time = 0.5f; a.CollideLayers = 1 << 9; });
         EngineHost.Frame();
         foreach (Component c in new Component[] { door, grow, scale }) Send(c, "OnTriggerEnter2D", Hit("Ground"));
         EngineHost.Frames(3);
@@ -570,6 +580,13 @@ public class RaceWorldTests
         EngineHost.Frame();
         Assert.Equal(2f, lift.rb2d.gravityScale);
         Assert.Equal(0, lift.Target.gameObject.layer);
+        // A later contact lifts for as long again; with no body set, the pusher lifts its own.
+        var own = Build<Pusher>("OwnPush", d => { d.timer = 1; d.gravity = 3; d.Target = d.transform; d.gameObject.AddComponent<Rigidbody2D>(); });
+        foreach (Component c in new Component[] { lift, push, own }) Send(c, "OnTriggerEnter2D", car);
+        EngineHost.Frame();
+        Assert.Equal(-2f, lift.rb2d.gravityScale);
+        Assert.Equal(-3f, push.rb2d.gravityScale);
+        Assert.Equal(-3f, own.GetComponent<Rigidbody2D>().gravityScale);
 
         // Deblocker_For_Car, Freezer and ElevatorObj hand their kinematic body to the physics.
         var drop = Build<Deblocker_For_Car>("Drop", d => { d.Body = Body("Log"); d.Body.isKinematic = true; d.DisableLayer = true; });
