@@ -101,7 +101,7 @@ public class BoostParticle : MonoBehaviour
         tr.localPosition = new Vector2(0, 0);
 
         if (random)
-            tr.position += new Vector3(Random.Range(-1, 1), Random.Range(-1, 1), 0);
+            tr.position += new Vector3(Random.Range(-1f, 1f), Random.Range(-1f, 1f), 0);
         while (tr.gameObject.activeSelf)
         {
             // A world-space step per frame, so speed follows frame rate.

@@ -24,7 +24,8 @@ public class CarFollow : FollowSystem
 
     public void StartFollow ()
     {
-        // Every call adds Shake again, and StopFollow never removes it.
+        // Shake is taken off first, so another call does not add it twice.
+        RaceManager.instance.onEnemyKilledEvent -= Shake;
         RaceManager.instance.onEnemyKilledEvent += Shake;
         offset.Start(car, Camera.main);
         zoom.Start(car, Camera.main);

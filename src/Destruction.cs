@@ -20,10 +20,10 @@ public class Destruction : MonoBehaviour {
             // Needs a Camera on this GameObject to map the click into world space.
             Vector3 pos = GetComponent<Camera>().ScreenToWorldPoint(Input.mousePosition);
             EasyHill2DManager.Instance().DestructSegmentCircle(pos.x, pos.y, 5f, 0.2f);
-            Instantiate(par, pos, Quaternion.identity);
+            Instantiate(par, pos, Quaternion.identity).gameObject.SetActive(true);
         }
-
-        if (Input.touchCount > 0)
+        // A touch also reports a mouse click by default, so it is handled above once.
+        else if (Input.touchCount > 0)
         {
             // Only the Began phase counts, so a held finger destroys once rather than every frame.
             if (Input.GetTouch(0).phase == TouchPhase.Began) 

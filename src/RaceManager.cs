@@ -294,7 +294,7 @@ public class RaceManager : RaceManagerBase
 			carReference.GetComponent<Car2DAIController>().HealthLabel();
 			carReference.GetComponent<Car2DAIController>().SkinerModule.Render.SetLayerDepth(carReference.transform, (i + 1) * 10);
 			carReference.transform.position = start.transform.position + new Vector3((ProgressBase<ProgressManager>.instance.levels.isTurnire ? 25 : 10) + i * levelData.enemies_delta, 100);
-			carReference.transform.rotation = new Quaternion(0, 0, 0, 0);
+			carReference.transform.rotation = Quaternion.identity;
 			carReference.SetActive(true);
 
 			_p._canvas = RTHUD;
@@ -391,7 +391,7 @@ public class RaceManager : RaceManagerBase
 	{
         yield return 0;
 		carController.transform.position = new Vector3(carController.transform.position.x+10, carController.transform.position.y+10, carController.transform.position.z);
-		carController.transform.rotation = new Quaternion(0, 0, 0, 0);
+		carController.transform.rotation = Quaternion.identity;
 		carController.transform.gameObject.SetActive(true);
 		carController.HealthModule.MaxValue = carController.maxHp;
 		carController.HealthModule.Value = carController.maxHp;

@@ -32,6 +32,11 @@ public class Target : MonoBehaviour
         }
     }
 
+    private void OnDestroy()
+    {
+        Car2DWeaponModuleBase.TargetEvent -= TargetDirect;
+    }
+
     private void TargetDirect(Vector2 trans)
     {
         if (sprit == null)
