@@ -935,7 +935,7 @@ public class CanvasWindows : MonoBehaviour {
 
 		    if (_firstPlaceCoins + _missionCoins > 0) {
                 Audio.PlayAsync("game_finish_scoring");
-                StartCoroutine(LerpText(totalCount, 0.5f, total + _firstPlaceCoins + _missionCoins, total));
+                yield return StartCoroutine(LerpText(totalCount, 0.5f, total + _firstPlaceCoins + _missionCoins, total));
             }
 		}
 		

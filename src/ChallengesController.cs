@@ -54,17 +54,17 @@ public class ChallengesController : MonoBehaviour {
 	void Daily(){
 		if(ProgressManager.instance.settings.TimerDaily != null){
 			if (ProgressManager.instance.settings.TimerDaily == string.Empty) {
-				ProgressManager.instance.settings.TimerDaily = DateTime.MinValue.ToString();
+				ProgressManager.instance.settings.TimerDaily = DateTime.MinValue.ToString(Utilities.savedDateFormat);
 			}
 			// TotalDays > 1 needs strictly more than 24 hours. Example: timer 10:00 yesterday and
 			// now 09:59 gives about 0.999, so nothing changes.
-			TimeSpan span = DateTime.Now - (DateTime.Parse (ProgressManager.instance.settings.TimerDaily));
+			TimeSpan span = DateTime.Now - (Utilities.ParseSavedDate (ProgressManager.instance.settings.TimerDaily));
 			if(span.TotalDays > 1)
 			{
 				Debug.Log("Next DAY");
 				// The timestamp is stored before generating, so the next day is measured from this
 				// moment rather than from midnight.
-				ProgressManager.instance.settings.TimerDaily = DateTime.Now.ToString ();
+				ProgressManager.instance.settings.TimerDaily = DateTime.Now.ToString (Utilities.savedDateFormat);
 				foreach (var item in ProgressManager.instance.settings.dailyChal) {
 					item.collectedCoins = 0;
 					item.makeFlip = 0;
@@ -167,7 +167,7 @@ public class ChallengesController : MonoBehaviour {
 				ProgressManager.SaveAll ();
 			}
 		}else{
-			ProgressManager.instance.settings.TimerDaily = DateTime.MinValue.ToString ();
+			ProgressManager.instance.settings.TimerDaily = DateTime.MinValue.ToString (Utilities.savedDateFormat);
 			Daily ();
 		}
 
@@ -195,13 +195,13 @@ public class ChallengesController : MonoBehaviour {
 	void Wekly(){
 		if(ProgressManager.instance.settings.TimerWeek != null){
 			if (ProgressManager.instance.settings.TimerWeek == string.Empty) {
-				ProgressManager.instance.settings.TimerWeek = DateTime.MinValue.ToString();
+				ProgressManager.instance.settings.TimerWeek = DateTime.MinValue.ToString(Utilities.savedDateFormat);
 			}
-			TimeSpan span = DateTime.Now - (DateTime.Parse (ProgressManager.instance.settings.TimerWeek));
+			TimeSpan span = DateTime.Now - (Utilities.ParseSavedDate (ProgressManager.instance.settings.TimerWeek));
 			if(span.TotalDays > 7)
 			{
 				Debug.Log("Next week");
-				ProgressManager.instance.settings.TimerWeek = DateTime.Now.ToString ();
+				ProgressManager.instance.settings.TimerWeek = DateTime.Now.ToString (Utilities.savedDateFormat);
 				ProgressManager.instance.settings.weekChal.collectedCoins = 0;
 				ProgressManager.instance.settings.weekChal.makeFlip = 0;
 				ProgressManager.instance.settings.weekChal.killEnemy = 0;
@@ -222,7 +222,7 @@ public class ChallengesController : MonoBehaviour {
 				ProgressManager.SaveAll ();
 			}
 		}else{
-			ProgressManager.instance.settings.TimerWeek = DateTime.MinValue.ToString ();
+			ProgressManager.instance.settings.TimerWeek = DateTime.MinValue.ToString (Utilities.savedDateFormat);
 			Wekly ();
 		}
 		
@@ -234,13 +234,13 @@ public class ChallengesController : MonoBehaviour {
 	void Month(){
 		if(ProgressManager.instance.settings.TimerMonth != null){
 			if (ProgressManager.instance.settings.TimerMonth == string.Empty) {
-				ProgressManager.instance.settings.TimerMonth = DateTime.MinValue.ToString();
+				ProgressManager.instance.settings.TimerMonth = DateTime.MinValue.ToString(Utilities.savedDateFormat);
 			}
-			TimeSpan span = DateTime.Now - (DateTime.Parse (ProgressManager.instance.settings.TimerMonth));
+			TimeSpan span = DateTime.Now - (Utilities.ParseSavedDate (ProgressManager.instance.settings.TimerMonth));
 			if(span.TotalDays > 30)
 			{
 				Debug.Log("Next month");
-				ProgressManager.instance.settings.TimerMonth = DateTime.Now.ToString ();
+				ProgressManager.instance.settings.TimerMonth = DateTime.Now.ToString (Utilities.savedDateFormat);
 				ProgressManager.instance.settings.monthChal.collectedCoins = 0;
 				ProgressManager.instance.settings.monthChal.makeFlip = 0;
 				ProgressManager.instance.settings.monthChal.killEnemy = 0;
@@ -262,7 +262,7 @@ public class ChallengesController : MonoBehaviour {
 
 			}
 		}else{
-			ProgressManager.instance.settings.TimerMonth = DateTime.MinValue.ToString ();
+			ProgressManager.instance.settings.TimerMonth = DateTime.MinValue.ToString (Utilities.savedDateFormat);
 			Month ();
 		}
 		

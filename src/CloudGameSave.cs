@@ -49,7 +49,7 @@ public class CloudGameSave : MonoBehaviour {
         cs.levelNum = Temp_level.ToString();
         cs.txtLevel.text = Temp_level.ToString();
         cs.txtCoins.text = Temp_coins.ToString();
-        StartCoroutine(Starts());
+        cs.StartCoroutine(cs.Starts());
     }
 
     private IEnumerator Starts() {

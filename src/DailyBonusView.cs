@@ -57,6 +57,7 @@ public class DailyBonusView : MonoBehaviour {
     /// time is dropped rather than queued.
     /// </summary>
     bool isRunning;
+    Coroutine timer;
     
     /// <summary>
     /// Activates the scene's DailyBonusView and shows either the collect state or the countdown,
@@ -64,7 +65,7 @@ public class DailyBonusView : MonoBehaviour {
     /// </summary>
     public static void Show()
     {
-        DailyBonusView obj = FindObjectOfType<DailyBonusView>();
+        DailyBonusView obj = FindObjectOfType<DailyBonusView>(true);
         obj.gameObject.SetActive(true);
         obj.ShowViewImmediately();
     }
@@ -230,9 +231,10 @@ public class DailyBonusView : MonoBehaviour {
         Text label = buttonCollect.GetComponentInChildren<Text>();
         TimeSpan dt = dateTo - DateTime.Now;
         // Shows only the Hours, Minutes and Seconds components of the span; timerTick rewrites
-        // this text as soon as it starts on the next line.
+        // this text as soon as it starts below, in place of any countdown still running.
         label.text = string.Format("{0:D2}:{1:D2}:{2:D1}", dt.Hours, dt.Minutes, dt.Seconds);
-        StartCoroutine(timerTick());
+        if (timer != null) StopCoroutine(timer);
+        timer = StartCoroutine(timerTick());
 
         // An active black overlay means the panel is already open, so the open animation is not
         // replayed when this runs right after CollectDB.
@@ -283,9 +285,8 @@ public class DailyBonusView : MonoBehaviour {
     {
         try
         {
-            // When daysRunning is outside 1 to 5, this index throws; the catch only logs a
-            // warning, no coins are added, and the rest of the method still runs.
-            int coins = coinsToAdd[daysRunning - 1];
+            // Past day 5 the last day's coins are paid, as the tile below is the last one.
+            int coins = coinsToAdd[daysRunning > 5 ? 4 : daysRunning - 1];
             // The value is read, its currency is raised, and it is assigned back to
             // ProgressManager.instance.game; the write-back on the next lines is what stores the
             // change.
@@ -341,7 +342,8 @@ public class DailyBonusView : MonoBehaviour {
         Text label = buttonCollect.GetComponentInChildren<Text>();
         TimeSpan dt = dateTo - DateTime.Now;
         label.text = string.Format("{0:D2}:{1:D2}:{2:D1}", dt.Hours, dt.Minutes, dt.Seconds);
-        // Repaints every tile in the timer state, recomputes dateTo and starts a new timerTick.
+        // Repaints every tile in the timer state, recomputes dateTo and starts a new timerTick in
+        // place of the running one.
         LoadDataAndSetTimer();
     }
 

@@ -77,11 +77,11 @@ public class ForMapBtnVideo : MonoBehaviour
             {
                 // An empty timer counts as MinValue, so the cooldown reads as already over.
                 if (ProgressManager.instance.settings.timerForRuby == string.Empty)
-                    ProgressManager.instance.settings.timerForRuby = DateTime.MinValue.ToString();
+                    ProgressManager.instance.settings.timerForRuby = DateTime.MinValue.ToString(Utilities.savedDateFormat);
 
-                // The timer is stored with DateTime.ToString and parsed back here with the same
-                // current culture.
-                TimeSpan ts = DateTime.Now - DateTime.Parse(ProgressManager.instance.settings.timerForRuby);
+                // The timer is stored in the round-trip format and parsed back here the same way
+                // in any culture.
+                TimeSpan ts = DateTime.Now - Utilities.ParseSavedDate(ProgressManager.instance.settings.timerForRuby);
 
                 double HoursInSeconds = ConfigFormap.instance.currency.TimeCoinInSeconds - ts.TotalSeconds;
 
@@ -112,7 +112,7 @@ public class ForMapBtnVideo : MonoBehaviour
         else
         {
             // A null timer becomes MinValue, so the next frame takes the branch above.
-            ProgressManager.instance.settings.timerForRuby = DateTime.MinValue.ToString();
+            ProgressManager.instance.settings.timerForRuby = DateTime.MinValue.ToString(Utilities.savedDateFormat);
         }
     }
     /// <summary>
@@ -125,9 +125,9 @@ public class ForMapBtnVideo : MonoBehaviour
             if (ProgressManager.instance.settings.CollReclamForFuel == ConfigFormap.instance.currency.CollReclamToTimerFuel)
             {
                 if (ProgressManager.instance.settings.timerForFuel == string.Empty)
-                    ProgressManager.instance.settings.timerForFuel = DateTime.MinValue.ToString();
+                    ProgressManager.instance.settings.timerForFuel = DateTime.MinValue.ToString(Utilities.savedDateFormat);
 
-                TimeSpan ts = DateTime.Now - DateTime.Parse(ProgressManager.instance.settings.timerForFuel);
+                TimeSpan ts = DateTime.Now - Utilities.ParseSavedDate(ProgressManager.instance.settings.timerForFuel);
 
                 double HoursInSeconds = ConfigFormap.instance.currency.TimeFuelInSeconds - ts.TotalSeconds;
 
@@ -155,15 +155,15 @@ public class ForMapBtnVideo : MonoBehaviour
         }
         else
         {
-            ProgressManager.instance.settings.timerForFuel = DateTime.MinValue.ToString();
+            ProgressManager.instance.settings.timerForFuel = DateTime.MinValue.ToString(Utilities.savedDateFormat);
         }
     }
 
     public void ShowReclama(bool Coin = false)
     {
-        // Starts at 0 with no null checks. If none of the checks below match, loc stays 0 and the
-        // coin reward is 0.
-        int loc = 0;
+        // Starts at 1 with no null checks, as in Start. If none of the checks below match, loc
+        // stays 1 and the coin reward is the base amount.
+        int loc = 1;
         if (ProgressManager.instance.levels._pack[4].isOpen)
         {
             loc = 5;
@@ -196,7 +196,7 @@ public class ForMapBtnVideo : MonoBehaviour
                     ProgressManager.instance.game.currency += ConfigFormap.instance.currency.CollCoinZaREclamu + ConfigFormap.instance.currency.CollCoinZaREclamu * (loc - 1);
                     ProgressManager.instance.settings.CollReclamForRuby++;
                     // The cooldown is measured from the latest successful watch.
-                    ProgressManager.instance.settings.timerForRuby = DateTime.Now.ToString();
+                    ProgressManager.instance.settings.timerForRuby = DateTime.Now.ToString(Utilities.savedDateFormat);
                     ProgressManager.SaveAll();
                 }
             });
@@ -210,7 +210,7 @@ public class ForMapBtnVideo : MonoBehaviour
                     // Fuel is a flat amount and does not scale with loc.
                     GameEnergyLogic.instance.AddFuel(ConfigFormap.instance.currency.CollFuelZaREclamu);
                     ProgressManager.instance.settings.CollReclamForFuel++;
-                    ProgressManager.instance.settings.timerForFuel = DateTime.Now.ToString();
+                    ProgressManager.instance.settings.timerForFuel = DateTime.Now.ToString(Utilities.savedDateFormat);
                     ProgressManager.SaveAll();
                 }
             });

@@ -943,6 +943,7 @@ public class GalleryCanvasViewWindows : MonoBehaviour, ILevelsWindowsView
         fbPostState = FBPostState.Processing;
         StartCoroutine(IWaitFBPostTimeout());
 
+        FBManager.OnPostComplete -= OnPostComplete;
         FBManager.OnPostComplete += OnPostComplete;
         FBManager.Post(string.Empty);
     }

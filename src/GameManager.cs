@@ -41,10 +41,11 @@ public class GameManager : GameManagerBase {
 		PrevState
 	};
 	/// <summary>
-	/// Stores the outgoing state before overwriting it. PrevState re-enters with that stored state,
-	/// so afterwards previousState reads PrevState and SaveAll runs twice.
+	/// Stores the outgoing state before overwriting it. PrevState re-enters the state that was
+	/// previous before the call, coming from the outgoing one, so SaveAll runs twice.
 	/// </summary>
 	public void OnStateChange(gameState gs) {
+		gameState earlier = p_previousState;
 		p_previousState = currentState;
 		currentState = gs;
 		switch (gs) {
@@ -97,8 +98,9 @@ public class GameManager : GameManagerBase {
 				break;
 
 			case gameState.PrevState: 
-				// The guard stops endless recursion when the stored state is itself PrevState.
-				if(p_previousState != gs) OnStateChange(p_previousState);
+				// Goes back to the state before the one just left, which is current again while it is
+				// entered. The guard stops endless recursion when that state is itself PrevState.
+				if(earlier != gs) { currentState = p_previousState; OnStateChange(earlier); }
 				break;
 
 			case gameState.CarSelect:

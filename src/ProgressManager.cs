@@ -279,7 +279,7 @@ public class ProgressManager : ProgressBase<ProgressManager>
                 retention[retention.Length - 1] = today;
                 
                 String firstday = retention[0].day;
-                String day = DateTime.Now.ToString(dateFormat);
+                String day = DateTime.Now.ToString(dateFormat, System.Globalization.CultureInfo.InvariantCulture);
                 DateTime startdate = DateTime.ParseExact(firstday, dateFormat, System.Globalization.CultureInfo.InvariantCulture);
                 DateTime finishdate = DateTime.ParseExact(day, dateFormat, System.Globalization.CultureInfo.InvariantCulture);
                 

@@ -60,7 +60,7 @@ public class SaverAndLoader
 		BindingFlags flags = BindingFlags.NonPublic | 
 		                     BindingFlags.Instance | 
 		                     BindingFlags.Public;
-		FieldInfo [] fieldArray = temp.GetType().ReflectedType.GetFields(flags);
+		FieldInfo [] fieldArray = instance.GetType().GetFields(flags);
 		foreach(FieldInfo variable in fieldArray)
 		{
 			if (variable.FieldType == type)

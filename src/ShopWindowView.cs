@@ -500,7 +500,7 @@ public partial class ShopWindowView : MonoBehaviour, IShopWindowView
                     ProgressManager.instance.game.currency += ConfigFormap.instance.currency.CollCoinZaREclamu + ConfigFormap.instance.currency.CollCoinZaREclamu * (normalizeKey - 1);
                     ProgressManager.instance.settings.CollReclamForRuby += 1;
 
-                    ProgressManager.instance.settings.timerForRuby = DateTime.Now.ToString();
+                    ProgressManager.instance.settings.timerForRuby = DateTime.Now.ToString(Utilities.savedDateFormat);
 
                     ProgressManager.SaveAll();
                     controller.AddCoinsForVideo();
@@ -509,7 +509,7 @@ public partial class ShopWindowView : MonoBehaviour, IShopWindowView
                 case VideoState.Fuel:
                     GameEnergyLogic.instance.AddFuel(ConfigFormap.instance.currency.CollFuelZaREclamu);
                     ProgressManager.instance.settings.CollReclamForFuel += 1;
-                    ProgressManager.instance.settings.timerForFuel = DateTime.Now.ToString();
+                    ProgressManager.instance.settings.timerForFuel = DateTime.Now.ToString(Utilities.savedDateFormat);
                     ProgressManager.SaveAll();
                     controller.AddFuelForVideo();
                     AnalyticsManager.LogEvent("video", "ads_watched", "fuel", -1);
@@ -570,10 +570,10 @@ public partial class ShopWindowView : MonoBehaviour, IShopWindowView
             {
                 if (ProgressManager.instance.settings.timerForRuby == string.Empty)
                 {
-                    ProgressManager.instance.settings.timerForRuby = DateTime.MinValue.ToString();
+                    ProgressManager.instance.settings.timerForRuby = DateTime.MinValue.ToString(Utilities.savedDateFormat);
                 }
 
-                var pastTime = DateTime.Now - DateTime.Parse( ProgressManager.instance.settings.timerForRuby );
+                var pastTime = DateTime.Now - Utilities.ParseSavedDate( ProgressManager.instance.settings.timerForRuby );
                 double currentTime = ConfigFormap.instance.currency.TimeCoinInSeconds - pastTime.TotalSeconds; 
 
 
@@ -603,7 +603,7 @@ public partial class ShopWindowView : MonoBehaviour, IShopWindowView
         }
         else
         {
-            ProgressManager.instance.settings.timerForRuby = DateTime.MinValue.ToString();
+            ProgressManager.instance.settings.timerForRuby = DateTime.MinValue.ToString(Utilities.savedDateFormat);
         }
 
         if (oldState != _buyCoinsBtns[0].interactable)
@@ -638,10 +638,10 @@ public partial class ShopWindowView : MonoBehaviour, IShopWindowView
             {
                 if (ProgressManager.instance.settings.timerForFuel == string.Empty)
                 {
-                    ProgressManager.instance.settings.timerForFuel = DateTime.MinValue.ToString();
+                    ProgressManager.instance.settings.timerForFuel = DateTime.MinValue.ToString(Utilities.savedDateFormat);
                 }
 
-                var pastTime = DateTime.Now - DateTime.Parse(ProgressManager.instance.settings.timerForFuel);
+                var pastTime = DateTime.Now - Utilities.ParseSavedDate(ProgressManager.instance.settings.timerForFuel);
                 double currentTime = ConfigFormap.instance.currency.TimeFuelInSeconds - pastTime.TotalSeconds;
 
 
@@ -672,7 +672,7 @@ public partial class ShopWindowView : MonoBehaviour, IShopWindowView
         }
         else
         {
-            ProgressManager.instance.settings.timerForFuel = DateTime.MinValue.ToString();
+            ProgressManager.instance.settings.timerForFuel = DateTime.MinValue.ToString(Utilities.savedDateFormat);
         }
         if (oldState != _buyFuelBtns[1].interactable)
         {

@@ -136,8 +136,8 @@ public class UIShopModel : BaseView {
     /// Return wear repair price
     /// </summary>
     public virtual int WearRepairValue() {
-        int maxRes = RepairEnergyMaxResistance(),
-        actRes = RepairEnergyActiveResistance();
+        int maxRes = CarInfo.CarEnergy.CarEnergyMax,
+        actRes = CarInfo.CarEnergy.CarEnergyActive;
 
         int tempValue = (maxRes - actRes) * repairComulativeMultiplier;
         if (CarInfo.RepairData.RepairWasBreak) {

@@ -386,7 +386,7 @@ public class UIShopModel : MonoBehaviour
             ProgressManager.Levels lvl = ProgressBase<ProgressManager>.instance.levels;
             ProgressBase<ProgressManager>.instance.levels.SetActiveLastAvailable(out pack, out number);
             lvl.active_pack = pack;
-            lvl.active_level = number == 9 ? (byte)8 : number;
+            lvl.active_level = number = number == 9 ? (byte)8 : number;
             if (lvl.active_level == 0)
                 lvl.active_level = 1;
             if (lvl.active_pack == 0)

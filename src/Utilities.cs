@@ -1,4 +1,6 @@
+using System;
 using System.Collections;
+using System.Globalization;
 using UnityEngine;
 
 public static class Utilities
@@ -12,6 +14,17 @@ public static class Utilities
 		byte pack, level;
 		ProgressManager.instance.levels.SetActiveLastAvailable(out pack, out level);
 		return LevelNumberGlobal(level, pack).ToString();
+	}
+
+	// Times kept as text in the save: the round-trip format reads the same in every culture and
+	// calendar. Text an earlier version wrote in the device's own format still reads as before.
+	public const string savedDateFormat = "o";
+
+	public static DateTime ParseSavedDate(string text) {
+		DateTime date;
+		if (DateTime.TryParseExact(text, savedDateFormat, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind, out date))
+			return date;
+		return DateTime.Parse(text);
 	}
 
 	public static IEnumerator WaitForRealSeconds(float time) {

@@ -44,13 +44,15 @@ namespace UnityEngine
 
         public static Object FindObjectOfType(Type type) => FindObjectsOfType(type).FirstOrDefault();
         public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
+        public static T FindObjectOfType<T>(bool includeInactive) where T : Object => (T)FindObjectsOfType(typeof(T), includeInactive).FirstOrDefault();
         public static T[] FindObjectsOfType<T>() where T : Object => FindObjectsOfType(typeof(T)).Cast<T>().ToArray();
-        public static Object[] FindObjectsOfType(Type type)
+        public static Object[] FindObjectsOfType(Type type) => FindObjectsOfType(type, false);
+        public static Object[] FindObjectsOfType(Type type, bool includeInactive)
         {
             var found = new List<Object>();
             foreach (var go in EngineHost.live)
             {
-                if (!go.activeInHierarchy) continue;
+                if (!includeInactive && !go.activeInHierarchy) continue;
                 if (type.IsInstanceOfType(go)) found.Add(go);
                 foreach (var c in go.components) if (type.IsInstanceOfType(c)) found.Add(c);
             }

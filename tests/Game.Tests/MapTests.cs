@@ -251,6 +251,11 @@ public class MapTests
         PlayerPrefs.SetInt("DailyBonusDay", 3);
         DailyBonus.lastCollectedDB = DateTime.Now.AddDays(-3);
         Assert.Equal(1, DailyBonus.daysRunning);
+
+        // Opened by the game while the panel is inactive in the scene.
+        old.gameObject.SetActive(false);
+        DailyBonusView.Show();
+        Assert.True(old.gameObject.activeSelf);
         Assert.Empty(EngineHost.Exceptions);
     }
 
@@ -444,6 +449,22 @@ public class MapTests
             Assert.NotEqual(ChallengesItem.MissionType.Flips, s.weekChal.MT);
             Assert.Equal(0, s.weekChal.collectedCoins);
         }
+
+        // A day saved under one culture reads the same under another: nothing is due again.
+        var culture = System.Globalization.CultureInfo.CurrentCulture;
+        try
+        {
+            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("en-US");
+            s.TimerDaily = DateTime.Now.AddDays(-2).ToString();
+            EngineHost.Frame();
+            Open();
+            s.dailyChal[0].Completed = true;
+            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("th-TH");
+            EngineHost.Frame();
+            Open();
+            Assert.True(s.dailyChal[0].Completed);
+        }
+        finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
         Assert.Empty(EngineHost.Exceptions);
     }
 

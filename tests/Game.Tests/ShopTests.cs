@@ -151,6 +151,15 @@ public class ShopTests
         Assert.Equal(1, GameEnergyLogic.instance.Energy);
         EngineHost.RunSeconds(1);
         Assert.Equal(new[] { "ShopCanvasWindow", "Preloader", "2_3" }, ShopRig.Scenes.ToArray());
+
+        // From the menu: the last open level but the ninth, level 8 of pack 1, is saved and loaded.
+        for (int i = 2; i <= 9; i++) ProgressManager.instance.levels.Pack(1).Level(i).isOpen = true;
+        GameManager.instance.OnStateChange(GameManager.gameState.Menu);
+        shop = OpenShop();
+        ShopRig.Press(shop.Race);
+        EngineHost.RunSeconds(1);
+        Assert.Equal("1_8", ShopRig.Scenes.Last());
+        Assert.Equal(8, ProgressManager.instance.levels.active_level);
         Assert.Empty(EngineHost.Exceptions);
     }
 

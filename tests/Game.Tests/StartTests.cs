@@ -214,6 +214,13 @@ public class StartTests
         var music = UnityEngine.Object.FindObjectsOfType<AudioSource>().Single(s => s.isPlaying && s.clip.name == "music_gameplay");
         Assert.InRange(music.time, 0.9f, 1.1f);
 
+        // Back to the screen before the pause: the race again, its sounds going on.
+        gm.OnStateChange(GameManager.gameState.Pause);
+        gm.OnStateChange(GameManager.gameState.PrevState);
+        Assert.Equal(GameManager.gameState.Race, gm.currentState);
+        Assert.Equal(1f, Time.timeScale);
+        Assert.True(Audio.IsSoundPlaying("car_gas"));
+
         gm.OnStateChange(GameManager.gameState.Finish);
         Assert.False(Audio.isBackgroundMusicPlaying);
         Assert.False(Audio.IsSoundPlaying("car_gas"));
@@ -525,6 +532,20 @@ public class StartTests
         }
     }
 
+    public class SavedRecord { public int coins; }
+    public class RecordHolder { public SavedRecord record = new SavedRecord(); }
+
+    [Fact]
+    public void SaverAndLoaderPutsBackTheFieldItSaved()
+    {
+        var holder = new RecordHolder();
+        holder.record.coins = 70;
+        string text = SaverAndLoader.Save(typeof(SavedRecord), holder);
+        holder.record = null;
+        SaverAndLoader.Load(typeof(SavedRecord), holder, text);
+        Assert.Equal(70, holder.record.coins);
+    }
+
     [Fact]
     public void NotificationsAreScheduledAndClearedAndTheCloudPopupAsksOnTheLevelMap()
     {
@@ -569,6 +590,17 @@ public class StartTests
             Assert.True(shown == null);
             GameManager.instance.OnStateChange(GameManager.gameState.Menu);
         }
+
+        // A second popup while the first is still up opens itself.
+        CloudGameSave.ShowWithText(14, 2500);
+        GameManager.instance.OnStateChange(GameManager.gameState.Levels);
+        EngineHost.Frames(3);
+        var first = CloudGameSave.instance;
+        CloudGameSave.ShowWithText(15, 300);
+        EngineHost.Frames(3);
+        var second = UnityEngine.Object.FindObjectsOfType<CloudGameSave>().Single(c => c != first);
+        Assert.True(second.goPanel1.activeSelf);
+        Assert.Equal("15", second.txtLevel.text);
         Assert.Empty(EngineHost.Exceptions);
     }
 
