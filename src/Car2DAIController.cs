@@ -39,8 +39,8 @@ public class Car2DAIController : MonoBehaviour
 		public override void UsePowerImmediately ()
 		{
 			base.UsePowerImmediately ();
-			GameObject obj = Pool.Scrap(turboScrap, TurboTransform.position+new Vector3(Random.Range(-0.3f, 0.3f), Random.Range(-0.3f, 0.3f)), TurboTransform.rotation.z, 1, 0.1f, false, 0f);
-			obj.transform.rotation = TurboTransform.rotation;
+			GameObject obj = Pool.Scrap(turboScrap, TurboTransform.position+new Vector3(Random.Range(-0.3f, 0.3f), Random.Range(-0.3f, 0.3f)), TurboTransform.rotation.eulerAngles.z, 1, 0.1f, false, 0f);
+			if(obj != null) obj.transform.rotation = TurboTransform.rotation;
 		}
 		
 	}
@@ -317,7 +317,7 @@ public class Car2DAIController : MonoBehaviour
 		currentVelocity = allBodies[0].velocity;
 		if(Mathf.Abs(allBodies[0].velocity.x) > maxVelocityX) {
 			foreach (var item in allBodies) {
-				item.velocity = new Vector2(item.velocity.normalized.x*maxVelocityX, item.velocity.y);
+				item.velocity = new Vector2(Mathf.Clamp(item.velocity.x, -maxVelocityX, maxVelocityX), item.velocity.y);
 			}
 		}
 	}

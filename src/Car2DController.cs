@@ -431,7 +431,7 @@ public class Car2DController : MonoBehaviour, ICarControlls {
         {
             foreach (var item in allBodies)
             {
-                item.velocity = new Vector2(item.velocity.normalized.x * maxVelocityX, item.velocity.y);
+                item.velocity = new Vector2(Mathf.Clamp(item.velocity.x, -maxVelocityX, maxVelocityX), item.velocity.y);
             }
         }
 

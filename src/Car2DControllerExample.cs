@@ -55,8 +55,8 @@ public class Car2DControllerExample : MonoBehaviour, ICarControlls {
         GhostModule.Init(joints, transform, "1_0_" + name.LastIndexOf(name), 1, 1, 1);
         bodypatrs.Add(SkinerModule.BodySkin.BodySprites.gameObject);
         bodypatrs.Add(GameObject.Find("Hull"));
-        // Without WriteGhost, only the skin and ghost are set up. The driving modules are neither
-        // initialised nor enabled here.
+        // Without WriteGhost, only the skin and ghost are set up. The driving and health modules
+        // are neither initialised nor enabled here.
         if (!WriteGhost)
             return;
         EngineModule.Init(wheels);
@@ -64,6 +64,7 @@ public class Car2DControllerExample : MonoBehaviour, ICarControlls {
         TurboModule.Init(all_rigs);
         JumpModule.Init(all_rigs);
         WeaponModule.Init(transform);
+        HealthModule.Init(SkinerModule.BodySkin.CheckBodyDetail, bodypatrs);
 
         SuspensionModule.Enabled = true;
         EngineModule.Enabled = true;
@@ -96,7 +97,10 @@ public class Car2DControllerExample : MonoBehaviour, ICarControlls {
         // At z = 0 it points one unit right.
         Debug.DrawLine(transform.position, new Vector3(
         transform.position.x + Mathf.Sin(Mathf.Deg2Rad * (90 - transform.rotation.eulerAngles.z)), transform.position.y + Mathf.Cos(Mathf.Deg2Rad * (90 - transform.rotation.eulerAngles.z)), 0));
+    }
 
+    // Keys are read once a rendered frame, where GetKeyDown holds, whatever the physics steps.
+    void Update() {
         UpdateKeys();
     }
 

@@ -46,13 +46,15 @@ public class Car2DHealthModuleBase : IHealthModule
     }
 
     /// <summary>
-    /// Gives every part the same maximum and full health, so three parts at 50 give a total of 150.
+    /// Gives every part still present the same maximum and full health, so three parts at 50 give a
+    /// total of 150.
     /// </summary>
     public void UpdateModuleValue(float hpsetings)
     {
         float _MaxValue = 0;
         for (byte i = 0; i < ElementHealth.Count; i++)
         {
+            if (ElementHealth[i] == null) continue;
             ElementHealth[i].MaxValue = hpsetings;
             ElementHealth[i].Value = hpsetings;
             _MaxValue += ElementHealth[i].Value;
@@ -80,36 +82,39 @@ public class Car2DHealthModuleBase : IHealthModule
         ElementHealth.Clear();
         MaxValue = 0;
         Value = 0;
-        foreach (GameObject enobj in _dmgcomponents)
+        foreach (GameObject enobj in _dmgcomponents ?? new List<GameObject>())
         {
             if (enobj.name == "Hull")
             {
                 // The hull gets index 255, which the indexed ChangeHealth treats as module-wide,
-                // and the return stops the scan of any remaining objects.
-                enobj.AddComponent<CarComponentDamage>().Init(255);
-                enobj.GetComponent<CarComponentDamage>().ElementDamageEvent += this.ChangeHealth;
-                return;
+                // once; the scan goes on to the remaining objects.
+                if (enobj.GetComponent<CarComponentDamage>() == null)
+                {
+                    enobj.AddComponent<CarComponentDamage>().Init(255);
+                    enobj.GetComponent<CarComponentDamage>().ElementDamageEvent += this.ChangeHealth;
+                }
+                continue;
             }
             else
             {
                 for (byte i = 0; i <= _healthactivelev; i++)
                 {
-                    // The object name's last character must equal the level digit, so "Door1"
-                    // matches i = 1; the new entry is then read back at position i, so parts are
-                    // expected in digit order from 0.
+                    // The object name's last character must equal a level digit up to
+                    // _healthactivelev, so "Door1" matches i = 1; the part's index is the position
+                    // of its new entry, whatever the order of the digits.
                     if (enobj.name.Substring(enobj.name.Length - 1) == i.ToString() && enobj.GetComponent<CarComponentDamage>() == null)
                     {
                         if (enobj.GetComponent<Collider2D>() != null)
                         {
-                            enobj.AddComponent<CarComponentDamage>().Init(i);
+                            enobj.AddComponent<CarComponentDamage>().Init((byte)ElementHealth.Count);
                             enobj.GetComponent<Collider2D>().enabled = true;
                             enobj.GetComponent<CarComponentDamage>().ElementDamageEvent += this.ChangeHealth;
                         }
                         ElementHealth.Add(new ElementInfo());
-                        ElementHealth[i].MaxValue = BaseValue;
-                        ElementHealth[i].Value = BaseValue;
-                        MaxValue += ElementHealth[i].MaxValue;
-                        Value += ElementHealth[i].Value;
+                        ElementHealth[ElementHealth.Count - 1].MaxValue = BaseValue;
+                        ElementHealth[ElementHealth.Count - 1].Value = BaseValue;
+                        MaxValue += BaseValue;
+                        Value += BaseValue;
                     } 
                 }
             }

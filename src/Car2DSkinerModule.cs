@@ -53,6 +53,7 @@ public class Car2DSkinerModule : Car2DSkinerModuleBase
 		
 		public void SetBodyColor(int _color)
 		{
+			if (BodySprites == null) return;
 			switch (_color)
 			{
 			case 0:
@@ -181,7 +182,7 @@ public class Car2DSkinerModule : Car2DSkinerModuleBase
 			}
 			for (int i = 0; i < Tuningtipe.Length; i++)
 			{
-				if (Tuningtipe[i] >= 0)
+				if (Tuningtipe[i] >= 0 && TuningSprites.Count > i)
 				{
 					TuningSprites[i].GetComponent<Renderer>().enabled = true;
 					CheckBodyDetail((byte)i, (byte)Tuningtipe[i]);

@@ -38,6 +38,10 @@ public class IGUIControllsButton : MonoBehaviour,IPointerDownHandler, IPointerUp
 		}
 		transform.localScale = new Vector2(defaultScale, defaultScale);
 		_enabled = false;
+		// A press held while the button is disabled ends here, as its release would be ignored.
+		if (isPressed && off != null)
+			off();
+		isPressed = false;
 	}
 	public void EnableBtn()
 	{

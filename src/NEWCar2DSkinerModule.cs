@@ -57,6 +57,8 @@ public class NEWCar2DSkinerModule : NEWCar2DSkinerModuleBase
 
         public void SetBodyColor(int _color)
         {
+            if (BodySprites == null) { return; }
+
             // Every case keeps the current alpha, so a car at alpha 0.5 keeps 127 (0.5 × 255
             // truncated) and stays translucent. Values outside -1..7 leave the tint unchanged.
             switch (_color)

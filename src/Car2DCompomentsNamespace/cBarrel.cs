@@ -34,8 +34,8 @@ namespace Car2DCompomentsNamespace
 
         /// <summary>
         /// Subtracts value, and a negative value refills. Anything above maxVolume is kept as
-        /// overVolume, and the volume never drops below zero. Returns how far the clamped volume
-        /// fell: with volume 5, Use(10) returns 5.
+        /// overVolume, and the volume never drops below zero. Returns how far the volume with its
+        /// overflow fell: with volume 5, Use(10) returns 5, and a refill returns a negative amount.
         /// </summary>
         public float Use(float value)
         {
@@ -49,7 +49,7 @@ namespace Car2DCompomentsNamespace
                 overVolume = 0;
             }
             Volume = Mathf.Clamp(unclampValue,this.minVolume, this.maxVolume);
-            return currentValue - this.volume;
+            return currentValue - (this.volume + overVolume);
         }
 
         public void Restore(float value)

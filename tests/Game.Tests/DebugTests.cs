@@ -42,7 +42,8 @@ public class DebugTests
         });
     }
 
-    // A car body with wheels (circle colliders with bodies) held by the body's wheel joints, and a tk2d body skin.
+    // A car body with wheels (circle colliders with bodies) held by the body's wheel joints, and a tk2d body skin
+    // (the example's part "Body1", with its "Hull").
     static GameObject ExampleCar(string name, Func<GameObject, Component> controller)
     {
         var car = new GameObject(name);
@@ -58,8 +59,9 @@ public class DebugTests
         var c = controller(car);
         if (c is Car2DControllerExample example)
         {
-            example.SkinerModule.BodySkin.BodySprites = Go("Body", car.transform).AddComponent<tk2dSprite>();
+            example.SkinerModule.BodySkin.BodySprites = Go("Body1", car.transform).AddComponent<tk2dSprite>();
             example.SkinerModule.BodySkin.BodySprites.SetSprite("body_1.0");
+            Go("Hull", car.transform).AddComponent<PolygonCollider2D>();
         }
         return car;
     }
@@ -313,6 +315,7 @@ public class DebugTests
         player.JumpModule.Angle = 90;
         player.JumpModule.barrel.MaxValue = player.JumpModule.barrel.Value = 1;
         player.TurboModule.barrel.MaxValue = player.TurboModule.barrel.Value = 100;
+        player.HealthModule.MaxValue = 100;
         player.gameObject.SetActive(true);
         var ghost = ExampleCar("GhostCar", car => car.AddComponent<Car2DControllerExample>()).GetComponent<Car2DControllerExample>();
         ghost.gameObject.SetActive(true);
@@ -380,6 +383,21 @@ public class DebugTests
         Input.SetKey(KeyCode.LeftShift, true);
         EngineHost.Frames(10);
         Assert.InRange(player.TurboModule.barrel.Value, 80, 99);
+        Input.SetKey(KeyCode.LeftShift, false);
+
+        // The recording car's health: a hard hit on the hull takes 40 - 10 from its part "Body1".
+        var rock = new Collision2D { collider = Go("Rock").AddComponent<BoxCollider2D>(), relativeVelocity = new Vector2(40, 0) };
+        player.transform.Find("Hull").SendMessageUpwards("OnCollisionEnter2D", rock);
+        Assert.Equal(70, player.HealthModule.Value, 3);
+        // A jump pressed in a frame with no physics step still jumps.
+        Input.SetKey(KeyCode.Space, false);
+        EngineHost.Frame();
+        player.JumpModule.barrel.Value = 1;
+        player.GetComponent<Rigidbody2D>().velocity = Vector2.zero;
+        EngineHost.FixedStep = 0.01f;
+        Input.SetKey(KeyCode.Space, true);
+        EngineHost.Frames(2);
+        Assert.Equal(50 * 0.02f, player.GetComponent<Rigidbody2D>().velocity.y, 3);
         Assert.Empty(EngineHost.Exceptions);
     }
 

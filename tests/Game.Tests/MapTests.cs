@@ -66,6 +66,12 @@ public class MapTests
         Assert.Equal("Finish in place 2", map.win.StarText.text);
         Assert.Equal(1f, map.win.Cup.alpha);
         Assert.NotNull(map.win.todoSpawnPoint.GetComponentInChildren<Car2DController>());
+        // A car whose body sprite is unset (its skin allows that) still stands in the briefing.
+        map.win.CloseToDoList();
+        EngineHost.Frame();
+        Resources.Load<GameObject>("Car_Player_0").GetComponent<NEWCar2DSkinerModule>().BodySkin.BodySprites = null;
+        map.Click(1, 4);
+        Assert.Same(map.win.todoSpawnPoint, Get<Car2DController>(map.win, "todoCar").transform.parent);
 
         map.Click(1, 6);
         Assert.True(Audio.IsSoundPlaying("access_denied"));

@@ -142,6 +142,14 @@ public class RaceTests
         EngineHost.Frames(2);
         Assert.All(Joints(Player), j => Assert.True(j.useMotor && j.motor.motorSpeed == 0 && j.motor.maxMotorTorque == Player.EngineModule.BrakeTorque));
 
+        // Above the speed cap (70) on a slope each body's horizontal speed is cut to the cap; a slower one keeps its own.
+        var wheel = Player.WheelsRigitbodies()[0];
+        body.velocity = new Vector2(80, 60);
+        wheel.velocity = new Vector2(30, 40);
+        EngineHost.Frame();
+        Assert.Equal(70, body.velocity.x, 3);
+        Assert.Equal(30, wheel.velocity.x, 3);
+
         Assert.Equal(Player.TurboModule.barrel.Value / 100f, labels.TurboSlider.fillAmount, 3);
         Assert.Equal("1", labels.RocketsLable.text);
         Assert.Equal(1, labels.HealthSlider.fillAmount);
@@ -154,6 +162,9 @@ public class RaceTests
         RaceRig.Build(1, 10);
         EngineHost.Frames(6);
         var ai = Enemies()[0];
+        // The second rival has no turbo scrap: Pool.Scrap answers null for it.
+        var bare = Enemies()[1];
+        bare.Turbo.turboScrap = Pool.Scraps.none;
         // Woken before the start: shown, braked, idle.
         Assert.True(ai.gameObject.activeSelf && !ai.Enabled);
         Assert.All(Joints(ai), j => Assert.Equal(0, j.motor.motorSpeed));
@@ -169,6 +180,7 @@ public class RaceTests
         // A full nitro barrel is burnt at once; rockets fly at the player within the radius.
         Assert.True(ai.Turbo.isUsed && ai.Turbo.barrel.Value < 100);
         Assert.True(ai.GetComponent<Rigidbody2D>().velocity.x > 0);
+        Assert.True(bare.Turbo.isUsed && bare.GetComponent<Rigidbody2D>().velocity.x > 0);
         Assert.Equal(0, ai.WeaponModule.barrel.Value);
         Assert.Equal(2, Object.FindObjectsOfType<RocketScript>().Length);
         // Behind the player it drives 15% faster.
@@ -408,6 +420,21 @@ public class RaceTests
         EngineHost.Frames(5);
         Assert.True(Player.turboUse);
         Assert.True(Player.TurboModule.isUsed);
+
+        // A rocket button still held when its empty barrel disables it is let go: once refilled, a
+        // drag over it fires nothing.
+        controls.buttonsRocket[0].OnPointerUp(null);
+        controls.buttonsRocket[1].OnPointerUp(null);
+        EngineHost.RunSeconds(1);
+        controls.buttonsRocket[0].OnPointerDown(null);
+        EngineHost.Frames(2);
+        Assert.Equal(0, Player.WeaponModule.barrel.Value);
+        controls.buttonsRocket[0].OnPointerUp(null);
+        Player.WeaponModule.barrel.Value = 2;
+        EngineHost.RunSeconds(1);
+        controls.buttonsRocket[0].onDragOver();
+        EngineHost.Frame();
+        Assert.Equal(2, Player.WeaponModule.barrel.Value);
         Assert.Empty(EngineHost.Exceptions);
     }
 
