@@ -311,7 +311,6 @@ public class ParallaxSystem : MonoBehaviour
 
     void UpdateOffset(bool dirBool)
     {
-        int dir = dirBool ? 1 : -1;
         for (int i = 0; i < ParallaxParts.Count; i++)
         {
             // Removing an entry during the loop ends this frame's update, so no layer or decor
