@@ -27,8 +27,6 @@ public class StartTests
 
     static Preloader BuildPreloader() => Program.BuildScene("Preloader").GetComponentInChildren<Preloader>();
 
-    // Job 1 (splash) is SplashTests.SplashFadesShowsTheLogoAndLoadsTheTitle.
-
     [Fact]
     public void TitleSetsAudioPlaysMusicAndTapLoadsComixOrLocations()
     {
