@@ -11,7 +11,7 @@ public class SplashManager : MonoBehaviour
     public Camera SplashCamera;
 
     private bool _isActive;
-    private float temp = 1;
+    private float brightness = 1;
     private float speed = 2;
 
     private void Awake()
@@ -36,10 +36,10 @@ public class SplashManager : MonoBehaviour
     {
         if(_isActive)
         {
-            // Starting at 1 with speed 2, temp goes negative after about 0.5 seconds.
-            temp -= Time.deltaTime * speed;
-            SplashCamera.backgroundColor = new Color(temp, temp, temp, 1);
-            if(temp < 0)
+            // Starting at 1 with speed 2, brightness goes negative after about 0.5 seconds.
+            brightness -= Time.deltaTime * speed;
+            SplashCamera.backgroundColor = new Color(brightness, brightness, brightness, 1);
+            if(brightness < 0)
             {
                 _isActive = false;
                 LogoLorvizo.SetActive(true);
