@@ -24,7 +24,7 @@ public class testImages: MonoBehaviour
     public Texture2D[] textures;
     private int currentImage = -1;
 
-    private Texture2D text;
+    private Texture2D texture;
 
     /// <summary>
     /// Unity runs an IEnumerator Start as a coroutine. textures needs at least one entry, because
@@ -32,9 +32,9 @@ public class testImages: MonoBehaviour
     /// </summary>
     private IEnumerator Start()
     {
-        // This 64x64 texture shows only until Diagonalic assigns text after its first diagonal.
+        // This 64x64 texture shows only until Diagonalic assigns texture after its first diagonal.
         image.texture = new Texture2D(64, 64, TextureFormat.ARGB32, false);
-        text = new Texture2D(textures[0].width, textures[0].height, TextureFormat.ARGB32, false);
+        texture = new Texture2D(textures[0].width, textures[0].height, TextureFormat.ARGB32, false);
         while(true)
         {
             yield return StartCoroutine(Diagonalic());
@@ -48,15 +48,15 @@ public class testImages: MonoBehaviour
         {
             currentImage = 0;
         }
-        text = image.texture as Texture2D;
-        for(int y = text.height; y >= 0; y--)
+        texture = image.texture as Texture2D;
+        for(int y = texture.height; y >= 0; y--)
         {
-            for(int a = 0; a < text.width; a++)
+            for(int a = 0; a < texture.width; a++)
             {
-                text.SetPixel(a, y, textures[currentImage].GetPixel(a, y));
+                texture.SetPixel(a, y, textures[currentImage].GetPixel(a, y));
             }
-            text.Apply();
-            image.texture = text;
+            texture.Apply();
+            image.texture = texture;
             yield return new WaitForFixedUpdate();
         }
     }
@@ -68,15 +68,15 @@ public class testImages: MonoBehaviour
         {
             currentImage = 0;
         }
-        text = image.texture as Texture2D;
-        for(int y = 0; y < text.width; y++)
+        texture = image.texture as Texture2D;
+        for(int y = 0; y < texture.width; y++)
         {
-            for(int a = 0; a < text.width; a++)
+            for(int a = 0; a < texture.width; a++)
             {
-                text.SetPixel(a, y, textures[currentImage].GetPixel(a, y));
+                texture.SetPixel(a, y, textures[currentImage].GetPixel(a, y));
             }
-            text.Apply();
-            image.texture = text;
+            texture.Apply();
+            image.texture = texture;
             yield return new WaitForFixedUpdate();
         }
     }
@@ -88,20 +88,20 @@ public class testImages: MonoBehaviour
         {
             currentImage = 0;
         }
-        text = image.texture as Texture2D;
+        texture = image.texture as Texture2D;
         int x = 0, y = 0;
-        for(x = 0; x < text.width; x++)
+        for(x = 0; x < texture.width; x++)
         {
             y = 0;
             while(y <= x)
             {
-                text.SetPixel(x, y, textures[currentImage].GetPixel(x, y));
-                text.SetPixel(y, x, textures[currentImage].GetPixel(y, x));
+                texture.SetPixel(x, y, textures[currentImage].GetPixel(x, y));
+                texture.SetPixel(y, x, textures[currentImage].GetPixel(y, x));
                 y++;
             }
 
-            text.Apply();
-            image.texture = text;
+            texture.Apply();
+            image.texture = texture;
             yield return new WaitForFixedUpdate();
         }
     }
@@ -113,29 +113,29 @@ public class testImages: MonoBehaviour
         {
             currentImage = 0;
         }
-        text = image.texture as Texture2D;
-        for(int x = 0; x < text.width; x++)
+        texture = image.texture as Texture2D;
+        for(int x = 0; x < texture.width; x++)
         {
             for(int y = x; y >= 0; y--)
             {
-                text.SetPixel(x - y, y, textures[currentImage].GetPixel(x - y, y));
+                texture.SetPixel(x - y, y, textures[currentImage].GetPixel(x - y, y));
             }
 
-            text.Apply();
-            image.texture = text;
+            texture.Apply();
+            image.texture = texture;
 
             yield return new WaitForFixedUpdate();
         }
 
-        for(int x = text.width - 1; x >= 0; x--)
+        for(int x = texture.width - 1; x >= 0; x--)
         {
             for(int y = x; y >= 0; y--)
             {
-                text.SetPixel(x - y, y, textures[currentImage].GetPixel(x - y, y));
+                texture.SetPixel(x - y, y, textures[currentImage].GetPixel(x - y, y));
             }
 
-            text.Apply();
-            image.texture = text;
+            texture.Apply();
+            image.texture = texture;
 
             yield return new WaitForFixedUpdate();
         }
@@ -157,17 +157,17 @@ public class testImages: MonoBehaviour
             // Diagonal x paints pixels where i + j = x. For x = 2 under BottomLeft, that is (2,0),
             // (1,1), (0,2).
             int x = 0;
-            while(x < Mathf.Max(text.width, text.height))
+            while(x < Mathf.Max(texture.width, texture.height))
             {
-                int i = Mathf.Min(x, text.width - 1), j = x - i;
-                while(i >= 0 && j <= text.height)
+                int i = Mathf.Min(x, texture.width - 1), j = x - i;
+                while(i >= 0 && j <= texture.height)
                 {
-                    text.SetPixel(GetXPos(i, type, 0), GetYPos(j, type, 0), textures[currentImage].GetPixel(GetXPos(i, type, 0), GetYPos(j, type, 0)));
+                    texture.SetPixel(GetXPos(i, type, 0), GetYPos(j, type, 0), textures[currentImage].GetPixel(GetXPos(i, type, 0), GetYPos(j, type, 0)));
                     i--;
                     j++;
                 }
-                text.Apply();
-                image.texture = text;
+                texture.Apply();
+                image.texture = texture;
 
                 // Unlike AnimatedRawImage, this yields after every diagonal. A 300-pixel longer
                 // side takes 300 fixed steps for phase one.
@@ -177,20 +177,20 @@ public class testImages: MonoBehaviour
         }
 
         {
-            // Counts down from text.width. num 1 mirrors the phase-one coordinates toward the
+            // Counts down from texture.width. num 1 mirrors the phase-one coordinates toward the
             // opposite corner.
-            int x = text.width;
+            int x = texture.width;
             while(x >= 0)
             {
                 int i = x, j = 0;
-                while(i >= 0 && j <= text.height)
+                while(i >= 0 && j <= texture.height)
                 {
-                    text.SetPixel(GetXPos(i, type, 1), GetYPos(j, type, 1), textures[currentImage].GetPixel(GetXPos(i, type, 1), GetYPos(j, type, 1)));
+                    texture.SetPixel(GetXPos(i, type, 1), GetYPos(j, type, 1), textures[currentImage].GetPixel(GetXPos(i, type, 1), GetYPos(j, type, 1)));
                     i--;
                     j++;
                 }
-                text.Apply();
-                image.texture = text;
+                texture.Apply();
+                image.texture = texture;
 
                 yield return new WaitForFixedUpdate();
                 x--;
@@ -199,7 +199,7 @@ public class testImages: MonoBehaviour
     }
 
     /// <summary>
-    /// Coordinates are bounded by text's size. Pixels are read at the same positions from the
+    /// Coordinates are bounded by texture's size. Pixels are read at the same positions from the
     /// current source texture.
     /// </summary>
     private int GetXPos(int i, AnimType type, int num)
@@ -207,9 +207,9 @@ public class testImages: MonoBehaviour
         switch(type)
         {
             case AnimType.BottomLeft:
-                return num == 0 ? i : text.width - i;
+                return num == 0 ? i : texture.width - i;
             case AnimType.BottomRight:
-                return num == 0 ? text.width - i : i;
+                return num == 0 ? texture.width - i : i;
             case AnimType.TopLeft:
             case AnimType.TopRight:
                 return GetXPos(i, (AnimType)((int)type - 2), num);
@@ -223,12 +223,12 @@ public class testImages: MonoBehaviour
         switch(type)
         {
             case AnimType.BottomLeft:
-                return num == 0 ? j : text.height - j;
+                return num == 0 ? j : texture.height - j;
             case AnimType.BottomRight:
-                return num == 0 ? j : text.height - j;
+                return num == 0 ? j : texture.height - j;
             case AnimType.TopLeft:
             case AnimType.TopRight:
-                return text.height - GetYPos(j, (AnimType)((int)type - 2), num);
+                return texture.height - GetYPos(j, (AnimType)((int)type - 2), num);
             default:
                 return 0;
         }
