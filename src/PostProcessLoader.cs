@@ -31,8 +31,7 @@ public class PostProcessLoader : MonoBehaviour
                 packs.Add(item);
             }
 
-            var bm = new ProgressManager.PackInfo();
-            packs.Add(bm);
+            packs.Add(new ProgressManager.PackInfo());
             ProgressManager.instance.levels._pack = packs.ToArray();
         }
 

@@ -44,8 +44,7 @@ public class SaverAndLoader
 		{
 			if (variable.FieldType == type)
 			{
-				String rez = XML.Serialize(variable.GetValue (instance), type);
-				return rez;
+				return XML.Serialize(variable.GetValue (instance), type);
 			}
 		}
 		return String.Empty;
@@ -65,8 +64,7 @@ public class SaverAndLoader
 		{
 			if (variable.FieldType == type)
 			{
-				var rez = XML.Deserialize(stringValue, type);
-				variable.SetValue(instance, rez);
+				variable.SetValue(instance, XML.Deserialize(stringValue, type));
 
 				break;
 			}
