@@ -4,15 +4,15 @@ using UnityEngine.EventSystems;
 
 [RequireComponent(typeof(Image))]
 public class SetLanguageButton : MonoBehaviour, IPointerClickHandler {
-	Image im;
-	SettingsInspector si;
+	Image image;
+	SettingsInspector settingsInspector;
 	// Use this for initialization
 	void Start () {
-		im = gameObject.GetComponent<Image>();
-		si = FindObjectOfType<SettingsInspector>();
+		image = gameObject.GetComponent<Image>();
+		settingsInspector = FindObjectOfType<SettingsInspector>();
 	}
 
 	public void OnPointerClick(PointerEventData eventData) {
-		si.OnLanguageChanged(im.sprite.name);
+		settingsInspector.OnLanguageChanged(image.sprite.name);
 	}
 }
