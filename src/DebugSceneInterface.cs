@@ -9,7 +9,7 @@ public interface DebugSceneInterface
     /// </summary>
     bool hasNewVersion { get; }
     string currentVersion { get; }
-    void UpdateNode(Action<bool> callbaсk);
+    void UpdateNode(Action<bool> callback);
 
 
 }
