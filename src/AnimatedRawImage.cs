@@ -117,7 +117,7 @@ public class AnimatedRawImage: MonoBehaviour
     }
 
     /// <summary>
-    /// Phase one paints anti-diagonals outward from the start corner. Phase two uses num 1, which
+    /// Phase one paints anti-diagonals outward from the start corner. Phase two passes phase 1, which
     /// mirrors the coordinates toward the opposite corner.
     /// </summary>
     private System.Collections.IEnumerator Diagonalic(AnimType type)
@@ -169,36 +169,36 @@ public class AnimatedRawImage: MonoBehaviour
     }
 
     /// <summary>
-    /// Unity's pixel (0,0) is bottom-left, so BottomLeft with num 0 returns i unchanged. The Top
+    /// Unity's pixel (0,0) is bottom-left, so BottomLeft with phase 0 returns i unchanged. The Top
     /// types take the Bottom type's x and its y mirrored from the top.
     /// </summary>
-    private int GetXPos(int i, AnimType type, int num)
+    private int GetXPos(int i, AnimType type, int phase)
     {
         switch(type)
         {
             case AnimType.BottomLeft:
-                return num == 0 ? i : texture.width - i;
+                return phase == 0 ? i : texture.width - i;
             case AnimType.BottomRight:
-                return num == 0 ? texture.width - i : i;
+                return phase == 0 ? texture.width - i : i;
             case AnimType.TopLeft:
             case AnimType.TopRight:
-                return GetXPos(i, (AnimType)((int)type - 2), num);
+                return GetXPos(i, (AnimType)((int)type - 2), phase);
             default:
                 return 0;
         }
     }
 
-    private int GetYPos(int j, AnimType type, int num)
+    private int GetYPos(int j, AnimType type, int phase)
     {
         switch(type)
         {
             case AnimType.BottomLeft:
-                return num == 0 ? j : texture.height - j;
+                return phase == 0 ? j : texture.height - j;
             case AnimType.BottomRight:
-                return num == 0 ? j : texture.height - j;
+                return phase == 0 ? j : texture.height - j;
             case AnimType.TopLeft:
             case AnimType.TopRight:
-                return texture.height - GetYPos(j, (AnimType)((int)type - 2), num);
+                return texture.height - GetYPos(j, (AnimType)((int)type - 2), phase);
             default:
                 return 0;
         }
