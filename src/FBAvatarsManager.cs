@@ -162,17 +162,17 @@ public class FBAvatarsManager : MonoBehaviour
     /// Loading.
     /// </summary>
     enum AvatarsLoadedState { None, Loading }
-    AvatarsLoadedState ALS;
+    AvatarsLoadedState avatarsLoadedState;
     IEnumerator IWaitAvatarsLoaded()
     {
-        if (ALS == AvatarsLoadedState.Loading) yield break;
+        if (avatarsLoadedState == AvatarsLoadedState.Loading) yield break;
 
-        ALS = AvatarsLoadedState.Loading;
+        avatarsLoadedState = AvatarsLoadedState.Loading;
         while (FBManager.users.Find(u => u.image == null) != null)
         {
             yield return null;
         }
-        ALS = AvatarsLoadedState.None;
+        avatarsLoadedState = AvatarsLoadedState.None;
         SetAvatarsOnLevels();
     }
 
