@@ -11,8 +11,8 @@ public class CloudGameSave : MonoBehaviour {
     public UnityEngine.UI.Button yes;
     public UnityEngine.UI.Button no;
 
-    GameObject Temp;
-    int Temp_level, Temp_coins;
+    GameObject window;
+    int windowLevel, windowCoins;
 
     protected string levelNum = string.Empty;
 
@@ -32,11 +32,11 @@ public class CloudGameSave : MonoBehaviour {
     static CloudGameSave _game = null;
 
     public static void ShowWithText(int level, int coins) {
-        GameObject temp = Instantiate(Resources.Load("CanvasCloudProgress")) as GameObject;
-        DontDestroyOnLoad(temp);
-        instance.Temp = temp;
-        instance.Temp_level = level;
-        instance.Temp_coins = coins;
+        GameObject window = Instantiate(Resources.Load("CanvasCloudProgress")) as GameObject;
+        DontDestroyOnLoad(window);
+        instance.window = window;
+        instance.windowLevel = level;
+        instance.windowCoins = coins;
         instance.StartCoroutine(instance.ILoadCloudSave());
     }
 
@@ -45,10 +45,10 @@ public class CloudGameSave : MonoBehaviour {
             yield return null;
         }
 
-        CloudGameSave cs = Temp.GetComponent<CloudGameSave>();
-        cs.levelNum = Temp_level.ToString();
-        cs.txtLevel.text = Temp_level.ToString();
-        cs.txtCoins.text = Temp_coins.ToString();
+        CloudGameSave cs = window.GetComponent<CloudGameSave>();
+        cs.levelNum = windowLevel.ToString();
+        cs.txtLevel.text = windowLevel.ToString();
+        cs.txtCoins.text = windowCoins.ToString();
         cs.StartCoroutine(cs.Starts());
     }
 
