@@ -212,11 +212,11 @@ public class GameCheats : MonoBehaviour
          })
          , new ButtonInfo("Race Finish", () =>
          {
-           GameObject go = GameObject.FindGameObjectWithTag("CarMain");
-           GameObject fo = GameObject.FindGameObjectWithTag("Finish");
+           GameObject car = GameObject.FindGameObjectWithTag("CarMain");
+           GameObject finish = GameObject.FindGameObjectWithTag("Finish");
 
            // Does nothing unless objects tagged CarMain and Finish are both present.
-           if (go != null && fo != null)
+           if (car != null && finish != null)
            {
 
              // All four progress flags are written back before the car is moved.
@@ -230,7 +230,7 @@ public class GameCheats : MonoBehaviour
 
              // Places the car 2 units above the finish point, e.g. a finish at y 0 puts the car at
              // y 2.
-             go.transform.position = fo.transform.position + Vector3.up * 2;
+             car.transform.position = finish.transform.position + Vector3.up * 2;
            }
 
          })
