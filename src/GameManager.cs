@@ -150,8 +150,7 @@ public class GameManager : GameManagerBase {
 
 	public int RandomMusic() {
 		// The integer Random.Range excludes its upper bound, so this returns 1 to 5.
-		int r = Random.Range(1, 6);
-		return r;
+		return Random.Range(1, 6);
 	}
 
     public override void LoadLevel(string nextScene, bool showPrealoader = true)
