@@ -405,9 +405,9 @@ public class EscQuitGame : MonoBehaviour {
     }
 
     bool CheckLevels() {
-        var locations = GameObject.FindObjectOfType<SettingsInspector>();
-        if(locations != null && locations.SettingsView.activeSelf) {
-            locations.OnBackBtnClick();
+        var settings = GameObject.FindObjectOfType<SettingsInspector>();
+        if(settings != null && settings.SettingsView.activeSelf) {
+            settings.OnBackBtnClick();
             return true;
         }
 
