@@ -177,7 +177,7 @@ public class testImages: MonoBehaviour
         }
 
         {
-            // Counts down from texture.width. num 1 mirrors the phase-one coordinates toward the
+            // Counts down from texture.width. phase 1 mirrors the phase-one coordinates toward the
             // opposite corner.
             int x = texture.width;
             while(x >= 0)
@@ -202,33 +202,33 @@ public class testImages: MonoBehaviour
     /// Coordinates are bounded by texture's size. Pixels are read at the same positions from the
     /// current source texture.
     /// </summary>
-    private int GetXPos(int i, AnimType type, int num)
+    private int GetXPos(int i, AnimType type, int phase)
     {
         switch(type)
         {
             case AnimType.BottomLeft:
-                return num == 0 ? i : texture.width - i;
+                return phase == 0 ? i : texture.width - i;
             case AnimType.BottomRight:
-                return num == 0 ? texture.width - i : i;
+                return phase == 0 ? texture.width - i : i;
             case AnimType.TopLeft:
             case AnimType.TopRight:
-                return GetXPos(i, (AnimType)((int)type - 2), num);
+                return GetXPos(i, (AnimType)((int)type - 2), phase);
             default:
                 return 0;
         }
     }
 
-    private int GetYPos(int j, AnimType type, int num)
+    private int GetYPos(int j, AnimType type, int phase)
     {
         switch(type)
         {
             case AnimType.BottomLeft:
-                return num == 0 ? j : texture.height - j;
+                return phase == 0 ? j : texture.height - j;
             case AnimType.BottomRight:
-                return num == 0 ? j : texture.height - j;
+                return phase == 0 ? j : texture.height - j;
             case AnimType.TopLeft:
             case AnimType.TopRight:
-                return texture.height - GetYPos(j, (AnimType)((int)type - 2), num);
+                return texture.height - GetYPos(j, (AnimType)((int)type - 2), phase);
             default:
                 return 0;
         }
