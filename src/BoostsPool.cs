@@ -11,21 +11,21 @@ public class BoostsPool : MonoBehaviour
 
     public static void AddBoost(Boosts.enBoost Type, float _cost, bool StartActive, Vector2 startpos = new Vector2())
     {
-        bool flag = false;
+        bool reused = false;
 
         if (BoostDict.ContainsKey(Type))
         {
             for (int i = 0; i < BoostDict[Type].Count; i++)
             {
-                if (BoostDict[Type][i] != null && !BoostDict[Type][i].activeSelf && !flag)
+                if (BoostDict[Type][i] != null && !BoostDict[Type][i].activeSelf && !reused)
                 {
-                    CurrectBoost(BoostDict[Type][i], _cost, StartActive, startpos);
-                    flag = true;
+                    SetUpBoost(BoostDict[Type][i], _cost, StartActive, startpos);
+                    reused = true;
                 }
             }
         }
 
-        if (!flag)
+        if (!reused)
         {
             Create(Type, _cost, StartActive, startpos);
         }
@@ -36,44 +36,44 @@ public class BoostsPool : MonoBehaviour
         switch (Type)
         {
             case Boosts.enBoost.Coin:
-                GameObject gameObject = (GameObject)Instantiate(Resources.Load("Coin"));
+                GameObject coin = (GameObject)Instantiate(Resources.Load("Coin"));
                 if (BoostDict.ContainsKey(Type))
-                    BoostDict[Type].Add(gameObject);
+                    BoostDict[Type].Add(coin);
                 else
-                    BoostDict.Add(Type, new List<GameObject> { gameObject });
-                CurrectBoost(gameObject, _cost, StartActive, startpos);
+                    BoostDict.Add(Type, new List<GameObject> { coin });
+                SetUpBoost(coin, _cost, StartActive, startpos);
             break;
 
             case Boosts.enBoost.Health:
-                GameObject gameObject2 = (GameObject)Instantiate(Resources.Load("Health"));
+                GameObject health = (GameObject)Instantiate(Resources.Load("Health"));
                 if (BoostDict.ContainsKey(Type))
-                    BoostDict[Type].Add(gameObject2);
+                    BoostDict[Type].Add(health);
                 else
-                    BoostDict.Add(Type, new List<GameObject> { gameObject2 });
-                CurrectBoost(gameObject2, _cost, StartActive, startpos);
+                    BoostDict.Add(Type, new List<GameObject> { health });
+                SetUpBoost(health, _cost, StartActive, startpos);
             break;
 
             case Boosts.enBoost.Nitro:
-                GameObject gameObject3 = (GameObject)Instantiate(Resources.Load("Nitro"));
+                GameObject nitro = (GameObject)Instantiate(Resources.Load("Nitro"));
                 if (BoostDict.ContainsKey(Type))
-                    BoostDict[Type].Add(gameObject3);
+                    BoostDict[Type].Add(nitro);
                 else
-                    BoostDict.Add(Type, new List<GameObject> { gameObject3 });
-                CurrectBoost(gameObject3, _cost, StartActive, startpos);
+                    BoostDict.Add(Type, new List<GameObject> { nitro });
+                SetUpBoost(nitro, _cost, StartActive, startpos);
             break;
 
             case Boosts.enBoost.Rocket:
-                GameObject gameObject4 = (GameObject)Instantiate(Resources.Load("Rocket"));
+                GameObject rocket = (GameObject)Instantiate(Resources.Load("Rocket"));
                 if (BoostDict.ContainsKey(Type))
-                    BoostDict[Type].Add(gameObject4);
+                    BoostDict[Type].Add(rocket);
                 else
-                    BoostDict.Add(Type, new List<GameObject> { gameObject4 });
-                CurrectBoost(gameObject4, _cost, StartActive, startpos);
+                    BoostDict.Add(Type, new List<GameObject> { rocket });
+                SetUpBoost(rocket, _cost, StartActive, startpos);
             break;
         }
     }
 
-    public static void CurrectBoost(GameObject boost, float _cost, bool StartActive, Vector2 startpos = new Vector2())
+    public static void SetUpBoost(GameObject boost, float _cost, bool StartActive, Vector2 startpos = new Vector2())
     {
         boost.transform.position = startpos;
         boost.GetComponent<Boosts>().Cost = _cost;
