@@ -12,22 +12,22 @@ public class Pool : PoolBase
     public class FlyingRocket
     {
         public Transform transform;
-        public Quaternion root;
-        public Vector3 pos;
+        public Quaternion rotation;
+        public Vector3 step;
         public Transform transformTarget;
         public float lifeTime, angularSpeed, speed;
 
-        public FlyingRocket(Transform _t, Transform _e, float _angSpeed, float _speed, float _lifeTime = 2f)
+        public FlyingRocket(Transform _transform, Transform _target, float _angSpeed, float _speed, float _lifeTime = 2f)
         {
-            transform = _t;
-            transformTarget = _e;
+            transform = _transform;
+            transformTarget = _target;
             angularSpeed = _angSpeed;
             speed = _speed;
             lifeTime = _lifeTime;
 
             // Steering starts from the launch heading, so the first Slerp turns away from the
             // current rotation.
-            root = transform.rotation;
+            rotation = transform.rotation;
         }
     }
 
@@ -40,9 +40,9 @@ public class Pool : PoolBase
         /// reset here.
         /// </summary>
         public float lifeTime = 0.5f;
-        public RocketSmoke(Transform _s)
+        public RocketSmoke(Transform _smoke)
         {
-            smoke = _s;
+            smoke = _smoke;
             sprite = smoke.gameObject.GetComponent<tk2dSprite>();
             sprite.color = new Color(1f, 1f, 1f, 1f);
             sprite.scale = new Vector3(1f, 1f, 1f);
@@ -177,9 +177,9 @@ public class Pool : PoolBase
         }
     }
 
-    public static string name(Scraps scrup)
+    public static string name(Scraps scrap)
     {
-        switch (scrup)
+        switch (scrap)
         {
             case Scraps.w1_brick: return "world1_scrap_brick";
             case Scraps.w1_vase1: return "world1_scrap_vase1";
@@ -249,7 +249,7 @@ public class Pool : PoolBase
     }
 
     private FlyingRocket rocket;
-    private GameObject part;
+    private GameObject puffObject;
     private Vector3 vectorToTarget = new Vector3();
     /// <summary>
     /// With no active target the rocket heads for a point 25 right and 5 below itself.
@@ -276,10 +276,10 @@ public class Pool : PoolBase
     /// Always spawns dirt_01 with a fixed 2 s unrotated flight; lifeTime here only sets how long
     /// DirtMove fades and grows it.
     /// </summary>
-    public static void ScrapDirt(Scraps scrp, Vector2 startPosition, float angle, float force, float lifeTime, bool rotate = true, float gravity = 0.1f, string layer = null)
+    public static void ScrapDirt(Scraps scrap, Vector2 startPosition, float angle, float force, float lifeTime, bool rotate = true, float gravity = 0.1f, string layer = null)
     {
-        GameObject scrpItem = Scrap(Scraps.scrap1, startPosition, angle, force, 2f, false, gravity);
-        instance.StartCoroutine(instance.DirtMove(scrpItem, lifeTime));
+        GameObject dirt = Scrap(Scraps.scrap1, startPosition, angle, force, 2f, false, gravity);
+        instance.StartCoroutine(instance.DirtMove(dirt, lifeTime));
     }
 
     IEnumerator DirtMove(GameObject dirt, float lifeTime)
@@ -334,15 +334,15 @@ public class Pool : PoolBase
         int lstCount = lst.Count;
         for (int i = 0; i < lstCount; i++)
         {
-            RocketSmoke v = lst[i];
-            v.lifeTime -= Time.deltaTime;
-            v.sprite.color = new Color(1f, 1f, 1f, v.sprite.color.a * 0.95f);
-            v.sprite.scale += new Vector3(0.15f, 0.15f, 0f);
+            RocketSmoke puff = lst[i];
+            puff.lifeTime -= Time.deltaTime;
+            puff.sprite.color = new Color(1f, 1f, 1f, puff.sprite.color.a * 0.95f);
+            puff.sprite.scale += new Vector3(0.15f, 0.15f, 0f);
 
-            if (v.lifeTime <= 0f)
+            if (puff.lifeTime <= 0f)
             {
-                v.smoke.gameObject.SetActive(false);
-                lst.Remove(v);
+                puff.smoke.gameObject.SetActive(false);
+                lst.Remove(puff);
                 // Removal shifts later items down, so index and count step back to avoid skipping
                 // one.
                 i--;
@@ -382,24 +382,24 @@ public class Pool : PoolBase
                 vectorToTarget = (rocket.transformTarget != null && rocket.transformTarget.gameObject.activeSelf ? rocket.transformTarget.position : rocket.transform.position + farPos) - rocket.transform.position;
                 // Turn fraction is deltaTime * angularSpeed, so a higher angularSpeed locks on
                 // faster; Slerp clamps the fraction at 1.
-                rocket.root = Quaternion.Slerp(rocket.root,
+                rocket.rotation = Quaternion.Slerp(rocket.rotation,
                 Quaternion.AngleAxis(Mathf.Atan2(vectorToTarget.y, vectorToTarget.x) * Mathf.Rad2Deg, Vector3.forward),
                 Time.deltaTime * rocket.angularSpeed);
 
 
                 // fixedDeltaTime because the step is added once per fixed update. The 2/lifeTime
                 // factor speeds the rocket up as its life runs out: 1x with 2 s left, 4x at 0.5 s.
-                rocket.pos = rocket.transform.right * rocket.speed * Time.fixedDeltaTime * (2f / rocket.lifeTime);
+                rocket.step = rocket.transform.right * rocket.speed * Time.fixedDeltaTime * (2f / rocket.lifeTime);
 
                 // One smoke puff per rocket per frame, jittered up to 0.4 on x and y.
-                part = GetObject(name(Scraps.scrap4));
-                if (part != null)
+                puffObject = GetObject(name(Scraps.scrap4));
+                if (puffObject != null)
                 {
                     smokeRand.x = UnityEngine.Random.Range(0.4f, -0.4f);
                     smokeRand.y = UnityEngine.Random.Range(0.4f, -0.4f);
-                    part.transform.position = rocket.transform.position + smokeRand;
-                    part.SetActive(true);
-                    lst.Add(new RocketSmoke(part.transform));
+                    puffObject.transform.position = rocket.transform.position + smokeRand;
+                    puffObject.SetActive(true);
+                    lst.Add(new RocketSmoke(puffObject.transform));
                 }
             }
             else
@@ -425,8 +425,8 @@ public class Pool : PoolBase
                 rocket = rockets[i];
                 if (rocket.transform.gameObject.activeSelf)
                 {
-                    rocket.transform.position += rocket.pos;
-                    rocket.transform.rotation = rocket.root;
+                    rocket.transform.position += rocket.step;
+                    rocket.transform.rotation = rocket.rotation;
                     // Only a target named Car_Player stays locked; any other target is replaced
                     // each step by the weapon module's current target.
                     if (rocket.transformTarget != null && !rocket.transformTarget.name.Contains("Car_Player"))

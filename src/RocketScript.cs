@@ -18,9 +18,9 @@ public class RocketScript : MonoBehaviour, IItemBase {
 	
 	/// <summary>
 	/// Plays the launch sound, points the rocket up, places it at pos and hands it to the pool's
-	/// flying list. dir may be null.
+	/// flying list. target may be null.
 	/// </summary>
-	public void Go(Vector2 pos, Transform dir = null, bool _isEnemy = false)
+	public void Go(Vector2 pos, Transform target = null, bool _isEnemy = false)
 	{
 		Audio.PlayAsync("car_rocket");
 		isEnemy = _isEnemy;
@@ -28,7 +28,7 @@ public class RocketScript : MonoBehaviour, IItemBase {
 		this.gameObject.SetActive(true);
 		transform.position = pos;
 
-		Pool.FlyingRocket rocket = new Pool.FlyingRocket(transform, dir, AngularSpeed, Speed, 2.0F);
+		Pool.FlyingRocket rocket = new Pool.FlyingRocket(transform, target, AngularSpeed, Speed, 2.0F);
 		Pool.instance.rockets.Add(rocket);
     }
 	
