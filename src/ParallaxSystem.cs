@@ -22,8 +22,8 @@ public class ParallaxSystem : MonoBehaviour
     public class DecorPart
     {
         public GameObject Decor;
-        public float distanceLeft;
-        public float distanceRight;
+        public float rightEdge;
+        public float leftEdge;
     }
 
     /// <summary>
@@ -35,7 +35,7 @@ public class ParallaxSystem : MonoBehaviour
     private float speedX;
     private float speedY;
 
-    private List<DecorPart> LocationComponent = new List<DecorPart>();
+    private List<DecorPart> decorParts = new List<DecorPart>();
     public List<ParallaxPart> ParallaxParts = new List<ParallaxPart>();
     private Vector3 lastPosition = Vector3.zero;
     private static int location = 0;
@@ -70,10 +70,10 @@ public class ParallaxSystem : MonoBehaviour
             // "bg_2" in world 4 loads "world_4_2". If that asset is missing, the layer is hidden
             // and skipped, except layer "3" of world 6, which loads suffixed variants further
             // down.
-            var layerCount = ParallaxParts[j].Parallax.material.mainTexture.name.Substring(ParallaxParts[j].Parallax.material.mainTexture.name.Length - 1);
+            var layerKey = ParallaxParts[j].Parallax.material.mainTexture.name.Substring(ParallaxParts[j].Parallax.material.mainTexture.name.Length - 1);
             if (Resources.Load("world_" + location + "_" + ParallaxParts[j].Parallax.material.mainTexture.name.Substring(ParallaxParts[j].Parallax.material.mainTexture.name.Length - 1)) == null)
             {
-                if (layerCount == "3" && location == 6)
+                if (layerKey == "3" && location == 6)
                 {
                     ParallaxParts[j].Parallax.gameObject.SetActive(true);
                     ParallaxParts[j].Parallax.gameObject.transform.localPosition = Vector3.up * -4;
@@ -85,12 +85,12 @@ public class ParallaxSystem : MonoBehaviour
                 }
             }
 
-            if (layerCount == "2" && location == 6)
+            if (layerKey == "2" && location == 6)
             {
                 ParallaxParts[j].Parallax.gameObject.transform.localPosition = Vector3.up * -9;
             }
 
-            if (layerCount == "3" && location == 6)
+            if (layerKey == "3" && location == 6)
             {
                 ParallaxParts[j].Parallax.gameObject.transform.localPosition = Vector3.zero;
             }
@@ -100,12 +100,13 @@ public class ParallaxSystem : MonoBehaviour
                 ParallaxParts[j].Parallax.gameObject.transform.localScale = Vector3.one * 1.7f;
             }
 
-            Texture tt = null;
-            Sprite ss = null;
+            Texture texture = null;
+            Sprite sprite = null;
 
             // World 6 layer 3 picks a variant by level: 1–3 and 7–9 use "_2", and 4–6 use "_1".
-            // Any other level leaves tt and ss null, so the layer is given no texture or sprite.
-            if(layerCount == "3" && location == 6)
+            // Any other level leaves texture and sprite null, so the layer is given no texture or
+            // sprite.
+            if(layerKey == "3" && location == 6)
             {
                 if (ProgressBase<ProgressManager>.instance.levels.active_level == 1 ||
                     ProgressBase<ProgressManager>.instance.levels.active_level == 2 ||
@@ -115,25 +116,25 @@ public class ParallaxSystem : MonoBehaviour
                     ProgressBase<ProgressManager>.instance.levels.active_level == 9)
                 { 
 
-                    tt = (Texture)Instantiate(Resources.Load("world_" + location + "_" + layerCount + "_" + 2));
-                    ss = Instantiate(Resources.Load<Sprite>("world_" + location + "_" + layerCount + "_" + 2));
+                    texture = (Texture)Instantiate(Resources.Load("world_" + location + "_" + layerKey + "_" + 2));
+                    sprite = Instantiate(Resources.Load<Sprite>("world_" + location + "_" + layerKey + "_" + 2));
                 }
                 else if(ProgressBase<ProgressManager>.instance.levels.active_level == 4 ||
                         ProgressBase<ProgressManager>.instance.levels.active_level == 5 ||
                         ProgressBase<ProgressManager>.instance.levels.active_level == 6)
                 {
-                    tt = (Texture)Instantiate(Resources.Load("world_" + location + "_" + layerCount + "_" + 1));
-                    ss = Instantiate(Resources.Load<Sprite>("world_" + location + "_" + layerCount + "_" + 1));
+                    texture = (Texture)Instantiate(Resources.Load("world_" + location + "_" + layerKey + "_" + 1));
+                    sprite = Instantiate(Resources.Load<Sprite>("world_" + location + "_" + layerKey + "_" + 1));
                 }
             }
             else
             {
-                tt = (Texture)Instantiate(Resources.Load("world_" + location + "_" + layerCount));
-                ss = Instantiate(Resources.Load<Sprite>("world_" + location + "_" + layerCount));
+                texture = (Texture)Instantiate(Resources.Load("world_" + location + "_" + layerKey));
+                sprite = Instantiate(Resources.Load<Sprite>("world_" + location + "_" + layerKey));
             }
 
-            ParallaxParts[j].Parallax.material.mainTexture = tt;
-            ParallaxParts[j].Parallax.GetComponent<SpriteRenderer>().sprite = ss;
+            ParallaxParts[j].Parallax.material.mainTexture = texture;
+            ParallaxParts[j].Parallax.GetComponent<SpriteRenderer>().sprite = sprite;
             ParallaxParts[j].Parallax.GetComponent<SpriteRenderer>().sortingLayerName = "Parallax";
             ParallaxParts[j].Parallax.GetComponent<SpriteRenderer>().sortingOrder = orderLayer;
 
@@ -234,35 +235,35 @@ public class ParallaxSystem : MonoBehaviour
         // camera moves.
         for (var i = 0; i < 2; i++)
         {
-            LocationComponent.Add(new DecorPart());
-            LocationComponent[i].Decor = (GameObject)Instantiate(Resources.Load("decor_" + location));
+            decorParts.Add(new DecorPart());
+            decorParts[i].Decor = (GameObject)Instantiate(Resources.Load("decor_" + location));
             // Decor shares the parent of the second layer, so this needs at least two
             // ParallaxParts.
-            LocationComponent[i].Decor.transform.parent = ParallaxParts[1].Parallax.transform.parent;
-            foreach (MeshRenderer v in LocationComponent[i].Decor.GetComponentsInChildren<MeshRenderer>())
+            decorParts[i].Decor.transform.parent = ParallaxParts[1].Parallax.transform.parent;
+            foreach (MeshRenderer piece in decorParts[i].Decor.GetComponentsInChildren<MeshRenderer>())
             {
-                // Both extents start at 0, so the origin always lies inside them. distanceLeft
-                // ends up as the furthest right edge, and distanceRight ends up as the furthest
+                // Both extents start at 0, so the origin always lies inside them. rightEdge
+                // ends up as the furthest right edge, and leftEdge ends up as the furthest
                 // left edge, which is zero or negative.
-                if (v.gameObject.transform.localPosition.x + v.bounds.size.x / 2 > LocationComponent[i].distanceLeft)
+                if (piece.gameObject.transform.localPosition.x + piece.bounds.size.x / 2 > decorParts[i].rightEdge)
                 {
-                    LocationComponent[i].distanceLeft = v.gameObject.transform.localPosition.x + v.bounds.size.x / 2;
+                    decorParts[i].rightEdge = piece.gameObject.transform.localPosition.x + piece.bounds.size.x / 2;
                 }
-                if (v.gameObject.transform.localPosition.x - v.bounds.size.x / 2 < LocationComponent[i].distanceRight)
+                if (piece.gameObject.transform.localPosition.x - piece.bounds.size.x / 2 < decorParts[i].leftEdge)
                 {
-                    LocationComponent[i].distanceRight = v.gameObject.transform.localPosition.x - v.bounds.size.x / 2;
+                    decorParts[i].leftEdge = piece.gameObject.transform.localPosition.x - piece.bounds.size.x / 2;
                 }
             }
             if (i == 0)
             {
-                LocationComponent[i].Decor.transform.position = new Vector2(0, 0);
+                decorParts[i].Decor.transform.position = new Vector2(0, 0);
             }
             else
             {
                 // Places the second copy so that its left edge touches the first copy's right
                 // edge. For example, with first copy extents +5 and -3 and first copy at 0, the
                 // second copy goes to 0 + 5 + 3 = 8.
-                LocationComponent[i].Decor.transform.position = new Vector2(LocationComponent[i - 1].Decor.transform.position.x + LocationComponent[i - 1].distanceLeft + Mathf.Abs(LocationComponent[i].distanceRight), 0);
+                decorParts[i].Decor.transform.position = new Vector2(decorParts[i - 1].Decor.transform.position.x + decorParts[i - 1].rightEdge + Mathf.Abs(decorParts[i].leftEdge), 0);
             }
         }
     }
@@ -280,11 +281,11 @@ public class ParallaxSystem : MonoBehaviour
 
     void Resize()
     {
-        foreach (ParallaxPart n in ParallaxParts)
+        foreach (ParallaxPart part in ParallaxParts)
         {
-            float scale = n.Parallax.GetComponent<Renderer>().material.mainTextureScale.x;
-            n.Speed.x = n.Speed.x / (scale / n.Parallax.GetComponent<Renderer>().material.mainTextureScale.x);
-            n.Parallax.sortingLayerName = "Parallax";
+            float scale = part.Parallax.GetComponent<Renderer>().material.mainTextureScale.x;
+            part.Speed.x = part.Speed.x / (scale / part.Parallax.GetComponent<Renderer>().material.mainTextureScale.x);
+            part.Parallax.sortingLayerName = "Parallax";
 
 
         }
@@ -309,7 +310,7 @@ public class ParallaxSystem : MonoBehaviour
         UpdatePos();
     }
 
-    void UpdateOffset(bool dirBool)
+    void UpdateOffset(bool movingRight)
     {
         for (int i = 0; i < ParallaxParts.Count; i++)
         {
@@ -331,22 +332,22 @@ public class ParallaxSystem : MonoBehaviour
             }
         }
 
-        for (int j = 0; j < LocationComponent.Count; j++)
+        for (int j = 0; j < decorParts.Count; j++)
         {
             // Decor moves against the camera by speedX / DecorSpeed.x, so a larger DecorSpeed.x
             // gives slower decor. A zero DecorSpeed.x divides by zero.
-            LocationComponent[j].Decor.transform.position = new Vector3(LocationComponent[j].Decor.transform.position.x - speedX / DecorSpeed.x, LocationComponent[j].Decor.transform.position.y, 0.5f);
+            decorParts[j].Decor.transform.position = new Vector3(decorParts[j].Decor.transform.position.x - speedX / DecorSpeed.x, decorParts[j].Decor.transform.position.y, 0.5f);
             // A copy whose right edge has passed the screen's left edge jumps to the right of the
             // other copy. With two copies, Count - (j + 1) is always the other one.
-            if (LocationComponent[j].Decor.transform.position.x + LocationComponent[j].distanceLeft < Camera.main.ScreenToWorldPoint(new Vector2(0, 0)).x)
+            if (decorParts[j].Decor.transform.position.x + decorParts[j].rightEdge < Camera.main.ScreenToWorldPoint(new Vector2(0, 0)).x)
             {
-                LocationComponent[j].Decor.transform.position = new Vector3(LocationComponent[LocationComponent.Count - (j + 1)].Decor.transform.position.x + LocationComponent[LocationComponent.Count - (j + 1)].distanceLeft + Mathf.Abs(LocationComponent[j].distanceRight) - speedX / DecorSpeed.x, LocationComponent[j].Decor.transform.position.y, 0.5f);
+                decorParts[j].Decor.transform.position = new Vector3(decorParts[decorParts.Count - (j + 1)].Decor.transform.position.x + decorParts[decorParts.Count - (j + 1)].rightEdge + Mathf.Abs(decorParts[j].leftEdge) - speedX / DecorSpeed.x, decorParts[j].Decor.transform.position.y, 0.5f);
             }
             // A copy whose left edge has passed the screen's right edge jumps to the left of the
             // other copy.
-            if (LocationComponent[j].Decor.transform.position.x + LocationComponent[j].distanceRight > Camera.main.ScreenToWorldPoint(new Vector2(Camera.main.pixelWidth, 0)).x)
+            if (decorParts[j].Decor.transform.position.x + decorParts[j].leftEdge > Camera.main.ScreenToWorldPoint(new Vector2(Camera.main.pixelWidth, 0)).x)
             {
-                LocationComponent[j].Decor.transform.position = new Vector3(LocationComponent[LocationComponent.Count - (j + 1)].Decor.transform.position.x + LocationComponent[LocationComponent.Count - (j + 1)].distanceRight - LocationComponent[j].distanceLeft - speedX / DecorSpeed.x, LocationComponent[j].Decor.transform.position.y, 0.5f);
+                decorParts[j].Decor.transform.position = new Vector3(decorParts[decorParts.Count - (j + 1)].Decor.transform.position.x + decorParts[decorParts.Count - (j + 1)].leftEdge - decorParts[j].rightEdge - speedX / DecorSpeed.x, decorParts[j].Decor.transform.position.y, 0.5f);
             }
         }
     }
@@ -358,10 +359,10 @@ public class ParallaxSystem : MonoBehaviour
             // The z value is i + 1, so later parts lie further back.
             ParallaxParts[i].Parallax.transform.position = new Vector3(ParallaxParts[i].Parallax.transform.position.x, ParallaxParts[i].Parallax.transform.position.y - ParallaxParts[i].Speed.y * speedY, i + 1);
         }
-        for (int j = 0; j < LocationComponent.Count; j++)
+        for (int j = 0; j < decorParts.Count; j++)
         {
             // Decor is fixed at z 0.5, in front of every layer.
-            LocationComponent[j].Decor.transform.position = new Vector3(LocationComponent[j].Decor.transform.position.x, LocationComponent[j].Decor.transform.position.y - DecorSpeed.y * speedY, 0.5f);
+            decorParts[j].Decor.transform.position = new Vector3(decorParts[j].Decor.transform.position.x, decorParts[j].Decor.transform.position.y - DecorSpeed.y * speedY, 0.5f);
         }
     }
 }
