@@ -16,13 +16,13 @@ public class DeactivateParticle : MonoBehaviour
     IEnumerator CheckIfAlive()
     {
         ParticleSystem ps = GetComponent<ParticleSystem>();
-        float dt = 3;
+        float timeLeft = 3;
 
-        while (dt > 0 && ps != null)
+        while (timeLeft > 0 && ps != null)
         {
             yield return new WaitForSeconds(0.5f);
-            dt -= 0.5f;
-            if (!ps.IsAlive(true) || dt < 0)
+            timeLeft -= 0.5f;
+            if (!ps.IsAlive(true) || timeLeft < 0)
             {
                 this.gameObject.SetActive(false);
             }

@@ -9,25 +9,25 @@ public class EventGameObjectOff : MonoBehaviour
     {
         if (off == null)
         { off = gameObject; }
-        if (GetTimeNextPlayMinutes() <= 0 && GetTimeNextPlayHours() <= 0 && GetTimeNextPlayDay() <= 0 && GetTimeNextPlaySeconds() <= 0)
+        if (GetMinutesLeft() <= 0 && GetHoursLeft() <= 0 && GetDaysLeft() <= 0 && GetSecondsLeft() <= 0)
         {
             off.SetActive(false);
         }
 
     }
-    int GetTimeNextPlayDay()
+    int GetDaysLeft()
     {
         return (ProgressManager.instance.game.EsterEndTime - System.DateTime.UtcNow).Days;
     }
-    int GetTimeNextPlayHours()
+    int GetHoursLeft()
     {
         return (ProgressManager.instance.game.EsterEndTime - System.DateTime.UtcNow).Hours;
     }
-    int GetTimeNextPlayMinutes()
+    int GetMinutesLeft()
     {
         return (ProgressManager.instance.game.EsterEndTime - System.DateTime.UtcNow).Minutes;
     }
-    int GetTimeNextPlaySeconds()
+    int GetSecondsLeft()
     {
         return (ProgressManager.instance.game.EsterEndTime - System.DateTime.UtcNow).Seconds;
     }

@@ -25,21 +25,21 @@ public class LablesControll : MonoBehaviour
     private static LablesControll _instance = null;
 
 
-    public void ChangeHealthLable(float m)
+    public void ChangeHealthLable(float fill)
     {
 
-        HealthSlider.fillAmount = m;
+        HealthSlider.fillAmount = fill;
     }
 
-    public void ChangeHTurboLable(float m)
+    public void ChangeHTurboLable(float fill)
     {
-        TurboSlider.fillAmount = m;
+        TurboSlider.fillAmount = fill;
     }
 
 
-    public void ChangeRocketsLable(float m)
+    public void ChangeRocketsLable(float rockets)
     {
 
-        RocketsLable.text = ((int)m) + "";
+        RocketsLable.text = ((int)rockets) + "";
     }
 }

@@ -10,13 +10,13 @@ public class Target : MonoBehaviour
 
     #region Fields
 
-    private UnityEngine.UI.Image sprit;
+    private UnityEngine.UI.Image image;
 
-    private Vector3 buf;
+    private Vector3 aimPoint;
 
     private float offsetX = 0f, offsetY = 0f;
 
-    private float d = 0.0012f, r = 0.0016f, max = 0.06f;
+    private float stepX = 0.0012f, stepY = 0.0016f, max = 0.06f;
 
     #endregion
 
@@ -28,7 +28,7 @@ public class Target : MonoBehaviour
 
         if (this != null)
         {
-            sprit = gameObject.GetComponent<UnityEngine.UI.Image>();
+            image = gameObject.GetComponent<UnityEngine.UI.Image>();
         }
     }
 
@@ -37,41 +37,41 @@ public class Target : MonoBehaviour
         Car2DWeaponModuleBase.TargetEvent -= TargetDirect;
     }
 
-    private void TargetDirect(Vector2 trans)
+    private void TargetDirect(Vector2 screenPoint)
     {
-        if (sprit == null)
+        if (image == null)
             return;
 
-        if (trans != default(Vector2))
+        if (screenPoint != default(Vector2))
         {
-            sprit.enabled = true;
+            image.enabled = true;
 
-            buf = MyCam.ScreenToWorldPoint(trans - new Vector2(0, 15));
-            transform.position = buf;
+            aimPoint = MyCam.ScreenToWorldPoint(screenPoint - new Vector2(0, 15));
+            transform.position = aimPoint;
 
             Anim();
         }
         else
         {
-            sprit.enabled = false;
+            image.enabled = false;
         }
     }
 
     private void Anim()
     {
-        transform.position = buf + new Vector3(offsetX, offsetY);
+        transform.position = aimPoint + new Vector3(offsetX, offsetY);
 
-        offsetX += d;
-        offsetY += r;
+        offsetX += stepX;
+        offsetY += stepY;
 
         if (offsetX > max || offsetX < -max)
         {
-            d = -d;
+            stepX = -stepX;
         }
 
         if (offsetY > max || offsetY < -max)
         {
-            r = -r;
+            stepY = -stepY;
         }
     }
 
