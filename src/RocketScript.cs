@@ -62,8 +62,8 @@ public class RocketScript : MonoBehaviour, IItemBase {
             if (AI.HealthModule.Value <= 0f)
             {
                 ProgressBase<ProgressManager>.instance.game.statistics.killsByRocket++;
-                GameCenterWrapper.AchievementUpdate(GameCenterWrapper.AchievementType.ROCKETEER, (int)ProgressBase<ProgressManager>.instance.game.statistics.killsByRocket);
-                GameCenterWrapper.AchievementUpdate(GameCenterWrapper.AchievementType.HUNTER, (int)ProgressBase<ProgressManager>.instance.game.statistics.killsByRocket);
+                GameCenterWrapper.AchievementUpdate(GameCenterWrapper.AchievementType.ROCKETEER, ProgressBase<ProgressManager>.instance.game.statistics.killsByRocket);
+                GameCenterWrapper.AchievementUpdate(GameCenterWrapper.AchievementType.HUNTER, ProgressBase<ProgressManager>.instance.game.statistics.killsByRocket);
             }
 		}
 		else

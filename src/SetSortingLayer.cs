@@ -7,7 +7,7 @@ public class SetSortingLayer : MonoBehaviour
     void OnEnable()
     {
         var renderer = this.gameObject.GetComponent<Renderer>();
-        if ((bool)renderer)
+        if (renderer)
         {
             renderer.sortingLayerName = this.SortingLayer;
             renderer.sortingOrder = 10;
