@@ -30,9 +30,8 @@ public class Destruction : MonoBehaviour {
             { 
             Vector3 pos = GetComponent<Camera>().ScreenToWorldPoint(Input.touches[0].position);
             EasyHill2DManager.Instance().DestructSegmentCircle(pos.x, pos.y, 5f, 0.2f);
-            var obj = Instantiate(par, pos, Quaternion.identity);
             // The copy is activated so the effect plays even if par itself is inactive.
-            obj.gameObject.SetActive(true);
+            Instantiate(par, pos, Quaternion.identity).gameObject.SetActive(true);
             }
         }
 

@@ -228,15 +228,13 @@ public class Pool : PoolBase
 
     public static GameObject Animate(Explosion exp, Vector3 position, string layer = null)
     {
-        GameObject explosion = instance.spawnAtPoint(name(exp), position);
-        return explosion;
+        return instance.spawnAtPoint(name(exp), position);
     }
 
 
     public static GameObject Animate(Explosion exp, Transform transform, string layer = null)
     {
-        GameObject explosion = instance.spawnAtPoint(name(exp), transform);
-        return explosion;
+        return instance.spawnAtPoint(name(exp), transform);
     }
 
     //------------------------

@@ -38,10 +38,8 @@ public class TransformChanging : MonoBehaviour
         if (isChanged)
             return;
 
-        int number = coll.gameObject.layer;
-
-        // Shift binds before &, so this tests bit n of the mask. Layer 8 checks value 256.
-        if ((1 << number & CollideLayers) != 0)
+        // Shift binds before &, so this tests the layer's bit of the mask. Layer 8 checks value 256.
+        if ((1 << coll.gameObject.layer & CollideLayers) != 0)
         {
             SetSound(StartSound);
             StartCoroutine(Change());
