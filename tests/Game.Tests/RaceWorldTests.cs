@@ -8,8 +8,8 @@ using Xunit;
 using static TestHost;
 using Object = UnityEngine.Object;
 
-// Race world 2. One test per job: pickups, rockets, damage and revive, flips, enemy kills,
-// effects pools, level hazards; then the other level mechanisms and effects.
+// The race world: pickups, rockets, damage and revive, flips, enemy kills, effects pools,
+// level hazards; then the other level mechanisms and effects.
 public class RaceWorldTests
 {
     [Fact]
