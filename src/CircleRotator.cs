@@ -21,7 +21,7 @@ public class CircleRotator : MonoBehaviour
 
     bool rotated;
 
-    float t;
+    float degreesLeft;
 
     void SetSound(enSound snd)
     {
@@ -51,11 +51,11 @@ public class CircleRotator : MonoBehaviour
 
     IEnumerator Rotate()
     {
-        t = Mathf.Abs(Tilt);
+        degreesLeft = Mathf.Abs(Tilt);
         // Set before the first yield, so later wheel contacts cannot start a second turn. It is
         // never cleared.
         rotated = true;
-        while (t > 0)
+        while (degreesLeft > 0)
         {
             if (Tilt > 0)
             {
@@ -67,7 +67,7 @@ public class CircleRotator : MonoBehaviour
             }
             // With Speed 30 and a 0.02 s fixed step, each step turns 0.6 degrees, so Tilt 120
             // takes 200 steps, about 4 seconds.
-            t -= Mathf.Abs(Speed) * Time.fixedDeltaTime;
+            degreesLeft -= Mathf.Abs(Speed) * Time.fixedDeltaTime;
             yield return new WaitForFixedUpdate();
         }
         SetSound(FinishSound);

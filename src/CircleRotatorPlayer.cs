@@ -17,7 +17,7 @@ public class CircleRotatorPlayer : MonoBehaviour
 
     bool rotated;
 
-    float t;
+    float degreesLeft;
 
     void Start()
     {
@@ -38,10 +38,10 @@ public class CircleRotatorPlayer : MonoBehaviour
 
     IEnumerator Rotate()
     {
-        t = Mathf.Abs(Tilt);
+        degreesLeft = Mathf.Abs(Tilt);
         // Set before the first yield, so repeated contacts while turning do not stack rotations.
         rotated = true;
-        while (t > 0)
+        while (degreesLeft > 0)
         {
             if (Tilt > 0)
             {
@@ -51,8 +51,9 @@ public class CircleRotatorPlayer : MonoBehaviour
             {
                 Body.MoveRotation(Body.rotation - Speed * Time.fixedDeltaTime);
             }
-            // t counts degrees remaining. Speed 30 over 0.02 s steps covers Tilt 120 in 200 steps.
-            t -= Mathf.Abs(Speed) * Time.fixedDeltaTime;
+            // degreesLeft counts degrees remaining. Speed 30 over 0.02 s steps covers Tilt 120 in
+            // 200 steps.
+            degreesLeft -= Mathf.Abs(Speed) * Time.fixedDeltaTime;
             yield return new WaitForFixedUpdate();
         }
     }

@@ -242,8 +242,8 @@ public class Pool : PoolBase
     //------------------------	
     public static GameObject Scrap(Scraps scrap, Vector2 startPosition, float angle, float force, float lifeTime, bool rotate = true, float gravity = 0.1f, string layer = null)
     {
-        GameObject sc = instance.GetObject(name(scrap));
-        return ScrapCommonLogic.instance.animateScrap(sc, startPosition, angle, force, lifeTime, rotate, gravity);
+        GameObject scrapObject = instance.GetObject(name(scrap));
+        return ScrapCommonLogic.instance.animateScrap(scrapObject, startPosition, angle, force, lifeTime, rotate, gravity);
     }
 
     private FlyingRocket rocket;
