@@ -11,7 +11,7 @@ public class Shadow : MonoBehaviour {
         // Size 0 means not yet set, so casting the shadow is deferred.
         if(size == 0)
         {
-            StartCoroutine(checkEnabled());
+            StartCoroutine(CastWhenSized());
             return;
         }
         
@@ -19,7 +19,7 @@ public class Shadow : MonoBehaviour {
     }
     
 
-    IEnumerator checkEnabled()
+    IEnumerator CastWhenSized()
     {
         // Polls every fixed step until size is set, then casts once; disabling the object stops
         // the wait.
