@@ -302,7 +302,7 @@ public class CarSelectView : CarSelectModel
         Application.LoadLevelAdditive("ShopCanvasWindow");
         yield return 0;
         GameObject go = FindObjectOfType<ShopWindowView>().gameObject;
-        IShopWindowView shopView = (IShopWindowView)(object)go.GetComponent(typeof(IShopWindowView));
+        IShopWindowView shopView = (IShopWindowView)go.GetComponent(typeof(IShopWindowView));
         _shopWindowModel = new ShopWindowModel(shopView);
     }
 

@@ -58,7 +58,7 @@ public class InterfaceModel : MonoBehaviour
         get
         {
             if (p_instance == null)
-                p_instance = FindObjectOfType<InterfaceModel>() as InterfaceModel;
+                p_instance = FindObjectOfType<InterfaceModel>();
             return p_instance;
         }
     }
@@ -654,7 +654,7 @@ public class InterfaceModel : MonoBehaviour
         // First-place reward is pack*60 + level*pack*9; for pack 2, level 3 that is 120 + 54 =
         // 174.
         int firstCoins = first ? (ProgressBase<ProgressManager>.instance.levels.active_pack * 60 + ProgressBase<ProgressManager>.instance.levels.active_level * ProgressBase<ProgressManager>.instance.levels.active_pack * 9) : 0;
-        int missionCoins = (int)raceManager.levelData.reward;
+        int missionCoins = raceManager.levelData.reward;
         // Kill coins are 6*pack per kill, or 9 per kill in pack 5, times 20 on level 9 and times 3
         // above level 9. Pack 2, level 9, 4 kills: 6*2*4*20 = 960. Pack 5, level 10, 2 kills:
         // 9*2*3 = 54.
@@ -698,8 +698,8 @@ public class InterfaceModel : MonoBehaviour
 
         // Flags read from the saved level data, so replaying a level already won keeps the success
         // but pays zero for that part.
-        bool first_was = ProgressBase<ProgressManager>.instance.levels.Pack((int)ProgressBase<ProgressManager>.instance.levels.active_pack).Level((int)ProgressBase<ProgressManager>.instance.levels.active_level).isFirstPlace;
-        bool miss_was = ProgressBase<ProgressManager>.instance.levels.Pack((int)ProgressBase<ProgressManager>.instance.levels.active_pack).Level((int)ProgressBase<ProgressManager>.instance.levels.active_level).isMissionWin;
+        bool first_was = ProgressBase<ProgressManager>.instance.levels.Pack(ProgressBase<ProgressManager>.instance.levels.active_pack).Level(ProgressBase<ProgressManager>.instance.levels.active_level).isFirstPlace;
+        bool miss_was = ProgressBase<ProgressManager>.instance.levels.Pack(ProgressBase<ProgressManager>.instance.levels.active_pack).Level(ProgressBase<ProgressManager>.instance.levels.active_level).isMissionWin;
 
         if (first_was)
         {
@@ -720,8 +720,8 @@ public class InterfaceModel : MonoBehaviour
                 ProgressBase<ProgressManager>.instance.levels.Pack().Level().isComplete = true;
                 // A flag that is already true stays true, so a later worse run never clears a past
                 // first place or mission win.
-                ProgressBase<ProgressManager>.instance.levels.Pack((int)ProgressBase<ProgressManager>.instance.levels.active_pack).Level((int)ProgressBase<ProgressManager>.instance.levels.active_level).isFirstPlace = !ProgressBase<ProgressManager>.instance.levels.Pack((int)ProgressBase<ProgressManager>.instance.levels.active_pack).Level((int)ProgressBase<ProgressManager>.instance.levels.active_level).isFirstPlace ? first : true;
-                ProgressBase<ProgressManager>.instance.levels.Pack((int)ProgressBase<ProgressManager>.instance.levels.active_pack).Level((int)ProgressBase<ProgressManager>.instance.levels.active_level).isMissionWin = !ProgressBase<ProgressManager>.instance.levels.Pack((int)ProgressBase<ProgressManager>.instance.levels.active_pack).Level((int)ProgressBase<ProgressManager>.instance.levels.active_level).isMissionWin ? mission : true;
+                ProgressBase<ProgressManager>.instance.levels.Pack(ProgressBase<ProgressManager>.instance.levels.active_pack).Level(ProgressBase<ProgressManager>.instance.levels.active_level).isFirstPlace = !ProgressBase<ProgressManager>.instance.levels.Pack(ProgressBase<ProgressManager>.instance.levels.active_pack).Level(ProgressBase<ProgressManager>.instance.levels.active_level).isFirstPlace ? first : true;
+                ProgressBase<ProgressManager>.instance.levels.Pack(ProgressBase<ProgressManager>.instance.levels.active_pack).Level(ProgressBase<ProgressManager>.instance.levels.active_level).isMissionWin = !ProgressBase<ProgressManager>.instance.levels.Pack(ProgressBase<ProgressManager>.instance.levels.active_pack).Level(ProgressBase<ProgressManager>.instance.levels.active_level).isMissionWin ? mission : true;
                 ProgressBase<ProgressManager>.instance.OpenNextLevel();
                 ProgressBase<ProgressManager>.instance.Save(ProgressManager.SaveType.Levels);
 
@@ -950,7 +950,7 @@ public class InterfaceModel : MonoBehaviour
             {
                 pVideoAd = VideoAdType.Default;
                 // Bonus is a percentage of T_total, truncated: 250 coins at 20 percent gives 50.
-                int val = (int)((float)T_total * (float)PriceConfig.instance.timers.resultBonusPercents / 100);
+                int val = (int)((float)T_total * PriceConfig.instance.timers.resultBonusPercents / 100);
                 ProgressBase<ProgressManager>.instance.game.currency += val;
                 ProgressBase<ProgressManager>.instance.game.statistics.coinsEarned += val;
                 // Marks the bonus as taken, so the finish screen's right button goes through

@@ -528,7 +528,7 @@ public class UIShopView : UIShopModel {
             o.transform.parent = parent.parent.transform;
             o.transform.localPosition = parent.localPosition;
             o.transform.rotation = parent.rotation;
-            var aspect = (float)Screen.width / (float)Screen.height;
+            var aspect = (float)Screen.width / Screen.height;
             if (aspect < 1.5f) {
                 o.transform.localScale = new Vector3(scale * 0.85f, scale * 0.85f, scale * 0.85f);
             } else {
