@@ -179,14 +179,12 @@ public class ChallengesController : MonoBehaviour {
 	/// </summary>
 	ChallengesItem.RewardType randoms(){
 		Array values = Enum.GetValues(typeof(ChallengesItem.RewardType));
-		ChallengesItem.RewardType randomBar = (ChallengesItem.RewardType)values.GetValue(random.Next(values.Length));
-		return randomBar;
+		return (ChallengesItem.RewardType)values.GetValue(random.Next(values.Length));
 	}
 
 	ChallengesItem.MissionType randomsM(){
 		Array values = Enum.GetValues(typeof(ChallengesItem.MissionType));
-		ChallengesItem.MissionType randomfoo = (ChallengesItem.MissionType)values.GetValue(random.Next(values.Length));
-		return randomfoo;
+		return (ChallengesItem.MissionType)values.GetValue(random.Next(values.Length));
 	}
 	/// <summary>
 	/// Same rollover pattern as Daily, but with a threshold of more than 7 days and one challenge

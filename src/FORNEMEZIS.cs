@@ -24,11 +24,9 @@ public class FORNEMEZIS : MonoBehaviour {
     /// </summary>
     IEnumerator Whait()
     {
-        LevelGalleryModel temp = FindObjectOfType<LevelGalleryModel>();
         while(LGM == null) {
             yield return 0;
-            temp = FindObjectOfType<LevelGalleryModel>();
-            LGM = temp;
+            LGM = FindObjectOfType<LevelGalleryModel>();
         }
 
         POEHALI.onClick.AddListener(Clic);

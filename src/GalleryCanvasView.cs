@@ -69,11 +69,8 @@ public class GalleryCanvasView : MonoBehaviour, ILevelsView
         scrollRect = gameObject.transform.parent.gameObject.GetComponent<ScrollRect>();
 
         CellContainer[] cont_arr = GameObject.FindObjectsOfType<CellContainer>();
-        var sda = 0;
-
         foreach (var v in cont_arr) 
         {
-            sda++;
             v.Init(OnLevelClick);
             cells[v.Pack, v.Level] = v;
         }

@@ -507,8 +507,7 @@ public class GalleryCanvasViewWindows : MonoBehaviour, ILevelsWindowsView
 
             if (secs <= 0)
             {
-                string key = "FREE";
-                fortuneTimer.text = SmartLocalization.LanguageManager.Instance.GetTextValue(key);
+                fortuneTimer.text = SmartLocalization.LanguageManager.Instance.GetTextValue("FREE");
                 animInside.enabled = true;
                 glow.SetActive(true);
             }
@@ -522,8 +521,7 @@ public class GalleryCanvasViewWindows : MonoBehaviour, ILevelsWindowsView
             }
             else
             {
-                string key = "FREE";
-                fortuneTimer.text = SmartLocalization.LanguageManager.Instance.GetTextValue(key);
+                fortuneTimer.text = SmartLocalization.LanguageManager.Instance.GetTextValue("FREE");
                 animInside.enabled = true;
                 glow.SetActive(true);
 

@@ -410,9 +410,7 @@ public class InterfaceModel : MonoBehaviour
 
     public static string FormatedTimeString(int minutes, int seconds)
     {
-        string formatedString = null;
-        formatedString = string.Format("{0:00}:{1:00}", minutes, seconds);
-        return formatedString;
+        return string.Format("{0:00}:{1:00}", minutes, seconds);
     }
 
     /// <summary>
@@ -421,8 +419,7 @@ public class InterfaceModel : MonoBehaviour
     /// </summary>
     public static string FormatedTimeString(int seconds)
     {
-        string formatedString = string.Format("{0:00}:{1:00}", GetMinutes(seconds), GetSeconds(seconds));
-        return formatedString;
+        return string.Format("{0:00}:{1:00}", GetMinutes(seconds), GetSeconds(seconds));
     }
 
 

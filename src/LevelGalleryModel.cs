@@ -41,8 +41,7 @@ public class LevelGalleryModel : MonoBehaviour, ILevelsController
 
         GalleryCanvasView wv1 = FindObjectOfType<GalleryCanvasView>();
         wv1.model = this;
-        GameObject v = wv1.gameObject;
-        view = (ILevelsView) v.GetComponent(typeof(ILevelsView));
+        view = (ILevelsView) wv1.gameObject.GetComponent(typeof(ILevelsView));
         view.Init(this);
 
         view.AutoScroll(ProgressBase<ProgressManager>.instance.levels.active_pack,

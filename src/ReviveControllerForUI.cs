@@ -84,10 +84,9 @@ public class ReviveControllerForUI : MonoBehaviour
                 temp = ((int)f).ToString();
 
 
-            string timeString = string.Format("{0:D2}:{1:D2}:{2:D2}", "00",
+            Text_timer.text = string.Format("{0:D2}:{1:D2}:{2:D2}", "00",
                                      "0" + ((int)time).ToString(),
                                      temp);
-            Text_timer.text = timeString;
 
             yield return 0;
         }
