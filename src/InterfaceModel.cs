@@ -151,15 +151,15 @@ public class InterfaceModel : MonoBehaviour
                 kilkist = ProgressBase<ProgressManager>.instance.settings.monthChal.kilkist;
 
 
-            int finik = 0;
+            int progress = 0;
             if (ProgressBase<ProgressManager>.instance.settings.StartDailt)
-                finik = ProgressBase<ProgressManager>.instance.settings.dailyChal[ProgressBase<ProgressManager>.instance.settings.forDailyStart].collectedCoins + raceManager.coins;
+                progress = ProgressBase<ProgressManager>.instance.settings.dailyChal[ProgressBase<ProgressManager>.instance.settings.forDailyStart].collectedCoins + raceManager.coins;
             else if (ProgressBase<ProgressManager>.instance.settings.StartWeek)
-                finik = ProgressBase<ProgressManager>.instance.settings.weekChal.collectedCoins + raceManager.coins;
+                progress = ProgressBase<ProgressManager>.instance.settings.weekChal.collectedCoins + raceManager.coins;
             else
-                finik = ProgressBase<ProgressManager>.instance.settings.monthChal.collectedCoins + raceManager.coins;
+                progress = ProgressBase<ProgressManager>.instance.settings.monthChal.collectedCoins + raceManager.coins;
 
-            view.Coin.text = finik + "/" + kilkist;
+            view.Coin.text = progress + "/" + kilkist;
 
         }
         else if (ProgressBase<ProgressManager>.instance.settings.StartMissionsCups)
@@ -175,15 +175,15 @@ public class InterfaceModel : MonoBehaviour
 
             // The cup count is shown only as stored, with nothing from the current race added, so
             // it does not move during the race.
-            int finik = 0;
+            int progress = 0;
             if (ProgressBase<ProgressManager>.instance.settings.StartDailt)
-                finik = ProgressBase<ProgressManager>.instance.settings.dailyChal[ProgressBase<ProgressManager>.instance.settings.forDailyStart].collectedCup;
+                progress = ProgressBase<ProgressManager>.instance.settings.dailyChal[ProgressBase<ProgressManager>.instance.settings.forDailyStart].collectedCup;
             else if (ProgressBase<ProgressManager>.instance.settings.StartWeek)
-                finik = ProgressBase<ProgressManager>.instance.settings.weekChal.collectedCup;
+                progress = ProgressBase<ProgressManager>.instance.settings.weekChal.collectedCup;
             else
-                finik = ProgressBase<ProgressManager>.instance.settings.monthChal.collectedCup;
+                progress = ProgressBase<ProgressManager>.instance.settings.monthChal.collectedCup;
 
-            view.Coin.text = finik + "/" + kilkist;
+            view.Coin.text = progress + "/" + kilkist;
         }
         else if (ProgressBase<ProgressManager>.instance.settings.StartMissionsFlips)
         {
@@ -200,15 +200,15 @@ public class InterfaceModel : MonoBehaviour
 
 
             // Flip challenges add this race's flipsCount to the stored makeFlip count.
-            int finik = 0;
+            int progress = 0;
             if (ProgressBase<ProgressManager>.instance.settings.StartDailt)
-                finik = ProgressBase<ProgressManager>.instance.settings.dailyChal[ProgressBase<ProgressManager>.instance.settings.forDailyStart].makeFlip + raceManager.flipsCount;
+                progress = ProgressBase<ProgressManager>.instance.settings.dailyChal[ProgressBase<ProgressManager>.instance.settings.forDailyStart].makeFlip + raceManager.flipsCount;
             else if (ProgressBase<ProgressManager>.instance.settings.StartWeek)
-                finik = ProgressBase<ProgressManager>.instance.settings.weekChal.makeFlip + raceManager.flipsCount;
+                progress = ProgressBase<ProgressManager>.instance.settings.weekChal.makeFlip + raceManager.flipsCount;
             else
-                finik = ProgressBase<ProgressManager>.instance.settings.monthChal.makeFlip + raceManager.flipsCount;
+                progress = ProgressBase<ProgressManager>.instance.settings.monthChal.makeFlip + raceManager.flipsCount;
 
-            view.Coin.text = finik + "/" + kilkist;
+            view.Coin.text = progress + "/" + kilkist;
         }
         else if (ProgressBase<ProgressManager>.instance.settings.StartMissionsKils)
         {
@@ -225,15 +225,15 @@ public class InterfaceModel : MonoBehaviour
 
 
             // Kill challenges add this race's enemiesKilled to the stored killEnemy count.
-            int finik = 0;
+            int progress = 0;
             if (ProgressBase<ProgressManager>.instance.settings.StartDailt)
-                finik = ProgressBase<ProgressManager>.instance.settings.dailyChal[ProgressBase<ProgressManager>.instance.settings.forDailyStart].killEnemy + raceManager.enemiesKilled;
+                progress = ProgressBase<ProgressManager>.instance.settings.dailyChal[ProgressBase<ProgressManager>.instance.settings.forDailyStart].killEnemy + raceManager.enemiesKilled;
             else if (ProgressBase<ProgressManager>.instance.settings.StartWeek)
-                finik = ProgressBase<ProgressManager>.instance.settings.weekChal.killEnemy + raceManager.enemiesKilled;
+                progress = ProgressBase<ProgressManager>.instance.settings.weekChal.killEnemy + raceManager.enemiesKilled;
             else
-                finik = ProgressBase<ProgressManager>.instance.settings.monthChal.killEnemy + raceManager.enemiesKilled;
+                progress = ProgressBase<ProgressManager>.instance.settings.monthChal.killEnemy + raceManager.enemiesKilled;
 
-            view.Coin.text = finik + "/" + kilkist;
+            view.Coin.text = progress + "/" + kilkist;
         }
     }
 
@@ -494,9 +494,9 @@ public class InterfaceModel : MonoBehaviour
         {
             // The reload runs only if the callback reports true; a false result leaves the player
             // on the current screen.
-            GameManager.instance.ShowDaltavikVideo(false, (a) =>
+            GameManager.instance.ShowDaltavikVideo(false, (watched) =>
             {
-                if (a)
+                if (watched)
                 {
                     LevelBooster.LevelLose(ProgressBase<ProgressManager>.instance.levels.active_pack, ProgressBase<ProgressManager>.instance.levels.active_level);
                     Audio.Stop();
@@ -640,8 +640,8 @@ public class InterfaceModel : MonoBehaviour
     {
         // Read before anything below changes the level, so the rating prompt check at the end sees
         // the flags as they were before this race.
-        var w1 = ProgressBase<ProgressManager>.instance.levels.Pack().Level().isMissionWin;
-        var w2 = ProgressBase<ProgressManager>.instance.levels.Pack().Level().isFirstPlace;
+        var missionWonBefore = ProgressBase<ProgressManager>.instance.levels.Pack().Level().isMissionWin;
+        var firstWonBefore = ProgressBase<ProgressManager>.instance.levels.Pack().Level().isFirstPlace;
         // Finishing the tutorial race (pack 1, level 1, from the comic) ends the race tutorial.
         if (ProgressBase<ProgressManager>.instance.levels.active_pack == 1 && ProgressBase<ProgressManager>.instance.levels.active_level == 1)
             ProgressBase<ProgressManager>.instance.tutorial.p_tutorRace = 1;
@@ -806,7 +806,7 @@ public class InterfaceModel : MonoBehaviour
 
         // The rating prompt flag is set only when level 5 of the active pack was never won before
         // and this run succeeded.
-        if (!w2 && !w1)
+        if (!firstWonBefore && !missionWonBefore)
         {
             if (ProgressBase<ProgressManager>.instance.levels.active_level == 5)
             {
@@ -935,9 +935,9 @@ public class InterfaceModel : MonoBehaviour
     /// paying, so if both this and the reward callback fire, only the first one pays. The Booster
     /// branch does not reset it.
     /// </summary>
-    void Daltavik_OnFyberClosed(bool a = true)
+    void Daltavik_OnFyberClosed(bool watched = true)
     {
-        if(a)
+        if(watched)
         {
             if(pVideoAd == VideoAdType.Booster)
             {
@@ -947,13 +947,13 @@ public class InterfaceModel : MonoBehaviour
             {
                 pVideoAd = VideoAdType.Default;
                 // Bonus is a percentage of T_total, truncated: 250 coins at 20 percent gives 50.
-                int val = (int)((float)T_total * PriceConfig.instance.timers.resultBonusPercents / 100);
-                ProgressBase<ProgressManager>.instance.game.currency += val;
-                ProgressBase<ProgressManager>.instance.game.statistics.coinsEarned += val;
+                int bonus = (int)((float)T_total * PriceConfig.instance.timers.resultBonusPercents / 100);
+                ProgressBase<ProgressManager>.instance.game.currency += bonus;
+                ProgressBase<ProgressManager>.instance.game.statistics.coinsEarned += bonus;
                 // Marks the bonus as taken, so the finish screen's right button goes through
                 // ShowAd; the flag is cleared again when the player leaves for the levels.
                 ProgressBase<ProgressManager>.instance.game.useBoosterVideo = true;
-                view.AddCoinsForVideo(val);
+                view.AddCoinsForVideo(bonus);
             }
         }
     }
