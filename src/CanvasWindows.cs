@@ -434,9 +434,9 @@ public class CanvasWindows : MonoBehaviour {
 		}
 	}
 	
-    public void AddBoosterInSeconds(bool a = true)
+    public void AddBoosterInSeconds(bool watched = true)
     {
-		if (a) {
+		if (watched) {
             HideBoosterVideoAd();
 			if (InterfaceModel.instance.pVideoAd == InterfaceModel.VideoAdType.Booster) {
 				RaceManager.instance.AddBoost(Boosts.enBoost.Rocket, 3.0f);
@@ -850,9 +850,9 @@ public class CanvasWindows : MonoBehaviour {
 
 		    string resultLastVideoAd = "resultLastVideoAd";
 
-            DateTime tm  = DateTime.ParseExact(PlayerPrefs.GetString(resultLastVideoAd, DateTime.MinValue.ToString(dateTimeFormat, CultureInfo.InvariantCulture)), dateTimeFormat, CultureInfo.InvariantCulture);
+            DateTime lastVideoAd  = DateTime.ParseExact(PlayerPrefs.GetString(resultLastVideoAd, DateTime.MinValue.ToString(dateTimeFormat, CultureInfo.InvariantCulture)), dateTimeFormat, CultureInfo.InvariantCulture);
 			
-		    if ((DateTime.Now - tm).TotalSeconds < PriceConfig.instance.timers.resultBonusSeconds) {
+		    if ((DateTime.Now - lastVideoAd).TotalSeconds < PriceConfig.instance.timers.resultBonusSeconds) {
 		        ResultVideoAd.gameObject.SetActive(false);
 		    }
 		    else {
@@ -1428,11 +1428,11 @@ public class CanvasWindows : MonoBehaviour {
 	public void AddCoinsForVideo(int countToAdd)
 	{
 		PlayerPrefs.SetString("resultLastVideoAd", DateTime.Now.ToString(dateTimeFormat, CultureInfo.InvariantCulture));
-		Animator LioAnim = ResultVideoAd.transform.parent.parent.GetComponent<Animator>();
+		Animator videoAdAnimator = ResultVideoAd.transform.parent.parent.GetComponent<Animator>();
 			
-		if (LioAnim != null) {
-		    LioAnim.enabled = true;
-		    ActiveAnimation aa = ActiveAnimation.Play(LioAnim, "VideoAd", AnimationOrTween.Direction.Forward, AnimationOrTween.EnableCondition.DoNothing, AnimationOrTween.DisableCondition.DoNotDisable);
+		if (videoAdAnimator != null) {
+		    videoAdAnimator.enabled = true;
+		    ActiveAnimation aa = ActiveAnimation.Play(videoAdAnimator, "VideoAd", AnimationOrTween.Direction.Forward, AnimationOrTween.EnableCondition.DoNothing, AnimationOrTween.DisableCondition.DoNotDisable);
             Audio.Play("fortune_win");
 			aa.onFinished.Add(new EventDelegate(() => {
 				StartCoroutine(ICoinsAddVideo(countToAdd));
@@ -1448,14 +1448,14 @@ public class CanvasWindows : MonoBehaviour {
         yield return StartCoroutine(LerpText(totalCount, 0.5f, startVal + countToAdd, startVal));
 	}
     
-    public IEnumerator LerpText(Text _t, float time, int finCount = 0, int startCount = 0)
+    public IEnumerator LerpText(Text label, float time, int finCount = 0, int startCount = 0)
     {
         float t = 0f;
         
         while (t < 1)
         {
             t += Time.unscaledDeltaTime/time;
-            _t.text = ((int)Mathf.Lerp (startCount,finCount,t)).ToString();
+            label.text = ((int)Mathf.Lerp (startCount,finCount,t)).ToString();
             yield return null;
         }
     }
