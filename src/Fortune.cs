@@ -27,9 +27,9 @@ public class Fortune : FortuneBase
 		get {
 			if (PlayerPrefs.HasKey ("DiscountCars"))
 			{			
-				var d0 = DateTime.ParseExact(PlayerPrefs.GetString("DiscountCars"), dateFormat, CultureInfo.InvariantCulture);
+				var wonAt = DateTime.ParseExact(PlayerPrefs.GetString("DiscountCars"), dateFormat, CultureInfo.InvariantCulture);
 
-				if((DateTime.Now - d0).TotalSeconds < PriceConfig.instance.timers.discountDragon)
+				if((DateTime.Now - wonAt).TotalSeconds < PriceConfig.instance.timers.discountDragon)
 				{
 					return true;
 				}

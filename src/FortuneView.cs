@@ -212,9 +212,9 @@ public class FortuneView : MonoBehaviour
                                 }
 
                                 int freeLeft = PriceConfig.instance.timers.freeFortune - (int)freeSinceLast.TotalSeconds;
-                                int freeVideo = PriceConfig.instance.timers.videoFortune - (int)videoSinceLast.TotalSeconds;
+                                int videoLeft = PriceConfig.instance.timers.videoFortune - (int)videoSinceLast.TotalSeconds;
 
-                                return Mathf.Min(freeLeft, freeVideo);
+                                return Mathf.Min(freeLeft, videoLeft);
                 }
 			
                 // Обновляет таймера на кнопках и их состояние (Активна/Неактивна)
@@ -228,9 +228,9 @@ public class FortuneView : MonoBehaviour
                                   lastFreeSpin = DateTime.ParseExact(PlayerPrefs.GetString("fortuneLastFreeSpin", DateTime.MinValue.ToString(dateTimeFormat, CultureInfo.InvariantCulture)), dateTimeFormat, CultureInfo.InvariantCulture);
 
 
-                                  TimeSpan sinceNextAvailabelSpinFree = DateTime.Now - lastFreeSpin;
+                                  TimeSpan sinceLastFreeSpin = DateTime.Now - lastFreeSpin;
 
-                                  if(sinceNextAvailabelSpinFree.TotalSeconds >= freeSpinCooldown)
+                                  if(sinceLastFreeSpin.TotalSeconds >= freeSpinCooldown)
                                   {
                                      
                                                 btnFree.interactable = true;
@@ -275,7 +275,7 @@ public class FortuneView : MonoBehaviour
 
                                                                 txtFreeText.gameObject.SetActive(false);
                                                                 txtFreeTimer.gameObject.SetActive(true);
-                                                                txtFreeTimer.text = new DateTime(((long)(freeSpinCooldown * TimeSpan.TicksPerSecond)) - sinceNextAvailabelSpinFree.Ticks).ToString("HH:mm:ss", CultureInfo.InvariantCulture);
+                                                                txtFreeTimer.text = new DateTime(((long)(freeSpinCooldown * TimeSpan.TicksPerSecond)) - sinceLastFreeSpin.Ticks).ToString("HH:mm:ss", CultureInfo.InvariantCulture);
                                                 }
                                                 else
                                                 {
@@ -307,9 +307,9 @@ public class FortuneView : MonoBehaviour
 
                                   lastVideoSpin = DateTime.ParseExact(PlayerPrefs.GetString("fortuneLastVideoSpin", DateTime.MinValue.ToString(dateTimeFormat, CultureInfo.InvariantCulture)), dateTimeFormat, CultureInfo.InvariantCulture);
             
-                                  TimeSpan sinceNextAvailabelSpinVideo = DateTime.Now - lastVideoSpin;
+                                  TimeSpan sinceLastVideoSpin = DateTime.Now - lastVideoSpin;
 
-                                  if(sinceNextAvailabelSpinVideo.TotalSeconds >= videoSpinCooldown)
+                                  if(sinceLastVideoSpin.TotalSeconds >= videoSpinCooldown)
                                   {
                                     btnVideo.interactable = true;
                                     
@@ -353,7 +353,7 @@ public class FortuneView : MonoBehaviour
                                                                 txtVideoTimer.gameObject.SetActive(true);
 
 
-                                                                txtVideoTimer.text = new DateTime(((long)(videoSpinCooldown * TimeSpan.TicksPerSecond)) - sinceNextAvailabelSpinVideo.Ticks).ToString("HH:mm:ss", CultureInfo.InvariantCulture);
+                                                                txtVideoTimer.text = new DateTime(((long)(videoSpinCooldown * TimeSpan.TicksPerSecond)) - sinceLastVideoSpin.Ticks).ToString("HH:mm:ss", CultureInfo.InvariantCulture);
                                   }
                                 }
                                 if(ProgressBase<ProgressManager>.instance.game.currency >= ticketPrice)
@@ -455,9 +455,9 @@ public class FortuneView : MonoBehaviour
                 {
                 }
 
-                private void Daltavik_OnFyberClosed(bool aa = true)
+                private void Daltavik_OnFyberClosed(bool watched = true)
                 {
-                                if(aa)
+                                if(watched)
                                 {
                                                 spinType = SpinType.Video;
                                                 FakeSpin();
