@@ -83,11 +83,11 @@ public class ForMapBtnVideo : MonoBehaviour
                 // in any culture.
                 TimeSpan ts = DateTime.Now - Utilities.ParseSavedDate(ProgressManager.instance.settings.timerForRuby);
 
-                double HoursInSeconds = ConfigFormap.instance.currency.TimeCoinInSeconds - ts.TotalSeconds;
+                double secondsLeft = ConfigFormap.instance.currency.TimeCoinInSeconds - ts.TotalSeconds;
 
                 // Only the part below one hour is shown. For example, 125 s left gives 02:05.
-                int min = (int)(HoursInSeconds % 3600) / 60;
-                int sec = (int)(HoursInSeconds % 60);
+                int min = (int)(secondsLeft % 3600) / 60;
+                int sec = (int)(secondsLeft % 60);
 
                 string timer = string.Format("{0}:{1}", min < 10 ? "0" + min.ToString() : min.ToString(), sec < 10 ? "0" + sec.ToString() : sec.ToString());
 
@@ -129,10 +129,10 @@ public class ForMapBtnVideo : MonoBehaviour
 
                 TimeSpan ts = DateTime.Now - Utilities.ParseSavedDate(ProgressManager.instance.settings.timerForFuel);
 
-                double HoursInSeconds = ConfigFormap.instance.currency.TimeFuelInSeconds - ts.TotalSeconds;
+                double secondsLeft = ConfigFormap.instance.currency.TimeFuelInSeconds - ts.TotalSeconds;
 
-                int min = (int)(HoursInSeconds % 3600) / 60;
-                int sec = (int)(HoursInSeconds % 60);
+                int min = (int)(secondsLeft % 3600) / 60;
+                int sec = (int)(secondsLeft % 60);
 
                 string timer = string.Format("{0}:{1}", min < 10 ? "0" + min.ToString() : min.ToString(), sec < 10 ? "0" + sec.ToString() : sec.ToString());
 

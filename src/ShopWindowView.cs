@@ -374,9 +374,9 @@ public partial class ShopWindowView : MonoBehaviour, IShopWindowView
 
     private void SetJerrycanFillAmount()
     {
-        float left = (float)GameEnergyLogic.instance.GetTotalTime();
-        float massive = GameEnergyLogic.instance.GetRestoreTime();
-        var value = 1f * left / massive;
+        float elapsed = (float)GameEnergyLogic.instance.GetTotalTime();
+        float restoreTime = GameEnergyLogic.instance.GetRestoreTime();
+        var value = 1f * elapsed / restoreTime;
         _jerrycanFill.fillAmount = value;
     }
 
@@ -574,11 +574,11 @@ public partial class ShopWindowView : MonoBehaviour, IShopWindowView
                 }
 
                 var pastTime = DateTime.Now - Utilities.ParseSavedDate( ProgressManager.instance.settings.timerForRuby );
-                double currentTime = ConfigFormap.instance.currency.TimeCoinInSeconds - pastTime.TotalSeconds; 
+                double secondsLeft = ConfigFormap.instance.currency.TimeCoinInSeconds - pastTime.TotalSeconds; 
 
 
-                int minutes = (int)(currentTime % 3600) / 60;
-                int seconds = (int)(currentTime % 60);
+                int minutes = (int)(secondsLeft % 3600) / 60;
+                int seconds = (int)(secondsLeft % 60);
 
                 string currentTimerString = string.Format("{0}:{1}", minutes < 10? "0"+minutes.ToString(): minutes.ToString(), seconds < 10 ? "0"+seconds.ToString() : seconds.ToString());
 
@@ -609,21 +609,21 @@ public partial class ShopWindowView : MonoBehaviour, IShopWindowView
         if (oldState != _buyCoinsBtns[0].interactable)
         {
             var images = _buyCoinsBtns[0].GetComponentsInChildren<Image>();
-            Array.ForEach(images, (i) =>
+            Array.ForEach(images, (image) =>
             {
                 Color color;
                 if (!_buyCoinsBtns[0].interactable)
                     color = FuelInActiveBtnColor;
                 else
                 {
-                    if (i.gameObject.name == "backdrop")
+                    if (image.gameObject.name == "backdrop")
                         color = FuelActiveBtnColor;
                     else
                         color = Color.white;
                 }
 
-                color.a = i.color.a;
-                i.color = color;
+                color.a = image.color.a;
+                image.color = color;
             });
         }
     }
@@ -642,11 +642,11 @@ public partial class ShopWindowView : MonoBehaviour, IShopWindowView
                 }
 
                 var pastTime = DateTime.Now - Utilities.ParseSavedDate(ProgressManager.instance.settings.timerForFuel);
-                double currentTime = ConfigFormap.instance.currency.TimeFuelInSeconds - pastTime.TotalSeconds;
+                double secondsLeft = ConfigFormap.instance.currency.TimeFuelInSeconds - pastTime.TotalSeconds;
 
 
-                int minutes = (int)(currentTime % 3600) / 60 ;
-                int seconds = (int)(currentTime % 60);
+                int minutes = (int)(secondsLeft % 3600) / 60 ;
+                int seconds = (int)(secondsLeft % 60);
 
                 string currentTimerString = string.Format("{0}:{1}", minutes < 10 ? "0" + minutes.ToString() : minutes.ToString(), seconds < 10 ? "0" + seconds.ToString() : seconds.ToString());
 
@@ -677,21 +677,21 @@ public partial class ShopWindowView : MonoBehaviour, IShopWindowView
         if (oldState != _buyFuelBtns[1].interactable)
         {
             var images = _buyFuelBtns[1].GetComponentsInChildren<Image>();
-            Array.ForEach(images, (i) =>
+            Array.ForEach(images, (image) =>
             {
                 Color color;
                 if (!_buyFuelBtns[1].interactable)
                     color = FuelInActiveBtnColor;
                 else
                 {
-                    if (i.gameObject.name == "backdrop")
+                    if (image.gameObject.name == "backdrop")
                         color = FuelActiveBtnColor;
                     else
                         color = Color.white;
                 }
 
-                color.a = i.color.a;
-                i.color = color;
+                color.a = image.color.a;
+                image.color = color;
             });
         }
     }
