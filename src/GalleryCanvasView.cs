@@ -68,11 +68,11 @@ public class GalleryCanvasView : MonoBehaviour, ILevelsView
     {
         scrollRect = gameObject.transform.parent.gameObject.GetComponent<ScrollRect>();
 
-        CellContainer[] cont_arr = GameObject.FindObjectsOfType<CellContainer>();
-        foreach (var v in cont_arr) 
+        CellContainer[] cellContainers = GameObject.FindObjectsOfType<CellContainer>();
+        foreach (var cell in cellContainers) 
         {
-            v.Init(OnLevelClick);
-            cells[v.Pack, v.Level] = v;
+            cell.Init(OnLevelClick);
+            cells[cell.Pack, cell.Level] = cell;
         }
 
         controller = cont;
@@ -166,24 +166,24 @@ public class GalleryCanvasView : MonoBehaviour, ILevelsView
     {
         float endScale = 2f;
         float time = 0f;
-        float sing = 1;
+        float direction = 1;
 
         while(true)
         {
             if (time > 1)
             {
-                sing =  -1f;
+                direction =  -1f;
             }
             else if(time < 0)
             {
-                sing = 1f;
+                direction = 1f;
             }
 
             foreach (RectTransform rect in objectForAnim)
             {
                 rect.localScale = Vector3.one * IconAnimCurve.Evaluate(time);
             }
-            time += Mathf.Sign(sing)*Time.deltaTime*animSpeed;
+            time += Mathf.Sign(direction)*Time.deltaTime*animSpeed;
             yield return 0;
         }
     }

@@ -842,10 +842,10 @@ public class GalleryCanvasViewWindows : MonoBehaviour, ILevelsWindowsView
 
         int freeFortuneTime = PriceConfig.instance.timers.freeFortune; //Timers from PriceConfig
         lastFreeSpin = DateTime.ParseExact(PlayerPrefs.GetString("fortuneLastFreeSpin", DateTime.MinValue.ToString(dateTimeFormat, CultureInfo.InvariantCulture)), dateTimeFormat, CultureInfo.InvariantCulture);
-        TimeSpan isitTime = DateTime.Now - lastFreeSpin;
+        TimeSpan sinceLastFreeSpin = DateTime.Now - lastFreeSpin;
 
         if (lastFreeSpin.Day == 1 && lastFreeSpin.Month == 1 && lastFreeSpin.Year == 1) { /* not show first time*/ }
-        else if (isitTime.TotalSeconds >= freeFortuneTime)
+        else if (sinceLastFreeSpin.TotalSeconds >= freeFortuneTime)
         {
            Fortune.Show();
         }
@@ -889,7 +889,7 @@ public class GalleryCanvasViewWindows : MonoBehaviour, ILevelsWindowsView
         }
     }
 
-    public void ShowBeatWindow(Texture2D myTexture, Texture2D friendText, int meScore, int frScore)
+    public void ShowBeatWindow(Texture2D myTexture, Texture2D friendTexture, int meScore, int frScore)
     {
         int level = 0;
 
@@ -928,7 +928,7 @@ public class GalleryCanvasViewWindows : MonoBehaviour, ILevelsWindowsView
         string lev_friend = ((((level - 1) * 9)) + (frScore)).ToString();
 
         fb_beatFriend.transform.Find("Frame_me").Find("Avatar_me").GetComponent<RawImage>().texture = myTexture;
-        fb_beatFriend.transform.Find("Frame_friend").Find("avatar_friend").GetComponent<RawImage>().texture = friendText;
+        fb_beatFriend.transform.Find("Frame_friend").Find("avatar_friend").GetComponent<RawImage>().texture = friendTexture;
         fb_beatFriend.transform.Find("level_me").GetComponent<Text>().text = lev_me.ToString();
         fb_beatFriend.transform.Find("level_friend").GetComponent<Text>().text = lev_friend.ToString();
 

@@ -34,14 +34,14 @@ public class LevelGalleryModel : MonoBehaviour, ILevelsController
 
         Application.LoadLevelAdditive("LevelsViewCanvasWindows");
         yield return 0;
-        GameObject wv = FindObjectOfType<GalleryCanvasViewWindows>().gameObject;
-        windowsView = (ILevelsWindowsView) wv.GetComponent(typeof(ILevelsWindowsView));
+        GameObject windowsObject = FindObjectOfType<GalleryCanvasViewWindows>().gameObject;
+        windowsView = (ILevelsWindowsView) windowsObject.GetComponent(typeof(ILevelsWindowsView));
         windowsView.Init(this);
         windowsView.SetCupsStar(totalCups + "/72", totalStars + "/72");
 
-        GalleryCanvasView wv1 = FindObjectOfType<GalleryCanvasView>();
-        wv1.model = this;
-        view = (ILevelsView) wv1.gameObject.GetComponent(typeof(ILevelsView));
+        GalleryCanvasView galleryView = FindObjectOfType<GalleryCanvasView>();
+        galleryView.model = this;
+        view = (ILevelsView) galleryView.gameObject.GetComponent(typeof(ILevelsView));
         view.Init(this);
 
         view.AutoScroll(ProgressBase<ProgressManager>.instance.levels.active_pack,
@@ -118,15 +118,15 @@ public class LevelGalleryModel : MonoBehaviour, ILevelsController
 
     private int totalStars {
         get {
-            int cups = 0;
+            int stars = 0;
             for (int i = 1; i <= 6; i++)
             {
                 for (int j = 1; j <= 12; j++)
                 {
-                    cups += ProgressBase<ProgressManager>.instance.levels.Pack(i).Level(j).isMissionWin ? 1 : 0;
+                    stars += ProgressBase<ProgressManager>.instance.levels.Pack(i).Level(j).isMissionWin ? 1 : 0;
                 }
             }
-            return cups;
+            return stars;
         }
     }
 
