@@ -103,27 +103,27 @@ public class DailyBonusCanvasView : MonoBehaviour
     {
         animationAlfa.GetComponent<Button>().interactable = false;
         ActiveAnimation.Play(animationMove, AnimationOrTween.Direction.Forward);
-         var aa = ActiveAnimation.Play(animationAlfa, AnimationOrTween.Direction.Forward);
-         aa.onFinished.Add(new EventDelegate(() => { animationAlfa.GetComponent<Button>().interactable = true; }));
-         aa.onFinished.Add(new EventDelegate(() => { aa.onFinished.Clear(); }));
-         StartCoroutine(KostylUpdateTransparent(aa));
+         var alfa = ActiveAnimation.Play(animationAlfa, AnimationOrTween.Direction.Forward);
+         alfa.onFinished.Add(new EventDelegate(() => { animationAlfa.GetComponent<Button>().interactable = true; }));
+         alfa.onFinished.Add(new EventDelegate(() => { alfa.onFinished.Clear(); }));
+         StartCoroutine(KostylUpdateTransparent(alfa));
         StartCoroutine(LocalizeDays());
     }
     public void Hide(EventDelegate callback)
     {
         animationAlfa.GetComponent<Button>().interactable = false;
-        var aa =  ActiveAnimation.Play(animationAlfa, AnimationOrTween.Direction.Reverse);
-        var b = ActiveAnimation.Play(animationMove, AnimationOrTween.Direction.Reverse);
-        b.onFinished.Add(callback);
-        b.onFinished.Add(new EventDelegate(() => { aa.onFinished.Clear(); }));
-        StartCoroutine(KostylUpdateTransparent(aa));
+        var alfa =  ActiveAnimation.Play(animationAlfa, AnimationOrTween.Direction.Reverse);
+        var move = ActiveAnimation.Play(animationMove, AnimationOrTween.Direction.Reverse);
+        move.onFinished.Add(callback);
+        move.onFinished.Add(new EventDelegate(() => { alfa.onFinished.Clear(); }));
+        StartCoroutine(KostylUpdateTransparent(alfa));
     }
     IEnumerator LocalizeDays()
     {
-        var l = transform.parent.GetComponentInChildren<SmartLocalization.LocalizationObjectReferences>();
-        if (l != null)
+        var localization = transform.parent.GetComponentInChildren<SmartLocalization.LocalizationObjectReferences>();
+        if (localization != null)
         {
-            l.RefreshLanguageLables();
+            localization.RefreshLanguageLables();
         }
         yield return null;
         day1.chekboxText.text = day1.chekboxText.text.Replace("*", 1.ToString());

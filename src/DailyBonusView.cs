@@ -65,9 +65,9 @@ public class DailyBonusView : MonoBehaviour {
     /// </summary>
     public static void Show()
     {
-        DailyBonusView obj = FindObjectOfType<DailyBonusView>(true);
-        obj.gameObject.SetActive(true);
-        obj.ShowViewImmediately();
+        DailyBonusView view = FindObjectOfType<DailyBonusView>(true);
+        view.gameObject.SetActive(true);
+        view.ShowViewImmediately();
     }
 
     /// <summary>
@@ -125,7 +125,7 @@ public class DailyBonusView : MonoBehaviour {
             string check = (i < daysRunning - 1) ? "db_checkpoint_yellow" : "db_checkpoint_green";
             Color day = _colorDayYellow;
             Color text = _colorTextYellow;
-            float r = 1;
+            float checkAlpha = 1;
             if (i == daysRunning - 1)
             {
                 bg = _spriteGreen;
@@ -137,7 +137,7 @@ public class DailyBonusView : MonoBehaviour {
                 bg = _spriteViolet;
                 day = _colorDayViolet;
                 text = _colorTextViolet;
-                r = 0;
+                checkAlpha = 0;
             }
             UISprite[] sprites = buttons[i].GetComponentsInChildren<UISprite>();
             UILabel[] lbls = buttons[i].GetComponentsInChildren<UILabel>();
@@ -150,7 +150,7 @@ public class DailyBonusView : MonoBehaviour {
                         break;
                     case "checkPoint":
                         spr.spriteName = check;
-                        spr.alpha = r;
+                        spr.alpha = checkAlpha;
                         // Only claimed days show their checkpoint, so the current day's green
                         // checkpoint sprite is assigned but hidden.
                         spr.enabled = i < daysRunning - 1;
@@ -187,13 +187,13 @@ public class DailyBonusView : MonoBehaviour {
             string check = (i <= daysRunning - 2) ? "db_checkpoint_yellow" : "db_checkpoint_violet";
             Color day = _colorDayYellow;
             Color text = _colorTextYellow;
-            float r = 1;
+            float checkAlpha = 1;
             if (i > daysRunning - 2)
             {
                 bg = _spriteViolet;
                 day = _colorDayViolet;
                 text = _colorTextViolet;
-                r = 0;
+                checkAlpha = 0;
             }
             UISprite[] sprites = buttons[i].GetComponentsInChildren<UISprite>();
             UILabel[] lbls = buttons[i].GetComponentsInChildren<UILabel>();
@@ -206,7 +206,7 @@ public class DailyBonusView : MonoBehaviour {
                         break;
                     case "checkPoint":
                         spr.spriteName = check;
-                        spr.alpha = r;
+                        spr.alpha = checkAlpha;
                         break;
                 }
             }

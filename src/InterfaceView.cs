@@ -276,39 +276,39 @@ public class InterfaceView : MonoBehaviour
 
     public void SetBonusMessage(string bonusText, AnimStyle style)
     {
-        LabelPool.LabelObject obj = LabelPool.GetLabelObject();
+        LabelPool.LabelObject labelObject = LabelPool.GetLabelObject();
 
-        if (obj == null)
+        if (labelObject == null)
             return;
 
-        obj.label.text = bonusText;
-        obj.label.gameObject.transform.SetParent(massagesParent);
-        obj.label.gameObject.transform.localPosition = Vector3.zero;
-        StartCoroutine(waitLabel2(obj));
+        labelObject.label.text = bonusText;
+        labelObject.label.gameObject.transform.SetParent(massagesParent);
+        labelObject.label.gameObject.transform.localPosition = Vector3.zero;
+        StartCoroutine(waitAndShowLabel(labelObject));
 
     }
 
 
-    IEnumerator waitLabel2(LabelPool.LabelObject obj)
+    IEnumerator waitAndShowLabel(LabelPool.LabelObject labelObject)
     {
 
         RectTransform rectTransform = massagesParent.GetComponentInChildren<RectTransform>();
-        int i = 0;
+        int activeLabels = 0;
         foreach (RectTransform rect in rectTransform)
         {
             {
                 if (rect.gameObject.activeSelf)
-                    i++;
+                    activeLabels++;
             }
         }
 
-        if (i > 0)
+        if (activeLabels > 0)
             yield return new WaitForSeconds(1f);
 
-        obj.transform.gameObject.SetActive(true);
+        labelObject.transform.gameObject.SetActive(true);
         Audio.PlayAsync("game_shutter");
-        obj.animation.Play();
-        StartCoroutine(WaitLabel(1.1f, obj.label.gameObject));
+        labelObject.animation.Play();
+        StartCoroutine(WaitLabel(1.1f, labelObject.label.gameObject));
     }
 
     IEnumerator WaitLabel(float time, GameObject go)

@@ -71,22 +71,22 @@ public class ReviveControllerForUI : MonoBehaviour
         {
             time -= Time.deltaTime;
             Fill.fillAmount = time / TimeToDie;
-            string temp = string.Empty;
-            float f = (time - (int)time) * 100;
-            if (f < 10)
+            string hundredthsText = string.Empty;
+            float hundredths = (time - (int)time) * 100;
+            if (hundredths < 10)
             {
-                if (f <= 0)
-                    f = 0;
-                temp = "0" + ((int)f).ToString();
+                if (hundredths <= 0)
+                    hundredths = 0;
+                hundredthsText = "0" + ((int)hundredths).ToString();
 
             }
             else
-                temp = ((int)f).ToString();
+                hundredthsText = ((int)hundredths).ToString();
 
 
             Text_timer.text = string.Format("{0:D2}:{1:D2}:{2:D2}", "00",
                                      "0" + ((int)time).ToString(),
-                                     temp);
+                                     hundredthsText);
 
             yield return 0;
         }
