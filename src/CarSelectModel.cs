@@ -35,32 +35,32 @@ public class CarSelectModel : MonoBehaviour
             yield return null;
         }
 
-        CarSelectView v = FindObjectOfType<CarSelectView>();
+        CarSelectView view = FindObjectOfType<CarSelectView>();
 
-        if (v != null && v.cupsAnimator != null)
+        if (view != null && view.cupsAnimator != null)
         {
-            v.cupsAnimator.enabled = true;
+            view.cupsAnimator.enabled = true;
 
             if (onlyLoop)
             {
                 yield break;
             }
 
-            ActiveAnimation anim = ActiveAnimation.Play(v.cupsAnimator, "predatorCup", AnimationOrTween.Direction.Forward,
+            ActiveAnimation anim = ActiveAnimation.Play(view.cupsAnimator, "predatorCup", AnimationOrTween.Direction.Forward,
             AnimationOrTween.EnableCondition.DoNothing, AnimationOrTween.DisableCondition.DoNotDisable);
 
             anim.onFinished.Add(new EventDelegate(() =>
             {
-                v.cupsAnimator.enabled = true;
-                string[] ar = v.CarsViews[1].CupsCostTxt.text.Split('/');
+                view.cupsAnimator.enabled = true;
+                string[] cupsParts = view.CarsViews[1].CupsCostTxt.text.Split('/');
                 int from = ProgressBase<ProgressManager>.instance.levels.animatedCups;
 
-                if (ar.Length == 2)
+                if (cupsParts.Length == 2)
                 {
-                    Int32.TryParse(ar[0], out from);
+                    Int32.TryParse(cupsParts[0], out from);
                 }
 
-                StartCoroutine(AnimateText(v.CarsViews[1].CupsCostTxt, from, TotalCups, CarsInfo[1].CupsPrice));
+                StartCoroutine(AnimateText(view.CarsViews[1].CupsCostTxt, from, TotalCups, CarsInfo[1].CupsPrice));
                 ProgressBase<ProgressManager>.instance.levels.animatedCups = TotalCups;
             }
             ));

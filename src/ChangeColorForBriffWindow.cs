@@ -26,8 +26,8 @@ public class ChangeColorForBriffWindow : MonoBehaviour
         ForChelendg.a = 1;
         ForArena.a = 1;
         ForLevel.a = 1;
-        var i = gameObject.GetComponentsInChildren<ChangeColorForBriffWindowTrigger>();
-        foreach (var item in i)
+        var triggers = gameObject.GetComponentsInChildren<ChangeColorForBriffWindowTrigger>();
+        foreach (var item in triggers)
         {
             Images.Add(item);
         }

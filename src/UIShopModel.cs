@@ -12,10 +12,10 @@ public class UIShopModel : MonoBehaviour
         get
         {
             this._totalStars = 0;
-            for (int index1 = 1; index1 <= 4; ++index1)
+            for (int pack = 1; pack <= 4; ++pack)
             {
-                for (int index2 = 1; index2 < ProgressBase<ProgressManager>.instance.levels.Pack(index1)._level.Length; ++index2)
-                    this._totalStars += !ProgressBase<ProgressManager>.instance.levels.Pack(index1).Level(index2).isMissionWin ? 0 : 1;
+                for (int level = 1; level < ProgressBase<ProgressManager>.instance.levels.Pack(pack)._level.Length; ++level)
+                    this._totalStars += !ProgressBase<ProgressManager>.instance.levels.Pack(pack).Level(level).isMissionWin ? 0 : 1;
             }
             return this._totalStars;
         }
@@ -406,41 +406,41 @@ public class UIShopModel : MonoBehaviour
 
     protected void CheckUpgradesAchievements()
     {
-        int num = 0;
+        int upgradeCount = 0;
         for (int index = 0; index < 5; ++index)
         {
             ProgressManager.CarUpgrades car = ProgressBase<ProgressManager>.instance.cars[index];
             if (index == 0)
             {
-                num += car.boughtWheels;
-                num += car.boughtWeapons;
-                num += car.boughtAbsorbers;
-                num += car.engineActLev;
-                num += car.armorActLev;
-                num += car.nitroActLev;
+                upgradeCount += car.boughtWheels;
+                upgradeCount += car.boughtWeapons;
+                upgradeCount += car.boughtAbsorbers;
+                upgradeCount += car.engineActLev;
+                upgradeCount += car.armorActLev;
+                upgradeCount += car.nitroActLev;
             }
             else if (index == 1 && ProgressBase<ProgressManager>.instance.game.boughtCars[1])
             {
-                num += car.boughtWheels - 2;
-                num += car.boughtWeapons - 2;
-                num += car.boughtAbsorbers - 2;
-                num += car.engineActLev;
-                num += car.armorActLev;
-                num += car.nitroActLev;
+                upgradeCount += car.boughtWheels - 2;
+                upgradeCount += car.boughtWeapons - 2;
+                upgradeCount += car.boughtAbsorbers - 2;
+                upgradeCount += car.engineActLev;
+                upgradeCount += car.armorActLev;
+                upgradeCount += car.nitroActLev;
             }
             else if (index == 4 && ProgressBase<ProgressManager>.instance.game.boughtCars[4])
             {
-                num += car.boughtWheels - 4;
-                num += car.boughtWeapons - 4;
-                num += car.boughtAbsorbers - 4;
-                num += car.engineActLev - 4;
-                num += car.armorActLev - 4;
-                num += car.nitroActLev - 4;
+                upgradeCount += car.boughtWheels - 4;
+                upgradeCount += car.boughtWeapons - 4;
+                upgradeCount += car.boughtAbsorbers - 4;
+                upgradeCount += car.engineActLev - 4;
+                upgradeCount += car.armorActLev - 4;
+                upgradeCount += car.nitroActLev - 4;
             }
         }
-        GameCenterWrapper.AchievementUpdate(GameCenterWrapper.AchievementType.TRAINE_MECHANIC, num);
-        GameCenterWrapper.AchievementUpdate(GameCenterWrapper.AchievementType.JUNIOR_MECHANIC, num);
-        GameCenterWrapper.AchievementUpdate(GameCenterWrapper.AchievementType.SENIOR_MECHANIC, num);
+        GameCenterWrapper.AchievementUpdate(GameCenterWrapper.AchievementType.TRAINE_MECHANIC, upgradeCount);
+        GameCenterWrapper.AchievementUpdate(GameCenterWrapper.AchievementType.JUNIOR_MECHANIC, upgradeCount);
+        GameCenterWrapper.AchievementUpdate(GameCenterWrapper.AchievementType.SENIOR_MECHANIC, upgradeCount);
     }
 
     public class CarInfoPanel
