@@ -47,8 +47,8 @@ public class AIMove : MonoBehaviour
 			Car2DAIController ai = enemies[i].GetComponent<Car2DAIController>();
 			if (ai != null)
 			{
-                AiVisibility lvl = new AiVisibility (enemies [i].transform, ai, false);
-				aiCars.Add(lvl);
+                AiVisibility enemy = new AiVisibility (enemies [i].transform, ai, false);
+				aiCars.Add(enemy);
 			}
 		}
 		var car= GameObject.FindGameObjectWithTag ("CarMain");
@@ -86,25 +86,25 @@ public class AIMove : MonoBehaviour
 
 		for (int i = 0; i < aiCars.Count; i++)
 		{
-			AiVisibility lvl = aiCars [i];
+			AiVisibility car = aiCars [i];
 
 			if (!isBonusLevel)
 			{
-				if (Mathf.Abs (lvl.transform.position.x - followerPosition.x) < distance)
+				if (Mathf.Abs (car.transform.position.x - followerPosition.x) < distance)
 				{
-					if (!lvl.visible)
+					if (!car.visible)
 					{
-						lvl.visible = true;
-						OnVisible (lvl);
+						car.visible = true;
+						OnVisible (car);
 					}
 				} 
-				else if (Mathf.Abs (lvl.transform.position.x - followerPosition.x) > distance + 10)
+				else if (Mathf.Abs (car.transform.position.x - followerPosition.x) > distance + 10)
 				{
 					//No more visible
-					if (lvl.visible)
+					if (car.visible)
 					{
-						lvl.visible = false;
-						OnInvisible (lvl);
+						car.visible = false;
+						OnInvisible (car);
 					}
 				}
 			}
@@ -112,22 +112,22 @@ public class AIMove : MonoBehaviour
 			{
 				// On bonus levels a car that was never woken wakes only once the camera is more
 				// than distance past it. After that it uses the normal window.
-				if ((followerPosition.x - lvl.transform.position.x > distance && !aiCars[i].actived) ||
-				    (Mathf.Abs (followerPosition.x - lvl.transform.position.x) < distance && aiCars [i].actived))
+				if ((followerPosition.x - car.transform.position.x > distance && !aiCars[i].actived) ||
+				    (Mathf.Abs (followerPosition.x - car.transform.position.x) < distance && aiCars [i].actived))
 				{
-					if (!lvl.visible)
+					if (!car.visible)
 					{
-						lvl.visible = true;
-						OnVisible (lvl);
+						car.visible = true;
+						OnVisible (car);
 					}
 				} 
-				else if (Mathf.Abs (lvl.transform.position.x - followerPosition.x) > distance + 10)
+				else if (Mathf.Abs (car.transform.position.x - followerPosition.x) > distance + 10)
 				{
 					//No more visible
-					if (lvl.visible)
+					if (car.visible)
 					{
-						lvl.visible = false;
-						OnInvisible (lvl);
+						car.visible = false;
+						OnInvisible (car);
 					}
 				}
 			}
@@ -142,13 +142,13 @@ public class AIMove : MonoBehaviour
 				//Activate
 				for (int i = 0; i < aiCars.Count; i++)
 				{
-					AiVisibility lvl = aiCars [i];
-					if (lvl.visible)
+					AiVisibility car = aiCars [i];
+					if (car.visible)
 					{
 						// Cars woken before the start were left braked by OnVisible, so they are
 						// released here.
-						lvl.ai.Enabled = true;
-						lvl.ai.EngineModule.Break(false);
+						car.ai.Enabled = true;
+						car.ai.EngineModule.Break(false);
 					}
 				}
 			}
@@ -179,67 +179,67 @@ public class AIMove : MonoBehaviour
 		}
 	}
 
-	public void OnInvisible(AiVisibility player)
+	public void OnInvisible(AiVisibility car)
 	{
-		SetCarPhysics(player, false);
-		player.ai.Enabled = false;
-		player.transform.gameObject.SetActive(false);
+		SetCarPhysics(car, false);
+		car.ai.Enabled = false;
+		car.transform.gameObject.SetActive(false);
 		// Parked cars sit at y = 100, and InvisibleMove keeps them there.
-		player.transform.position = new Vector2(player.transform.position.x, 100);
-		player.transform.eulerAngles = Vector3.zero;
+		car.transform.position = new Vector2(car.transform.position.x, 100);
+		car.transform.eulerAngles = Vector3.zero;
 		if (ExitTarget != null)
-			ExitTarget (player.transform);
+			ExitTarget (car.transform);
 	}
 
-	private void InvisibleMove(AiVisibility player)
+	private void InvisibleMove(AiVisibility car)
 	{
 		float value = 1f;
 		if (mainCar != null)
 		{
 			// Cars behind the camera catch up five times faster. With MaxSpeed 100 and a 0.02 s
 			// frame, they move 0.014 units, or 0.07 when behind.
-			if (mainCar.transform.position.x > player.transform.position.x)
+			if (mainCar.transform.position.x > car.transform.position.x)
 				value = 5;
 		}
-		player.transform.position = new Vector2(player.transform.position.x + value * player.ai.EngineModule.MaxSpeed * 0.007f * Time.deltaTime, 100);
-		player.transform.eulerAngles = Vector3.zero;
+		car.transform.position = new Vector2(car.transform.position.x + value * car.ai.EngineModule.MaxSpeed * 0.007f * Time.deltaTime, 100);
+		car.transform.eulerAngles = Vector3.zero;
 	}
 
-	private void SetCarPhysics(AiVisibility player, bool enable)
+	private void SetCarPhysics(AiVisibility car, bool enable)
 	{
-		player.transform.gameObject.GetComponent<Rigidbody2D>().isKinematic = !enable;
+		car.transform.gameObject.GetComponent<Rigidbody2D>().isKinematic = !enable;
 	}
 
-	public void OnVisible(AiVisibility player)
+	public void OnVisible(AiVisibility car)
 	{
-		player.transform.eulerAngles = Vector3.zero;
+		car.transform.eulerAngles = Vector3.zero;
 
-		player.actived = true;
-		Vector2 pos1 = new Vector2(player.wheels[0].position.x, player.wheels[0].position.y - 10);
-		RaycastHit2D hit1 = Physics2D.Raycast(pos1, -Vector2.up);
-		Vector2 pos3 = new Vector2(player.wheels[1].position.x, player.wheels[1].position.y - 10);
-		RaycastHit2D hit3 = Physics2D.Raycast(pos3, -Vector2.up);
+		car.actived = true;
+		Vector2 leftOrigin = new Vector2(car.wheels[0].position.x, car.wheels[0].position.y - 10);
+		RaycastHit2D leftHit = Physics2D.Raycast(leftOrigin, -Vector2.up);
+		Vector2 rightOrigin = new Vector2(car.wheels[1].position.x, car.wheels[1].position.y - 10);
+		RaycastHit2D rightHit = Physics2D.Raycast(rightOrigin, -Vector2.up);
 
-		float angle = Mathf.Atan2((hit1.point - hit3.point).y, (hit1.point - hit3.point).x);
+		float angle = Mathf.Atan2((leftHit.point - rightHit.point).y, (leftHit.point - rightHit.point).x);
 		if (angle == 0)
 			angle = 1f;
 		// Wheels are sorted left to right, so the vector between the hits points left. Adding 180
 		// degrees turns that into the slope angle.
-		player.transform.eulerAngles = new Vector3(0, 0, 180 + angle * Mathf.Rad2Deg);
+		car.transform.eulerAngles = new Vector3(0, 0, 180 + angle * Mathf.Rad2Deg);
 		float heroYDefaultOffset = 3.75f;
 		// Rest the car 3.75 units above the higher of the two ground hits.
-		player.transform.position = new Vector2(player.transform.position.x, heroYDefaultOffset + Mathf.Max(hit1.point.y, hit3.point.y));
+		car.transform.position = new Vector2(car.transform.position.x, heroYDefaultOffset + Mathf.Max(leftHit.point.y, rightHit.point.y));
 
-		player.ai.Enabled = raceIsStarted;
-		player.ai.EngineModule.Break(!raceIsStarted);
-		SetCarPhysics(player, true);
-		player.transform.gameObject.SetActive(true);
+		car.ai.Enabled = raceIsStarted;
+		car.ai.EngineModule.Break(!raceIsStarted);
+		SetCarPhysics(car, true);
+		car.transform.gameObject.SetActive(true);
 
-		if (player.transform.position.x < mainCar.transform.position.x)
-			player.transform.GetComponent<Rigidbody2D>().AddForce(player.transform.GetComponent<Rigidbody2D>().mass * new Vector2(1f, 0f) * 3000);
+		if (car.transform.position.x < mainCar.transform.position.x)
+			car.transform.GetComponent<Rigidbody2D>().AddForce(car.transform.GetComponent<Rigidbody2D>().mass * new Vector2(1f, 0f) * 3000);
 		
 		if (EnterTarget != null)
-			EnterTarget (player.transform);
+			EnterTarget (car.transform);
     }
 
     public class AiVisibility
