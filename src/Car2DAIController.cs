@@ -229,7 +229,7 @@ public class Car2DAIController : MonoBehaviour
 			Wheels[i]._wheel = WheelsRigitbodies()[i];
 			Wheels[i].material = WheelsRigitbodies()[i].GetComponent<Collider2D>().sharedMaterial;
 			Wheels[i].MaxFriction = WheelsRigitbodies()[i].GetComponent<Collider2D>().sharedMaterial.friction;
-			((WheelComponent)Wheels[i]._wheel.GetComponent<WheelComponent>()).WheelCollisEvent += Wheels[i].SetPoint;
+			Wheels[i]._wheel.GetComponent<WheelComponent>().WheelCollisEvent += Wheels[i].SetPoint;
 			
 		}
 		
@@ -243,7 +243,7 @@ public class Car2DAIController : MonoBehaviour
 		EngineModule.ChangeDifficult(Engine);
 		SuspensionModule.ChangeDifficult(Susp);
 		Turbo.ChangeDifficult(Power);
-		HealthModule.MaxValue += (float)3 *Engine;
+		HealthModule.MaxValue += 3f *Engine;
 		HealthModule.Value = HealthModule.MaxValue;
 		HealthModule.UpdateModuleValue(HealthModule.MaxValue);
 	}

@@ -670,7 +670,7 @@ public class Car2DController : MonoBehaviour, ICarControlls {
         var enemyCar = tr.GetComponent<Car2DAIController>();
         if (enemyCar != null)
         {
-            if (((Car2DAIController)enemyCar).HealthModule.Value + dmg <= 0)
+            if (enemyCar.HealthModule.Value + dmg <= 0)
             {
                 ProgressBase<ProgressManager>.instance.game.statistics.killsByRam++;
                 GameCenterWrapper.AchievementUpdate(GameCenterWrapper.AchievementType.ROAD_ROLLER, ProgressBase<ProgressManager>.instance.game.statistics.killsByRam);
@@ -761,10 +761,10 @@ public class Car2DController : MonoBehaviour, ICarControlls {
         {
             base.UsePowerImmediately();
             Pool.Scrap((ProgressBase<ProgressManager>.instance.levels.isTurnire ? Pool.Scraps.scrap6 : ProgressBase<ProgressManager>.instance.game.activeCar != 3 ? Pool.Scraps.scrap6 : Pool.Scraps.scrap8),
-                (Vector2)(TurboTransform.position + new Vector3(
+                TurboTransform.position + new Vector3(
                 UnityEngine.Random.Range(-0.3f, 0.3f),
                 UnityEngine.Random.Range(-0.3f, 0.3f)
-                )), 0, 0, 0.1f).transform.eulerAngles = TurboTransform.eulerAngles;
+                ), 0, 0, 0.1f).transform.eulerAngles = TurboTransform.eulerAngles;
         }
     }
     private bool isSmoking;

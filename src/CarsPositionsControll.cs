@@ -56,7 +56,7 @@ public class CarsPositionsControll : MonoBehaviour {
         foreach (var carTR in rm.carTransforms) {
             // Skips the player and the finish entry, so only rivals get an enemy thumb.
             if(carTR==rm.car || carTR==rm.finish){continue;}
-            var temp=Instantiate(_enemySlider.gameObject) as GameObject;
+            var temp=Instantiate(_enemySlider.gameObject);
             temp.transform.SetParent(_enemySlider.transform.parent);
             temp.transform.localPosition=_enemySlider.transform.localPosition;
             temp.transform.localScale=Vector3.one;
@@ -79,7 +79,7 @@ public class CarsPositionsControll : MonoBehaviour {
     /// so Update never removes it.
     /// </summary>
     public void AddGhost(Transform t){
-        var temp=Instantiate(_progressSlider.gameObject) as GameObject;
+        var temp=Instantiate(_progressSlider.gameObject);
         temp.GetComponent<Slider>().GetComponent<CarsPositionsEnemyHolder>().ObjAlive.GetComponent<Image>().color=new Color(1,1,1,0.5f);
         temp.transform.SetParent(_progressSlider.transform.parent);
         temp.transform.localPosition=_progressSlider.transform.localPosition;

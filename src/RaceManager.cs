@@ -171,8 +171,8 @@ public class RaceManager : RaceManagerBase
 
 	private void Start()
 	{
-		byte active_pack = (byte)ProgressBase<ProgressManager>.instance.levels.active_pack;
-		byte active_level = (byte)ProgressBase<ProgressManager>.instance.levels.active_level;
+		byte active_pack = ProgressBase<ProgressManager>.instance.levels.active_pack;
+		byte active_level = ProgressBase<ProgressManager>.instance.levels.active_level;
 
 		_levelData = Config.Load<SerializableClasses.GameData>("LevelData").packs[active_pack - 1].levels[active_level - 1];
 
