@@ -32,11 +32,11 @@ public class AIControllerExample : MonoBehaviour, ICarControlls {
             }
         }
 
-        List<GameObject> bodypatrs = new List<GameObject>();
+        List<GameObject> bodyParts = new List<GameObject>();
         // This searches the whole scene by tag, not just this car, and skips objects named "Body".
-        foreach (GameObject gg in GameObject.FindGameObjectsWithTag("CarMainChild")) {
-            if (gg.name != "Body") {
-                bodypatrs.Add(gg);
+        foreach (GameObject part in GameObject.FindGameObjectsWithTag("CarMainChild")) {
+            if (part.name != "Body") {
+                bodyParts.Add(part);
             }
         }
 

@@ -49,12 +49,12 @@ public class Car2DControllerExample : MonoBehaviour, ICarControlls {
             }
         }
 
-        List<GameObject> bodypatrs = new List<GameObject>();
+        List<GameObject> bodyParts = new List<GameObject>();
         SkinerModule.Init(3, 0, 0, 0, 0);
         // For a non-empty name, name.LastIndexOf(name) is 0, so the id is "1_0_0".
         GhostModule.Init(joints, transform, "1_0_" + name.LastIndexOf(name), 1, 1, 1);
-        bodypatrs.Add(SkinerModule.BodySkin.BodySprites.gameObject);
-        bodypatrs.Add(GameObject.Find("Hull"));
+        bodyParts.Add(SkinerModule.BodySkin.BodySprites.gameObject);
+        bodyParts.Add(GameObject.Find("Hull"));
         // Without WriteGhost, only the skin and ghost are set up. The driving and health modules
         // are neither initialised nor enabled here.
         if (!WriteGhost)
@@ -64,7 +64,7 @@ public class Car2DControllerExample : MonoBehaviour, ICarControlls {
         TurboModule.Init(all_rigs);
         JumpModule.Init(all_rigs);
         WeaponModule.Init(transform);
-        HealthModule.Init(SkinerModule.BodySkin.CheckBodyDetail, bodypatrs);
+        HealthModule.Init(SkinerModule.BodySkin.CheckBodyDetail, bodyParts);
 
         SuspensionModule.Enabled = true;
         EngineModule.Enabled = true;
@@ -105,10 +105,10 @@ public class Car2DControllerExample : MonoBehaviour, ICarControlls {
     }
 
     void UpdateKeys() {
-        float verticalAxis = Input.GetAxis("Horizontal");
+        float horizontalAxis = Input.GetAxis("Horizontal");
         // Dead zone of 0.5, with input reduced to a sign. A positive axis value rotates with -1.
-        if (Mathf.Abs(verticalAxis) > 0.5f) {
-            Rotate(-1f * Mathf.Sign(verticalAxis));
+        if (Mathf.Abs(horizontalAxis) > 0.5f) {
+            Rotate(-1f * Mathf.Sign(horizontalAxis));
             key_h = true;
         }
         else if (key_h) {

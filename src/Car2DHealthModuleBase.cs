@@ -51,16 +51,16 @@ public class Car2DHealthModuleBase : IHealthModule
     /// </summary>
     public void UpdateModuleValue(float hpsetings)
     {
-        float _MaxValue = 0;
+        float total = 0;
         for (byte i = 0; i < ElementHealth.Count; i++)
         {
             if (ElementHealth[i] == null) continue;
             ElementHealth[i].MaxValue = hpsetings;
             ElementHealth[i].Value = hpsetings;
-            _MaxValue += ElementHealth[i].Value;
+            total += ElementHealth[i].Value;
         }
-        MaxValue = _MaxValue;
-        Value = _MaxValue;
+        MaxValue = total;
+        Value = total;
     }
 
     public virtual void OnHealthChange()
@@ -82,16 +82,16 @@ public class Car2DHealthModuleBase : IHealthModule
         ElementHealth.Clear();
         MaxValue = 0;
         Value = 0;
-        foreach (GameObject enobj in _dmgcomponents ?? new List<GameObject>())
+        foreach (GameObject part in _dmgcomponents ?? new List<GameObject>())
         {
-            if (enobj.name == "Hull")
+            if (part.name == "Hull")
             {
                 // The hull gets index 255, which the indexed ChangeHealth treats as module-wide,
                 // once; the scan goes on to the remaining objects.
-                if (enobj.GetComponent<CarComponentDamage>() == null)
+                if (part.GetComponent<CarComponentDamage>() == null)
                 {
-                    enobj.AddComponent<CarComponentDamage>().Init(255);
-                    enobj.GetComponent<CarComponentDamage>().ElementDamageEvent += this.ChangeHealth;
+                    part.AddComponent<CarComponentDamage>().Init(255);
+                    part.GetComponent<CarComponentDamage>().ElementDamageEvent += this.ChangeHealth;
                 }
                 continue;
             }
@@ -102,13 +102,13 @@ public class Car2DHealthModuleBase : IHealthModule
                     // The object name's last character must equal a level digit up to
                     // _healthactivelev, so "Door1" matches i = 1; the part's index is the position
                     // of its new entry, whatever the order of the digits.
-                    if (enobj.name.Substring(enobj.name.Length - 1) == i.ToString() && enobj.GetComponent<CarComponentDamage>() == null)
+                    if (part.name.Substring(part.name.Length - 1) == i.ToString() && part.GetComponent<CarComponentDamage>() == null)
                     {
-                        if (enobj.GetComponent<Collider2D>() != null)
+                        if (part.GetComponent<Collider2D>() != null)
                         {
-                            enobj.AddComponent<CarComponentDamage>().Init((byte)ElementHealth.Count);
-                            enobj.GetComponent<Collider2D>().enabled = true;
-                            enobj.GetComponent<CarComponentDamage>().ElementDamageEvent += this.ChangeHealth;
+                            part.AddComponent<CarComponentDamage>().Init((byte)ElementHealth.Count);
+                            part.GetComponent<Collider2D>().enabled = true;
+                            part.GetComponent<CarComponentDamage>().ElementDamageEvent += this.ChangeHealth;
                         }
                         ElementHealth.Add(new ElementInfo());
                         ElementHealth[ElementHealth.Count - 1].MaxValue = BaseValue;
@@ -189,16 +189,16 @@ public class Car2DHealthModuleBase : IHealthModule
         CheckElementHealth(index);
         OnHealthChange();
    }
-    public void CheckElementHealth(byte ChHeElement)
+    public void CheckElementHealth(byte index)
     {
         // The callback gets a percentage, so 25 of 100 reports 25.
-        float health = ElementHealth[ChHeElement].Value / ElementHealth[ChHeElement].MaxValue * 100;
-        if (action != null) action(ChHeElement, health);
+        float health = ElementHealth[index].Value / ElementHealth[index].MaxValue * 100;
+        if (action != null) action(index, health);
      }
 
-    public void DestroyElement(byte DstrElement)
+    public void DestroyElement(byte index)
     {
-        ElementHealth[DstrElement] = null;
+        ElementHealth[index] = null;
     }
     public void ExplosionActivator()
     {

@@ -134,45 +134,45 @@ public class NEWCar2DSkinerModuleBase : MonoBehaviour
         public void GhostAlpha(Transform BodyTransform)
         {
             if (BodyTransform == null) { return; }
-            foreach (tk2dSprite par in BodyTransform.GetComponentsInChildren<tk2dSprite>())
+            foreach (tk2dSprite spr in BodyTransform.GetComponentsInChildren<tk2dSprite>())
             {
                 // Pure white replaces any body tint, so the ghost loses the car's color.
-                par.color = new Color(1f, 1f, 1f, 0.5f);
-                par.SortingOrder -= 20;
+                spr.color = new Color(1f, 1f, 1f, 0.5f);
+                spr.SortingOrder -= 20;
             }
             // Destroy is deferred to the end of the frame, so the root body is still found and
             // made kinematic below.
             Destroy(BodyTransform.GetComponent<Rigidbody2D>());
-            foreach (Rigidbody2D raginbi in BodyTransform.GetComponentsInChildren<Rigidbody2D>())
+            foreach (Rigidbody2D rb in BodyTransform.GetComponentsInChildren<Rigidbody2D>())
             {
-                raginbi.isKinematic = true;
+                rb.isKinematic = true;
             }
 
-            foreach (Collider2D poll in BodyTransform.GetComponentsInChildren<Collider2D>())
+            foreach (Collider2D col in BodyTransform.GetComponentsInChildren<Collider2D>())
             {
-                poll.enabled = false;
+                col.enabled = false;
             }
         }
 
         public void SetSortingLayer(Transform BodyTransform,string sort)
         {
 
-            foreach (Renderer balls in BodyTransform.gameObject.GetComponentsInChildren<Renderer>())
+            foreach (Renderer spr in BodyTransform.gameObject.GetComponentsInChildren<Renderer>())
             {
-                balls.sortingLayerName = sort;
+                spr.sortingLayerName = sort;
             }
         }
         public void SetLayerDepth(Transform BodyTransform, int sort)
         {
-            foreach (tk2dSprite ser in BodyTransform.gameObject.GetComponentsInChildren<tk2dSprite>())
+            foreach (tk2dSprite spr in BodyTransform.gameObject.GetComponentsInChildren<tk2dSprite>())
             {
                 // The offset is relative, so repeated calls add up. Negative values move the car
                 // back.
-                ser.SortingOrder += sort;
+                spr.SortingOrder += sort;
             }
-            foreach (tk2dSlicedSprite ser1 in BodyTransform.gameObject.GetComponentsInChildren<tk2dSlicedSprite>())
+            foreach (tk2dSlicedSprite spr in BodyTransform.gameObject.GetComponentsInChildren<tk2dSlicedSprite>())
             {
-                ser1.SortingOrder += sort;
+                spr.SortingOrder += sort;
             }
         }
 
