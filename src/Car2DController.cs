@@ -87,11 +87,11 @@ public class Car2DController : MonoBehaviour, ICarControlls {
     /// </summary>
     public List<GameObject> BodyObjects()
     {
-        var file = SkinerModule.BodySkin.BodySprites.gameObject;
+        var body = SkinerModule.BodySkin.BodySprites.gameObject;
         var col = GetComponentInChildren<PolygonCollider2D>().gameObject;
 
         var result = new List<GameObject>();
-        result.Add(file);
+        result.Add(body);
         result.Add(col);
         return result;
     }
@@ -353,9 +353,9 @@ public class Car2DController : MonoBehaviour, ICarControlls {
             for (int i = 0; i < WheelsRigitbodies().Count; i++)
             {
                 WheelsRigitbodies()[i].transform.parent = null;
-                var col = WheelsRigitbodies()[i].gameObject.AddComponent<ObjectActor>();
-                col.Health = 5;
-				col.scrap = Pool.Scraps.w1_wheel;
+                var actor = WheelsRigitbodies()[i].gameObject.AddComponent<ObjectActor>();
+                actor.Health = 5;
+				actor.scrap = Pool.Scraps.w1_wheel;
                 WheelsRigitbodies()[i].AddForce(new Vector2(UnityEngine.Random.Range(1f, -1f), 1f) * 1000 * WheelsRigitbodies()[i].mass);
             }
 

@@ -86,12 +86,12 @@ public class Car2DModuleBase {
     /// <summary>
     /// Zero destroys now; a negative time destroys nothing.
     /// </summary>
-    public void Destroy(Object routine, int time = 0) {
+    public void Destroy(Object target, int time = 0) {
 
         if (time == 0) {
-            GameObject.Destroy(routine);
+            GameObject.Destroy(target);
         } else if (time > 0) {
-            GameObject.Destroy(routine, time);
+            GameObject.Destroy(target, time);
         }
 
     }

@@ -56,14 +56,14 @@ public class CarsPositionsControll : MonoBehaviour {
         foreach (var carTR in rm.carTransforms) {
             // Skips the player and the finish entry, so only rivals get an enemy thumb.
             if(carTR==rm.car || carTR==rm.finish){continue;}
-            var temp=Instantiate(_enemySlider.gameObject);
-            temp.transform.SetParent(_enemySlider.transform.parent);
-            temp.transform.localPosition=_enemySlider.transform.localPosition;
-            temp.transform.localScale=Vector3.one;
+            var thumb=Instantiate(_enemySlider.gameObject);
+            thumb.transform.SetParent(_enemySlider.transform.parent);
+            thumb.transform.localPosition=_enemySlider.transform.localPosition;
+            thumb.transform.localScale=Vector3.one;
             CarsList.Add(new Car());
             CarsList[CarsList.Count-1].transform=carTR;
             CarsList[CarsList.Count-1].aicont=carTR.GetComponent<Car2DAIController>();
-            ThumbsList.Add(temp.GetComponentInChildren<Slider>());
+            ThumbsList.Add(thumb.GetComponentInChildren<Slider>());
         }
         _ghost=rm.ghost;
         if(_ghost!=null){
@@ -79,17 +79,17 @@ public class CarsPositionsControll : MonoBehaviour {
     /// so Update never removes it.
     /// </summary>
     public void AddGhost(Transform t){
-        var temp=Instantiate(_progressSlider.gameObject);
-        temp.GetComponent<Slider>().GetComponent<CarsPositionsEnemyHolder>().ObjAlive.GetComponent<Image>().color=new Color(1,1,1,0.5f);
-        temp.transform.SetParent(_progressSlider.transform.parent);
-        temp.transform.localPosition=_progressSlider.transform.localPosition;
-        temp.transform.localScale=Vector3.one;
-        temp.transform.SetAsFirstSibling();
+        var thumb=Instantiate(_progressSlider.gameObject);
+        thumb.GetComponent<Slider>().GetComponent<CarsPositionsEnemyHolder>().ObjAlive.GetComponent<Image>().color=new Color(1,1,1,0.5f);
+        thumb.transform.SetParent(_progressSlider.transform.parent);
+        thumb.transform.localPosition=_progressSlider.transform.localPosition;
+        thumb.transform.localScale=Vector3.one;
+        thumb.transform.SetAsFirstSibling();
         CarsList.Add(new Car());
         CarsList[CarsList.Count-1].transform=t;
         CarsList[CarsList.Count-1].aicont=null;
-        ThumbsList.Add(temp.GetComponentInChildren<Slider>());
-        temp.transform.Find("pbr").gameObject.SetActive(false);
+        ThumbsList.Add(thumb.GetComponentInChildren<Slider>());
+        thumb.transform.Find("pbr").gameObject.SetActive(false);
     }
 	
 	// Update is called once per frame

@@ -7,10 +7,10 @@ public class ControllsMessenger : MonoBehaviour
 
     public bool isPresed;
 
-    private const int n = 4;
+    private const int buttonCount = 4;
 
-    public IGUIControllsButton[] buttonsTurbo = new IGUIControllsButton[n];
-    public IGUIControllsButton[] buttonsRocket = new IGUIControllsButton[n];
+    public IGUIControllsButton[] buttonsTurbo = new IGUIControllsButton[buttonCount];
+    public IGUIControllsButton[] buttonsRocket = new IGUIControllsButton[buttonCount];
 
     public IGUIControllsButton[] rotateLeft = new IGUIControllsButton[3];
     public IGUIControllsButton[] rotateRight = new IGUIControllsButton[3];
@@ -34,12 +34,12 @@ public class ControllsMessenger : MonoBehaviour
 
     public void Start()
     {
-        for (int i = 0; i < n; i++) {
+        for (int i = 0; i < buttonCount; i++) {
             buttonsTurbo[i].on = new Action(TurboOn);
             buttonsTurbo[i].off = new Action(TurboOff);
         }
 
-        for (int i = 0; i < n; i++) {
+        for (int i = 0; i < buttonCount; i++) {
             buttonsRocket[i].on = new Action(RocketOn);
         }
 
@@ -109,13 +109,13 @@ public class ControllsMessenger : MonoBehaviour
     private void Update()
     {
         if (Car.TurboModule.barrel.Value < 1) {
-            for (int i = 0; i < n; i++) {
+            for (int i = 0; i < buttonCount; i++) {
                 if (buttonsTurbo[i].state != IGUIControllsButton.State.Pressed) {
                     buttonsTurbo[i].DisableBtn();
                 }
             }
         } else {
-            for (int i = 0; i < n; i++) {
+            for (int i = 0; i < buttonCount; i++) {
                 if (!buttonsTurbo[i]._enabled) {
                     buttonsTurbo[i].EnableBtn();
                     if (buttonsTurbo[i]._isPressed) {
@@ -128,14 +128,14 @@ public class ControllsMessenger : MonoBehaviour
 
         //Fire Button
         if (Car.WeaponModule.barrel.Value < 1) {
-            for (int i = 0; i < n; i++) {
+            for (int i = 0; i < buttonCount; i++) {
                 if (buttonsRocket[i]._enabled) {
                     buttonsRocket[i].DisableBtn();
                     break;
                 }
             }
         } else {
-            for (int i = 0; i < n; i++) {
+            for (int i = 0; i < buttonCount; i++) {
                 if (!buttonsRocket[i]._enabled) {
                     buttonsRocket[i].EnableBtn();
                     break;
@@ -144,7 +144,7 @@ public class ControllsMessenger : MonoBehaviour
         }
 
         bool ifAnyPressed = false;
-        for (int i = 0; i < n; i++) {
+        for (int i = 0; i < buttonCount; i++) {
             if (buttonsRocket[i].state == IGUIControllsButton.State.Pressed) {
                 ifAnyPressed = true;
                 break;

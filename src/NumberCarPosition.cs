@@ -25,15 +25,15 @@ public class NumberCarPosition : MonoBehaviour
     /// Moves the label toward a point 25 pixels up and right of the target on screen, easing by 6 ×
     /// deltaTime each frame. A zero screen point leaves the label where it is.
     /// </summary>
-    void TargetDirect(Vector2 trans)
+    void TargetDirect(Vector2 screenPoint)
     {
         if (target == null)
             return;
 
-        if (trans != Vector2.zero)
+        if (screenPoint != Vector2.zero)
         {
 
-            buf = _camera.ScreenToWorldPoint(trans + new Vector2(25f,25f));
+            buf = _camera.ScreenToWorldPoint(screenPoint + new Vector2(25f,25f));
 
             transform.position = Vector3.Lerp(transform.position, buf, Time.deltaTime * 6f);
             Anim();
@@ -53,21 +53,21 @@ public class NumberCarPosition : MonoBehaviour
                 {
                     // A zero from checkPosition is shown as 1st, and -1 hides the label.
                     if (num == 0) num = 1;
-                    string gg = string.Empty;
+                    string label = string.Empty;
                     if (num == 1)
                     {
-                        gg = num.ToString() + "st";
+                        label = num.ToString() + "st";
                     }else if (num == 2)
                     {
-                        gg = num.ToString() + "nd";
+                        label = num.ToString() + "nd";
                     }
                     else if (num == 3)
                     {
-                        gg = num.ToString() + "rd";
+                        label = num.ToString() + "rd";
                     }
                     else
-                        gg = num.ToString() + "th";
-                    texts.text = gg;
+                        label = num.ToString() + "th";
+                    texts.text = label;
                 }
                 else
                     texts.gameObject.SetActive(false);

@@ -284,10 +284,10 @@ public class RaceManager : RaceManagerBase
 
 			GameObject carReference = GameObject.Instantiate<GameObject>(Resources.Load<GameObject>(prefabName));
 
-			GameObject _car = GameObject.Instantiate<GameObject>(Resources.Load<GameObject>("NumberCarPosition"));
-			_car.transform.SetParent(InterfaceModel.instance.view.FORNUMBER.transform); //FORNUMBER
+			GameObject label = GameObject.Instantiate<GameObject>(Resources.Load<GameObject>("NumberCarPosition"));
+			label.transform.SetParent(InterfaceModel.instance.view.FORNUMBER.transform); //FORNUMBER
 
-			NumberCarPosition _p = _car.GetComponent<NumberCarPosition>();
+			NumberCarPosition numberPosition = label.GetComponent<NumberCarPosition>();
 			int speed = int.Parse(cars[i][2].ToString()) - 1;
 			carReference.GetComponent<Car2DAIController>().Init();
 			carReference.GetComponent<Car2DAIController>().Difficuld(speed,speed,speed);
@@ -297,9 +297,9 @@ public class RaceManager : RaceManagerBase
 			carReference.transform.rotation = Quaternion.identity;
 			carReference.SetActive(true);
 
-			_p._canvas = RTHUD;
-			_p._camera = CamHud;
-			_p.target = carReference.transform;
+			numberPosition._canvas = RTHUD;
+			numberPosition._camera = CamHud;
+			numberPosition.target = carReference.transform;
 
 			enemiesTransform.Add(carReference.transform);
 		}
@@ -476,12 +476,12 @@ public class RaceManager : RaceManagerBase
 		car.AddComponent<CarObserver>().OnFlipevent += car.GetComponent<Car2DController>().OnFlip;
 		car.SetActive(true);
 
-		GameObject _car = Instantiate<GameObject>(Resources.Load<GameObject>("NumberCarPosition"));
-		_car.transform.SetParent(InterfaceModel.instance.view.FORNUMBER.transform); //FORNUMBER
-		NumberCarPosition _p = _car.GetComponent<NumberCarPosition>();
-		_p._canvas = RTHUD;
-		_p._camera = CamHud;
-		_p.target = car.transform;
+		GameObject label = Instantiate<GameObject>(Resources.Load<GameObject>("NumberCarPosition"));
+		label.transform.SetParent(InterfaceModel.instance.view.FORNUMBER.transform); //FORNUMBER
+		NumberCarPosition numberPosition = label.GetComponent<NumberCarPosition>();
+		numberPosition._canvas = RTHUD;
+		numberPosition._camera = CamHud;
+		numberPosition.target = car.transform;
 		return car.GetComponent<Car2DController>();
 	}
 
@@ -796,12 +796,12 @@ public class RaceManager : RaceManagerBase
 		}
 	}
 
-	public void ShowTutorial(TutorialType type_t)
+	public void ShowTutorial(TutorialType type)
 	{
 		if (onShowTutorial != null)
 		{
 			Time.timeScale = 0;
-			onShowTutorial(type_t);
+			onShowTutorial(type);
 		}
 	}
 
