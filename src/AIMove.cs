@@ -40,7 +40,7 @@ public class AIMove : MonoBehaviour
 		followerPosition = mainCar.transform.position;
 		int lvlNum = 1;
 		int.TryParse(Application.loadedLevelName[2].ToString(), out lvlNum);
-		isBonusLevel = lvlNum >= 4 ? true : false;
+		isBonusLevel = lvlNum >= 4;
 		GameObject[] enemies = GameObject.FindGameObjectsWithTag("CarEnemy");
 		for (int i = 0; i < enemies.Length; i++)
 		{

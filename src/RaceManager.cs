@@ -534,7 +534,6 @@ public class RaceManager : RaceManagerBase
 		}
 
 		carController.Enabled = true;
-		List<Rigidbody2D> wheels = carController.WheelsRigitbodies();
 		StartCoroutine(fixWheels());
 	}
 	private IEnumerator fixWheels()
