@@ -87,11 +87,11 @@ public class Car2DController : MonoBehaviour, ICarControlls {
     /// </summary>
     public List<GameObject> BodyObjects()
     {
-        var file = SkinerModule.BodySkin.BodySprites.gameObject;
+        var body = SkinerModule.BodySkin.BodySprites.gameObject;
         var col = GetComponentInChildren<PolygonCollider2D>().gameObject;
 
         var result = new List<GameObject>();
-        result.Add(file);
+        result.Add(body);
         result.Add(col);
         return result;
     }
@@ -353,9 +353,9 @@ public class Car2DController : MonoBehaviour, ICarControlls {
             for (int i = 0; i < WheelsRigitbodies().Count; i++)
             {
                 WheelsRigitbodies()[i].transform.parent = null;
-                var col = WheelsRigitbodies()[i].gameObject.AddComponent<ObjectActor>();
-                col.Health = 5;
-				col.scrap = Pool.Scraps.w1_wheel;
+                var actor = WheelsRigitbodies()[i].gameObject.AddComponent<ObjectActor>();
+                actor.Health = 5;
+				actor.scrap = Pool.Scraps.w1_wheel;
                 WheelsRigitbodies()[i].AddForce(new Vector2(UnityEngine.Random.Range(1f, -1f), 1f) * 1000 * WheelsRigitbodies()[i].mass);
             }
 
@@ -670,7 +670,7 @@ public class Car2DController : MonoBehaviour, ICarControlls {
         var enemyCar = tr.GetComponent<Car2DAIController>();
         if (enemyCar != null)
         {
-            if (((Car2DAIController)enemyCar).HealthModule.Value + dmg <= 0)
+            if (enemyCar.HealthModule.Value + dmg <= 0)
             {
                 ProgressBase<ProgressManager>.instance.game.statistics.killsByRam++;
                 GameCenterWrapper.AchievementUpdate(GameCenterWrapper.AchievementType.ROAD_ROLLER, ProgressBase<ProgressManager>.instance.game.statistics.killsByRam);
@@ -761,10 +761,10 @@ public class Car2DController : MonoBehaviour, ICarControlls {
         {
             base.UsePowerImmediately();
             Pool.Scrap((ProgressBase<ProgressManager>.instance.levels.isTurnire ? Pool.Scraps.scrap6 : ProgressBase<ProgressManager>.instance.game.activeCar != 3 ? Pool.Scraps.scrap6 : Pool.Scraps.scrap8),
-                (Vector2)(TurboTransform.position + new Vector3(
+                TurboTransform.position + new Vector3(
                 UnityEngine.Random.Range(-0.3f, 0.3f),
                 UnityEngine.Random.Range(-0.3f, 0.3f)
-                )), 0, 0, 0.1f).transform.eulerAngles = TurboTransform.eulerAngles;
+                ), 0, 0, 0.1f).transform.eulerAngles = TurboTransform.eulerAngles;
         }
     }
     private bool isSmoking;
